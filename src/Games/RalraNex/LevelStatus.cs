@@ -1,0 +1,13 @@
+namespace Games.RalraNex
+{
+    /// <summary>
+    /// LEVEL_BAD is value 0, so a default status reads as bad, not undefined.
+    /// </summary>
+    public enum LevelStatus
+    {
+        LEVEL_BAD,
+        LEVEL_GOOD,
+        LEVEL_AVERAGE,
+        LEVEL_UNDEFINED
+    }
+}

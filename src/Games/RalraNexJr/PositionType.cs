@@ -1,0 +1,12 @@
+namespace Games.RalraNexJr
+{
+    /// <summary>
+    /// Blank is value 0, so an unset position counts as blank.
+    /// </summary>
+    public enum PositionType
+    {
+        Blank,
+        ColorSource,
+        ColorFill
+    }
+}

@@ -1,0 +1,11 @@
+namespace Insight_ClickTheDots
+{
+    /// <summary>
+    /// Holds only the version string.
+    /// </summary>
+    public static class Constants
+    {
+        // Version
+        public const string version = "1.0";
+    }
+}
