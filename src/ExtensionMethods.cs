@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -32,5 +33,19 @@ public static class ExtensionMethods
         // When today is the target day, diff is 0 and the result is today, even if that time has
         // already passed.
         return dtTmp.AddDays(diff);
+    }
+
+    /// <summary>
+    /// Puts the list in a random order (Fisher-Yates, drawing from UnityEngine.Random).
+    /// </summary>
+    public static void Shuffle<T>(this IList<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T swap = list[i];
+            list[i] = list[j];
+            list[j] = swap;
+        }
     }
 }

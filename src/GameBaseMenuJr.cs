@@ -59,7 +59,7 @@ public class GameBaseMenuJr : GameMenuScreen {
 	bool invokeSet;
 	public enum Difficulty {Easy, Medium, Hard};
 	public enum InternalState {Menu, LevelSelect, Playing, Paused, HighScores, LevelComplete, Ready, Go};
-	public enum GameTitles {BrainBlocks, Sudoku, BlockPairs, RalraNexJr, PuzzleSliderJr, BeckysUnicorn, Synapse, ZingCraft};
+	public enum GameTitles {BrainBlocks, Sudoku, BlockPairs, RalraNexJr, PuzzleSliderJr, BeckysUnicorn, Synapse, ZingCraft, CodeSlicer, CellLock};
 	
 	private bool timerFrozen = false;
 	private bool levelLoadedUsingContinue = false;

@@ -218,7 +218,7 @@ public abstract class InsightBase : MonoBehaviour
 		highlightTexture = Resources.Load("Insight_Assets/Textures/shape_circle_filled") as Texture;
 		whiteBackground = Resources.Load("Insight_Assets/Textures/WhiteBox_4px") as Texture;
 		buttonDisabled = Resources.Load("Insight_Assets/Textures/guibutton_inactive") as Texture;
-		buttonEnabled = Resources.Load("Insight_Assests/Textures/guibutton_normal") as Texture;
+		buttonEnabled = Resources.Load("Insight_Assets/Textures/guibutton_normal") as Texture;
 		buttonPressed = Resources.Load("Insight_Assets/Textures/guibutton_press") as Texture;
 		progressBarLeftOff = Resources.Load("Insight_Assets/Textures/progressbar_start_white") as Texture;
 		progressBarLeftOn = Resources.Load("Insight_Assets/Textures/progressbar_start_complete_white") as Texture;
@@ -681,7 +681,7 @@ public abstract class InsightBase : MonoBehaviour
 		source = audioSources[0];
 	}
 	
-	public void PlaySound(AudioClip clip, float pitch)
+	public void PlaySound(AudioClip clip, float pitch = 1.0f)
 	{
 		// This value is always replaced by GetAudio before use.
 		AudioSource source = new AudioSource();

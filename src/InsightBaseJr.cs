@@ -340,9 +340,7 @@ public abstract class InsightBaseJr : MonoBehaviour
 
         whiteBackground = Resources.Load("Insight_Assets/Textures/WhiteBox_4px") as Texture;
         buttonDisabled = Resources.Load("Insight_Assets/Textures/guibutton_inactive") as Texture;
-        // The folder is spelled "Insight_Assests" here, so this load resolves only if an asset
-        // exists at that exact path.
-        buttonEnabled = Resources.Load("Insight_Assests/Textures/guibutton_normal") as Texture;
+        buttonEnabled = Resources.Load("Insight_Assets/Textures/guibutton_normal") as Texture;
         buttonPressed = Resources.Load("Insight_Assets/Textures/guibutton_press") as Texture;
         // Left, mid and right segments share the same two textures. They are kept separate so each
         // end could be given its own art.
@@ -940,7 +938,7 @@ public abstract class InsightBaseJr : MonoBehaviour
         source = audioSources[0];
     }
 
-    public void PlaySound(AudioClip clip, float pitch)
+    public void PlaySound(AudioClip clip, float pitch = 1.0f)
     {
         // This placeholder is always replaced by GetAudio. Creating an AudioSource with new gives
         // an object that is not attached to anything.

@@ -118,7 +118,7 @@ public abstract class MenuScreen : MonoBehaviour
 
 	protected Texture chuckAvatar;
 	protected Texture lucyAvatar;
-	protected bool maleAvatar = true;
+	protected static bool maleAvatar = true;
 
 	private Font defaultFont;
 
@@ -342,7 +342,7 @@ public abstract class MenuScreen : MonoBehaviour
 		// keeps the male one.
 		if (PlayerPrefs.HasKey ("TodaysActivityVideoGender")) {
 			if (PlayerPrefs.GetInt ("TodaysActivityVideoGender") == 1) {
-				this.maleAvatar = false;
+				maleAvatar = false;
 			}
 		}
 
@@ -1567,7 +1567,7 @@ public abstract class MenuScreen : MonoBehaviour
 		return false;
 	}
 
-	public bool DoButton(Rect rect, string text, Texture texture, GUIStyle textStyle, GUIStyle buttonStyle, Color color, bool dropShadow)
+	public bool DoButton(Rect rect, string text, Texture texture, GUIStyle textStyle, GUIStyle buttonStyle, Color color, bool dropShadow = true)
 	{
 		if (rect.Contains (Event.current.mousePosition)) {
 			mouseOverCount++;
@@ -2797,7 +2797,7 @@ public abstract class MenuScreen : MonoBehaviour
 		return imageObj;
 	}
 
-	public GameObject MakeLabel(GameObject parent, Rect rect, string title, TextAnchor anchor, string guiStyle = null)
+	public GameObject MakeLabel(GameObject parent, Rect rect, string title, TextAnchor anchor = TextAnchor.UpperLeft, string guiStyle = null)
 	{
 		GameObject labelObj = new GameObject ();
 		labelObj.name = "Text";

@@ -3,19 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Draws the graph in the test
 /// </summary>
-public class NewGraph_API : MonoBehaviour
+public partial class NewGraph_API : MonoBehaviour
 {
     //Assets
-    public static string bestsPopUpTitle;
-    public static string bestsPopUpText;
-    static Texture bestsBrain;
-    static Texture labelLines;
-
-    public static Color darkBlue;
-
-    public static bool popUpLaunched;
-    public static bool targetPopUpLaunched;
-    public static bool isBestsPopUpLaunched;
 
     /// <summary>
     /// Draw the graph's elements

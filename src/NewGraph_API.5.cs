@@ -238,13 +238,13 @@ public partial class NewGraph_API : MonoBehaviour
                                                    feedbackLabel.CalcHeight(new GUIContent(potGroup1.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup1.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup1.name)).y,
                                                    panelSize.width * 0.74f,
                                                    feedbackLabel.CalcHeight(new GUIContent("Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                                   "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                                   "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         //BEST SCORE
         UnityEngine.GUI.Label(new Rect(panelSize.width * 0.125f,
                                                    feedbackLabel.CalcHeight(new GUIContent(potGroup1.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup1.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup1.name)).y + feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup1.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f)),
                                                    panelSize.width * 0.74f,
                                                    feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup1.lowestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                                    "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup1.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup1.lowestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                                    "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup1.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup1.lowestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         // Rating controls appear only while no answer exists for this insight; once submitted,
         // just the descriptive text is shown.
         if (!feedbackOnFeedbackExists)
@@ -316,13 +316,13 @@ public partial class NewGraph_API : MonoBehaviour
                                        feedbackLabel.CalcHeight(new GUIContent(potGroup2.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup2.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup2.name)).y,
                                        panelSize.width * 0.74f,
                                        feedbackLabel.CalcHeight(new GUIContent("Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                       "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                       "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         //BEST SCORE
         UnityEngine.GUI.Label(new Rect(panelSize.width * 0.125f,
                                        feedbackLabel.CalcHeight(new GUIContent(potGroup2.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup2.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup2.name)).y + feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup2.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f)),
                                        panelSize.width * 0.74f,
                                        feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup2.lowestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                       "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup2.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup2.lowestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                       "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup2.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup2.lowestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         if (!feedbackOnFeedbackExists)
         {
             UnityEngine.GUI.color = darkBlue;
@@ -380,13 +380,13 @@ public partial class NewGraph_API : MonoBehaviour
                                        feedbackLabel.CalcHeight(new GUIContent(potGroup3.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup3.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup3.name)).y,
                                        panelSize.width * 0.74f,
                                        feedbackLabel.CalcHeight(new GUIContent("Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                       "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                       "Best Score: " + groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         //BEST SCORE
         UnityEngine.GUI.Label(new Rect(panelSize.width * 0.125f,
                                        feedbackLabel.CalcHeight(new GUIContent(potGroup3.description), (panelSize.width * 0.74f)) + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup3.name)).y * 1.5f + panelSize.height * 0.07f + GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(potGroup3.name)).y + feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup3.highestScoreIndex].ComponentNames), (panelSize.width * 0.74f)),
                                        panelSize.width * 0.74f,
                                        feedbackLabel.CalcHeight(new GUIContent("Developing: " + groupData.feedback[courseSelected].ComponentList[potGroup3.lowestScoreIndex].ComponentNames), (panelSize.width * 0.74f))),
-                                       "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup3.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor(groupData.feedback[courseSelected].ComponentList[potGroup3.lowestScoreIndex].ComponentScore * 8.765f).ToString(), feedbackLabel);
+                                       "Developing Score: " + groupData.feedback[courseSelected].ComponentList[potGroup3.lowestScoreIndex].ComponentNames + " - " + Mathf.Floor((float)(groupData.feedback[courseSelected].ComponentList[potGroup3.lowestScoreIndex].ComponentScore * 8.765f)).ToString(), feedbackLabel);
         if (!feedbackOnFeedbackExists)
         {
             UnityEngine.GUI.color = darkBlue;

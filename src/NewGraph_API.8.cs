@@ -401,14 +401,14 @@ public partial class NewGraph_API : MonoBehaviour {
 				if(data.feedback[courseSelected].ComponentList[i].ComponentScore > group.highestScore)
 				{
 					group.highestScoreIndex = i;
-					group.highestScore = data.feedback[courseSelected].ComponentList[i].ComponentScore;
+					group.highestScore = (float)data.feedback[courseSelected].ComponentList[i].ComponentScore;
 
 					if(data.Insight_Number != "0")
 					{
 						// The change is measured between the selected insight and the one before
 						// it, so selectedIndex must be at least 1 whenever the insight number is
 						// not "0".
-						group.highestScoreChange = allData[selectedIndex].feedback[courseSelected].ComponentList[i].ComponentScore - allData[selectedIndex-1].feedback[courseSelected].ComponentList[i].ComponentScore;
+						group.highestScoreChange = (float)(allData[selectedIndex].feedback[courseSelected].ComponentList[i].ComponentScore - allData[selectedIndex-1].feedback[courseSelected].ComponentList[i].ComponentScore);
 
 						// Drops are shown as no change, so the reported change is never negative.
 						if(group.highestScoreChange < 0)
@@ -421,11 +421,11 @@ public partial class NewGraph_API : MonoBehaviour {
 				if(data.feedback[courseSelected].ComponentList[i].ComponentScore < group.lowestScore || group.lowestScore == 0)
 				{
 					group.lowestScoreIndex = i;
-					group.lowestScore = data.feedback[courseSelected].ComponentList[i].ComponentScore;
+					group.lowestScore = (float)data.feedback[courseSelected].ComponentList[i].ComponentScore;
 
 					if(data.Insight_Number != "0")
 					{
-						group.lowestScoreChange = allData[selectedIndex].feedback[courseSelected].ComponentList[i].ComponentScore - allData[selectedIndex-1].feedback[courseSelected].ComponentList[i].ComponentScore;
+						group.lowestScoreChange = (float)(allData[selectedIndex].feedback[courseSelected].ComponentList[i].ComponentScore - allData[selectedIndex-1].feedback[courseSelected].ComponentList[i].ComponentScore);
 
 						if(group.lowestScoreChange < 0)
 							group.lowestScoreChange = 0;
@@ -495,7 +495,7 @@ public partial class NewGraph_API : MonoBehaviour {
 				
 				// In trial mode the graph starts from the selected insight's score and climbs by a
 				// random 0 to 0.4 per segment. A step is skipped when it would pass y = 1.1.
-				float startY = Mathf.Clamp (-3.5f + 0.0525f * sortedData [selectedIndex].feedback [courseSelected].ComponentList [j].ComponentScore, -3.5f, 0.25f); 
+				float startY = Mathf.Clamp ((float)(-3.5f + 0.0525f * sortedData [selectedIndex].feedback [courseSelected].ComponentList [j].ComponentScore), -3.5f, 0.25f); 
 
 				float prevEndY = 0;
 
@@ -558,14 +558,14 @@ public partial class NewGraph_API : MonoBehaviour {
 					// A score is mapped to y = -3.15 + 0.042 * score and clamped to the range -3.5
 					// to 0.75. For example, 50 gives -1.05 and 100 gives 1.05, which is clamped to
 					// 0.75.
-					float startY = Mathf.Clamp (-3.15f + 0.0525f * sortedData [i].feedback [courseSelected].ComponentList [j].ComponentScore * 0.8f, -3.5f, 0.75f); 
+					float startY = Mathf.Clamp ((float)(-3.15f + 0.0525f * sortedData [i].feedback [courseSelected].ComponentList [j].ComponentScore * 0.8f), -3.5f, 0.75f); 
 					
 					float endY = startY;
 					
 					// The last segment has no next insight, so it stays flat at the same height.
 					if(i+1 < sortedData.Length)
 					{
-						endY = Mathf.Clamp (-3.15f + 0.0525f * sortedData [i+1].feedback [courseSelected].ComponentList [j].ComponentScore * 0.8f, -3.5f, 0.75f); 
+						endY = Mathf.Clamp ((float)(-3.15f + 0.0525f * sortedData [i+1].feedback [courseSelected].ComponentList [j].ComponentScore * 0.8f), -3.5f, 0.75f); 
 					}
 					
 					GameObject newLine = new GameObject ();

@@ -2,26 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-public class NewGraph_API : MonoBehaviour
+public partial class NewGraph_API : MonoBehaviour
 {
-    public static Rect defaultPopUpWindow;
-    private static Texture fadeBackground;
-    public enum DialStates { Idle, Init, StartDials };
-    public static MenuScreen menu;
-    public static int courseSelected = 0;
-    public static Color darkBlue = new Color(0.1372549f, 0.1843137f, 0.3137255f);
     public enum ResultsAnimation { Target, Current, NewTarget, Pause }
-
-    public static bool isPopUpVisible = false;
-    public static bool popUpLaunched = false;
-
-    public static bool isTargetPopUpVisible = false;
-    public static bool targetPopUpLaunched = false;
-
-    public static bool isBestsPopUpVisible = false;
-    public static bool isBestsPopUpLaunched = false;
-
-    private static int targetsBroken = 0;
 
     /// <summary>
     /// Draws the exceeded-targets modal for one IMGUI pass and must be called every OnGUI frame

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using LitJson;
-using MCP;
+using static MCP;
 using UnityEngine;
 
 /// <summary>
@@ -59,22 +59,22 @@ public class NewMessages_Screen : MenuScreen
         friendMessages = new List<ZingMessage>();
 
         avatarPrefab = GameObject.Find("AvatarImage");
-        if (MCP.MCP.userInfo != null)
+        if (MCP.userInfo != null)
         {
-            StartCoroutine(MCP.MCP.GetMessages());
+            StartCoroutine(MCP.GetMessages());
         }
 
         darkBlue = new Color(15.0f / 255.0f, 58.0f / 255.0f, 76.0f / 255.0f);
-        smallLabelStyle = (MCP.MCP.isJunior) ? "SmallLabelLeftWhite" : "SmallLabelLeft";
-        mainLabelStyle = (MCP.MCP.isJunior) ? "MainLabelLeftWhite" : "MainLabelLeft";
-        mainLabelCenterStyle = (MCP.MCP.isJunior) ? "MainLabelCenterWhite" : "MainLabelCenter";
+        smallLabelStyle = (MCP.isJunior) ? "SmallLabelLeftWhite" : "SmallLabelLeft";
+        mainLabelStyle = (MCP.isJunior) ? "MainLabelLeftWhite" : "MainLabelLeft";
+        mainLabelCenterStyle = (MCP.isJunior) ? "MainLabelCenterWhite" : "MainLabelCenter";
     }
 
     void Update()
     {
         // In the tutorial the scroll positions are pinned at the top and touch scrolling is
         // skipped.
-        if (MCP.MCP.isTutorial)
+        if (MCP.isTutorial)
         {
             scrollPosition = Vector2.zero;
             scrollPosition2 = Vector2.zero;
@@ -100,7 +100,7 @@ public class NewMessages_Screen : MenuScreen
     {
         leftPanelRect = leftPanel;
         rightPanelRect = rightPanel;
-        if (!MCP.MCP.isTransmitting)
+        if (!MCP.isTransmitting)
         {
             // The refresh clock only advances while no request is in flight, so a slow request
             // does not trigger another fetch the moment it ends.
@@ -111,40 +111,40 @@ public class NewMessages_Screen : MenuScreen
             if (refreshTimer > 10 && getMessagesTriggered)
             {
                 Debug.Log("Messages Refreshing");
-                StartCoroutine(MCP.MCP.GetMessages());
+                StartCoroutine(MCP.GetMessages());
                 getMessagesTriggered = false;
             }
         }
 
-        if (MCP.MCP.friendsListNeedsUpdating && !MCP.MCP.isTransmitting)
+        if (MCP.friendsListNeedsUpdating && !MCP.isTransmitting)
         {
-            StartCoroutine(MCP.MCP.AcceptFriend());
+            StartCoroutine(MCP.AcceptFriend());
         }
 
         // The avatar is built once per profile; myAvatar is reset to null when another friend is
         // picked, which lets this run again.
-        if (MCP.MCP.friendMemberProfile != null && myAvatar == null)
+        if (MCP.friendMemberProfile != null && myAvatar == null)
         {
-            myAvatar = JsonMapper.ToObject<MyAvatar>(MCP.MCP.friendMemberProfile.avatarJSON);
+            myAvatar = JsonMapper.ToObject<MyAvatar>(MCP.friendMemberProfile.avatarJSON);
             GetAvatar();
         }
 
-        skin.GetStyle("Label").normal.textColor = (MCP.MCP.isJunior) ? new Color(1, 1, 1, 1) : darkBlue;
+        skin.GetStyle("Label").normal.textColor = (MCP.isJunior) ? new Color(1, 1, 1, 1) : darkBlue;
 
         GUI.BeginGroup(leftPanel);
         GUI.Label(
             new Rect(0, 0, leftPanel.width, leftPanel.height),
             string.Empty,
-            (MCP.MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
+            (MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
         GUI.Label(
             new Rect(leftPanel.width * 0.05f, leftPanel.height * 0.02f, leftPanel.width * 0.96f, leftPanel.height * 0.1f),
             "Friends List",
             "Heading2Left");
 
         List<Friend> flist = new List<Friend>();
-        if (MCP.MCP.userInfo != null && MCP.MCP.userInfo.friend_list != null && MCP.MCP.userInfo.friend_list.friends != null)
+        if (MCP.userInfo != null && MCP.userInfo.friend_list != null && MCP.userInfo.friend_list.friends != null)
         {
-            flist = MCP.MCP.userInfo.friend_list.friends;
+            flist = MCP.userInfo.friend_list.friends;
         }
         // Content height grows with one tenth of the panel per friend but never drops below the
         // visible height.
@@ -157,7 +157,7 @@ public class NewMessages_Screen : MenuScreen
                     scrollPosition,
                     new Rect(leftPanel.width * 0.02f, leftPanel.height * 0.02f, leftPanel.width * 0.94f, requestHeight));
         
-        if(MCP.MCP.isTutorial)
+        if(MCP.isTutorial)
         {
             GUI.color = new Color(1,1,1,.5f);
         }
@@ -166,18 +166,18 @@ public class NewMessages_Screen : MenuScreen
             "Friend Requests",
             "MainButton",true))
         {
-            if(!MCP.MCP.isTutorial)
+            if(!MCP.isTutorial)
             {
                 currentFriend = null;
             }
         }
 
-        if (MCP.MCP.zingMessages.messages.Count > 0)
+        if (MCP.zingMessages.messages.Count > 0)
         {
             int friendRequestCount = 0;
-            for (int i = 0; i < MCP.MCP.zingMessages.messages.Count; i++)
+            for (int i = 0; i < MCP.zingMessages.messages.Count; i++)
             {
-                if (MCP.MCP.zingMessages.messages[i].hasTripped == "0" && MCP.MCP.zingMessages.messages[i].type == "3")
+                if (MCP.zingMessages.messages[i].hasTripped == "0" && MCP.zingMessages.messages[i].type == "3")
                 {
                     friendRequestCount++;
                 }
@@ -212,7 +212,7 @@ public class NewMessages_Screen : MenuScreen
             {
                 // During the tutorial the list is dimmed and buttons do nothing, so the selection
                 // cannot change.
-                if(!MCP.MCP.isTutorial)
+                if(!MCP.isTutorial)
                 {
                     Debug.Log("FriendCount: " + flist.Count);
                     // Picking a friend clears the previous profile and avatar so the new ones are
@@ -220,10 +220,10 @@ public class NewMessages_Screen : MenuScreen
                     profilePulled = false;
                     getMessagesTriggered = false;
                     myAvatar = null;
-                    MCP.MCP.friendMemberProfile = null;
+                    MCP.friendMemberProfile = null;
                     currentFriend = flist[i];
                     StopCoroutine("MCP.GetMemberProfile");
-                    StartCoroutine(MCP.MCP.GetMemberProfile(currentFriend.username));
+                    StartCoroutine(MCP.GetMemberProfile(currentFriend.username));
                 }
             }
 
@@ -239,7 +239,7 @@ public class NewMessages_Screen : MenuScreen
         GUI.Label(
             new Rect(0, 0, middlePanel.width, middlePanel.height),
             string.Empty,
-            (MCP.MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
+            (MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
         GUI.Label(
             new Rect(middlePanel.width * 0.05f, middlePanel.height * 0.02f, GUI.skin.GetStyle("Heading2Left").CalcSize(new GUIContent("User Details")).x, middlePanel.height * 0.1f),
             "User Details",
@@ -290,14 +290,14 @@ public class NewMessages_Screen : MenuScreen
                         smallLabelStyle);
             tempYOffset += middlePanel.height * 0.110f;
 
-            if (MCP.MCP.friendMemberProfile != null && MCP.MCP.friendMemberProfile.goals != null)
+            if (MCP.friendMemberProfile != null && MCP.friendMemberProfile.goals != null)
             {
                 GUI.Label(new Rect(middlePanel.width * .08f, tempYOffset, middlePanel.width * .325f, middlePanel.height * .175f),
                             "Goals:",
                             smallLabelStyle);
                 tempYOffset += middlePanel.height * 0.175f;
             }
-            if (MCP.MCP.friendMemberProfile != null && MCP.MCP.friendMemberProfile.aboutMe != null)
+            if (MCP.friendMemberProfile != null && MCP.friendMemberProfile.aboutMe != null)
             {
                 GUI.Label(new Rect(middlePanel.width * .08f, tempYOffset, middlePanel.width * .325f, middlePanel.height * .1f),
                             "About Me:",
@@ -318,10 +318,10 @@ public class NewMessages_Screen : MenuScreen
                         smallLabelStyle);
             tempYOffset += (usernameHeight > middlePanel.height * 0.1f) ? usernameHeight + middlePanel.height * .02f : middlePanel.height * .1f;
 
-            if(MCP.MCP.friendMemberProfile != null)
+            if(MCP.friendMemberProfile != null)
             {
                 GUI.Label(new Rect(middlePanel.width * .37f, tempYOffset, middlePanel.width * .475f, middlePanel.height * .1f),
-                        (int.Parse(MCP.MCP.friendMemberProfile.currentZingDay) + 1).ToString(),
+                        (int.Parse(MCP.friendMemberProfile.currentZingDay) + 1).ToString(),
                         smallLabelStyle);
             }
             tempYOffset += middlePanel.height * 0.110f;
@@ -332,27 +332,27 @@ public class NewMessages_Screen : MenuScreen
                         smallLabelStyle);
             tempYOffset += middlePanel.height * 0.110f;
 
-            if (MCP.MCP.friendMemberProfile != null)
+            if (MCP.friendMemberProfile != null)
             {
-                if (MCP.MCP.friendMemberProfile.goals != null)
+                if (MCP.friendMemberProfile.goals != null)
                 {
                     GUI.Label(new Rect(middlePanel.width * .37f, tempYOffset, middlePanel.width * .475f, middlePanel.height * .2f),
-                            MCP.MCP.friendMemberProfile.goals,
+                            MCP.friendMemberProfile.goals,
                             smallLabelStyle);
                     tempYOffset += middlePanel.height * 0.175f;
                 }
 
-                if (MCP.MCP.friendMemberProfile.aboutMe != null)
+                if (MCP.friendMemberProfile.aboutMe != null)
                 {
                     GUI.Label(new Rect(middlePanel.width * .37f, tempYOffset, middlePanel.width * .475f, middlePanel.height * .2f),
-                            MCP.MCP.friendMemberProfile.aboutMe,
+                            MCP.friendMemberProfile.aboutMe,
                             smallLabelStyle);
                     tempYOffset += middlePanel.height * 0.110f;
                 }
             }
 
         }
-        else if (MCP.MCP.isTransmitting && !profilePulled)
+        else if (MCP.isTransmitting && !profilePulled)
         {
             profilePulled = true;
             GUI.Label(new Rect(middlePanel.width * .2f, middlePanel.height * .1f, middlePanel.width * .6f, middlePanel.height * .1f),
@@ -376,7 +376,7 @@ public class NewMessages_Screen : MenuScreen
         GUI.Label(
             new Rect(0, 0, rightPanel.width, rightPanel.height),
             string.Empty,
-            (MCP.MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
+            (MCP.isJunior) ? "BackPanelTransparent" : "BackPanel");
         GUI.Label(
             new Rect(rightPanel.width * 0.05f, rightPanel.height * 0.02f, rightPanel.width * 0.96f, rightPanel.height * 0.1f),
             "Messages",
@@ -393,7 +393,7 @@ public class NewMessages_Screen : MenuScreen
             // scroll area is sized one frame late; it never gets shorter than the visible area.
             float requestHeight2 = rightPanel.height * .475f;
             if (requestHeight2 < yOffset) { requestHeight2 = yOffset; }
-            GUI.color = (MCP.MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
+            GUI.color = (MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
 
             scrollPosition2 = GUI.BeginScrollView(new Rect(rightPanel.width * 0.02f, rightPanel.height * 0.12f, rightPanel.width * .96f, rightPanel.height * 0.475f),
                 scrollPosition2,
@@ -403,11 +403,11 @@ public class NewMessages_Screen : MenuScreen
             // friendMessages is rebuilt from the shared message list once per fetch, not every
             // frame; the flag is set here and cleared by the refresh timer or by picking another
             // friend. Friend requests (type "3") are left out of this list.
-            if (MCP.MCP.zingMessages != null && MCP.MCP.zingMessages.messages != null && MCP.MCP.zingMessages.messages.Count > 0 && !getMessagesTriggered)
+            if (MCP.zingMessages != null && MCP.zingMessages.messages != null && MCP.zingMessages.messages.Count > 0 && !getMessagesTriggered)
             {
                 Debug.Log("GettingFriendsMessages");
                 friendMessages = new List<ZingMessage>();
-                foreach (ZingMessage z in MCP.MCP.zingMessages.messages)
+                foreach (ZingMessage z in MCP.zingMessages.messages)
                 {
                     if (z.from == currentFriend.username && z.type != "3")
                     {
@@ -548,7 +548,7 @@ public class NewMessages_Screen : MenuScreen
                             // The challenge details are handed to the games screen through this
                             // shared field before the scene change, because the scene load
                             // replaces this screen.
-                            MCP.MCP.gameChallengeInfo = gci;
+                            MCP.gameChallengeInfo = gci;
 
                             Application.LoadLevel("MyGames_Screen_New");
                         }
@@ -569,7 +569,7 @@ public class NewMessages_Screen : MenuScreen
 
                 }
             }
-            else if (MCP.MCP.isTransmitting && !profilePulled)
+            else if (MCP.isTransmitting && !profilePulled)
             {
                 GUI.Label(new Rect(rightPanel.width * 0.2f, rightPanel.height * .125f, rightPanel.width * .6f, rightPanel.height * .1f), "Searching for messages");
             }
@@ -590,7 +590,7 @@ public class NewMessages_Screen : MenuScreen
                         "Send Message",
                         "MainButton", true) && currentFriend != null && messageText != string.Empty)
             {
-                StartCoroutine(MCP.MCP.PostPrivateMessage(currentFriend.username, MCP.MCP.userInfo.username, string.Empty, messageText, "0"));
+                StartCoroutine(MCP.PostPrivateMessage(currentFriend.username, MCP.userInfo.username, string.Empty, messageText, "0"));
                 messageText = string.Empty;
             }
             MenuScreen.skin.GetStyle("Label").wordWrap = tempwordWrap;
@@ -600,7 +600,7 @@ public class NewMessages_Screen : MenuScreen
             float requestHeight2 = rightPanel.height * .475f;
             if (requestHeight2 < yOffset) { requestHeight2 = yOffset; }
             int messageCount = 0;
-            GUI.color = (MCP.MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
+            GUI.color = (MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
             scrollPosition2 = GUI.BeginScrollView(new Rect(rightPanel.width * 0.02f, rightPanel.height * 0.12f, rightPanel.width * .96f, rightPanel.height * 0.475f),
                             scrollPosition2,
                     new Rect(rightPanel.width * 0.02f, rightPanel.height * 0.12f, rightPanel.width * 0.85f, requestHeight2),
@@ -610,7 +610,7 @@ public class NewMessages_Screen : MenuScreen
             // from one person show once. messageCount tracks lastRequests.Count.
             List<ZingMessage> lastRequests = new List<ZingMessage>();
             bool neverAdded = true;
-            foreach (ZingMessage z in MCP.MCP.zingMessages.messages)
+            foreach (ZingMessage z in MCP.zingMessages.messages)
             {
                 neverAdded = true;
                 for (int i = 0; i < messageCount; i++)
@@ -679,12 +679,12 @@ public class NewMessages_Screen : MenuScreen
                     // attempt to show full message
                     bool mycenter = MenuScreen.skin.GetStyle("SmallLabelLeft").wordWrap;
                     MenuScreen.skin.GetStyle("SmallLabelLeft").wordWrap = true;
-                    for (int i = 0; i < MCP.MCP.zingMessages.messages.Count; i++)
+                    for (int i = 0; i < MCP.zingMessages.messages.Count; i++)
                     {
-                        if (MCP.MCP.zingMessages.messages[i].type == "1" && MCP.MCP.zingMessages.messages[i].from == lastRequests[selectedMessage].from)
+                        if (MCP.zingMessages.messages[i].type == "1" && MCP.zingMessages.messages[i].from == lastRequests[selectedMessage].from)
                         {
-                            allmessages.Add(MCP.MCP.zingMessages.messages[i].message);
-                            allmessagesHeight += MenuScreen.skin.GetStyle("SmallLabelLeft").CalcHeight(new GUIContent(MCP.MCP.zingMessages.messages[i].message), leftPanelRect.width * 0.85f);
+                            allmessages.Add(MCP.zingMessages.messages[i].message);
+                            allmessagesHeight += MenuScreen.skin.GetStyle("SmallLabelLeft").CalcHeight(new GUIContent(MCP.zingMessages.messages[i].message), leftPanelRect.width * 0.85f);
                             allmessagesHeight += leftPanelRect.height * 0.05f;
                         }
                     }
@@ -693,7 +693,7 @@ public class NewMessages_Screen : MenuScreen
                         allmessagesHeight = leftPanelRect.height * 0.25f;
                     }
 
-                    GUI.color = (MCP.MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
+                    GUI.color = (MCP.isJunior) ? new Color(135.0f / 255.0f, 0, 145.0f / 255.0f) : new Color(51.0f / 255.0f, 169.0f / 255.0f, 1);
 
                     scrollPosition3 = GUI.BeginScrollView(new Rect(leftPanelRect.x + leftPanelRect.width * 0.02f, leftPanelRect.y + leftPanelRect.height * 0.6f, leftPanelRect.width * .96f, leftPanelRect.height * 0.25f),
                         scrollPosition3,
@@ -721,9 +721,9 @@ public class NewMessages_Screen : MenuScreen
                         // removed, and the shared list drops the message so the request disappears
                         // on the next pass without waiting for a refetch. The selection is reset
                         // because the index no longer points at the same row.
-                        StartCoroutine(MCP.MCP.GetFriendInfo(lastRequests[selectedMessage].from));
-                        StartCoroutine(MCP.MCP.DeleteMessage(lastRequests[selectedMessage].id));
-                        MCP.MCP.zingMessages.messages.Remove(lastRequests[selectedMessage]);
+                        StartCoroutine(MCP.GetFriendInfo(lastRequests[selectedMessage].from));
+                        StartCoroutine(MCP.DeleteMessage(lastRequests[selectedMessage].id));
+                        MCP.zingMessages.messages.Remove(lastRequests[selectedMessage]);
                         lastRequests.RemoveAt(selectedMessage);
                         selectedMessage = -1;
                     }

@@ -189,7 +189,7 @@ public class NewZingStore_Screen : MenuScreen {
         // MCP.storeItemName, the entry index is reused as the item index.
         storeItemIndex = MCP.storeEntryIndex;
 
-        avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().PickSprite(5, 5, 5);
+        avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().PickSprite(5, 5, 5, 0);
 
         zingBitIcon = Resources.Load("GUI/zingbit_icon") as Texture;
         lockedIcon = Resources.Load("padlock_icon") as Texture;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using PostGameAndProfile;
 
 /// <summary>
 /// Menu screen that lists videoURLS as rows of buttons inside a scroll view; picking a row plays

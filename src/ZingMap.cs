@@ -1,10 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using pumpkin.userData;
-using pumpkin.display;
-using pumpkin.text;
-using pumpkin.input;
 
 /// <summary>
 /// Zing map.

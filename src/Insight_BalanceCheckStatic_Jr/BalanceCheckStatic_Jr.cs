@@ -3,7 +3,6 @@ using System;
 using LitJson;
 using UnityEngine;
 using System.Collections;
-using MiniJSON;
 using Insight_Launcher_Jr;
 
 namespace Insight_BalanceCheckStatic_Jr
@@ -357,7 +356,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				{
 					AddTimeToLog();
 				
-					InsightBaseJr.PlaySound (click, 1f);
+					PlaySound (click, 1f);
 					
 					internalState ++;
 					SetAvatarVisibility(internalState);
@@ -406,7 +405,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				{
 					AddTimeToLog();
 				
-					InsightBaseJr.PlaySound (click, 1f);
+					PlaySound (click, 1f);
 					
 					internalState ++;
 					SetAvatarVisibility(internalState);
@@ -456,7 +455,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				{
 					AddTimeToLog();
 				
-					InsightBaseJr.PlaySound (click, 1f);
+					PlaySound (click, 1f);
 					
 					internalState ++;
 					SetAvatarVisibility(internalState);
@@ -505,7 +504,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				{
 					AddTimeToLog();
 				
-					InsightBaseJr.PlaySound (click, 1f);
+					PlaySound (click, 1f);
 					
 					internalState ++;
 					SetAvatarVisibility(internalState);
@@ -553,7 +552,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				{
 					AddTimeToLog();
 				
-					InsightBaseJr.PlaySound (click, 1f);
+					PlaySound (click, 1f);
 					
 					internalState ++;
 					SetAvatarVisibility(internalState);
@@ -600,7 +599,7 @@ namespace Insight_BalanceCheckStatic_Jr
 					
 					// Proceed to the feedback screen
 					if (GUI.Button (new Rect (screenSize.width - (screenSize.width * 0.2f * 1.2f), screenSize.height - (screenSize.height * 0.125f * 1.125f), screenSize.width * 0.2f, screenSize.height * 0.125f), MCP.Text (5109), GUI.skin.GetStyle ("InsightWhiteButtonSmall"))) {
-						InsightBaseJr.PlaySound (click, 1f);
+						PlaySound (click, 1f);
 						internalState = 16;
 					}
 					
@@ -653,7 +652,7 @@ namespace Insight_BalanceCheckStatic_Jr
 					
 				} else {
 					
-					if (!Insight_Launcher_Jr.Insight_Launcher_Jr.isTransmitting && !InsightBaseJr.IsSoundPlaying()) {
+					if (!Insight_Launcher_Jr.Insight_Launcher_Jr.isTransmitting && !IsSoundPlaying()) {
 						
 						// If there is no data being transmitted, load the next insight
 						Insight_Launcher_Jr.Insight_Launcher_Jr.currentAssessment++;
@@ -724,7 +723,7 @@ namespace Insight_BalanceCheckStatic_Jr
 					
 					internalState++;
 					
-					InsightBaseJr.PlaySound (win, 1f);
+					PlaySound (win, 1f);
 					
 					SetAvatarVisibility(internalState);
 
@@ -748,7 +747,7 @@ namespace Insight_BalanceCheckStatic_Jr
 					
 					internalState++;
 					
-					InsightBaseJr.PlaySound (win, 1f);
+					PlaySound (win, 1f);
 					
 					SetAvatarVisibility(internalState);
 
@@ -770,7 +769,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				if ((goCounter == 0) && !playedGoBeep) {
 					playedGoBeep = true;
 					
-					InsightBaseJr.PlaySound (goSounds [UnityEngine.Random.Range (0, goSounds.Length)],
+					PlaySound (goSounds [UnityEngine.Random.Range (0, goSounds.Length)],
 					                        UnityEngine.Random.Range (0.98f, 1.1f));
 				}
 				

@@ -3,7 +3,6 @@ using System;
 using LitJson;
 using UnityEngine;
 using Insight_Launcher_Jr;
-using MiniJSON;
 
 namespace Insight_ClickTheDots_Jr
 {

@@ -102,7 +102,7 @@ namespace Insight_JuggleFactor_Jr
             currentStage = 0;
             Random.seed = (int)System.DateTime.Now.Ticks;
             targetSequence.Clear();
-            Insight_Launcher_Jr.InsightBaseJr.insightProgress = 0;
+            InsightBaseJr.insightProgress = 0;
             hasSentData = false;
 
             SetDemoMode(true);
@@ -488,7 +488,7 @@ namespace Insight_JuggleFactor_Jr
                     internalState = InternalState.Blank;
                     Insight_Launcher_Jr.Insight_Launcher_Jr.currentAssessment++;
                     Insight_Launcher_Jr.Insight_Launcher_Jr.allowLoad = true;
-                    Insight_Launcher_Jr.InsightBaseJr.insightProgress++;
+                    InsightBaseJr.insightProgress++;
                     
                     StartScreenFade(Color.black, 1.0f, 0.0f, 1.0f);
                     break;

@@ -598,7 +598,7 @@ namespace Insight_Launcher{
 		// The record is serialised by LitJson from the public fields of DataLog, so the JSON keys
 		// are the field names: gender, age, occupation, primaryHobby. "BetaQuestions" and
 		// Constants.version are passed along with the JSON.
-		StartCoroutine(Insight_Launcher.Insight_Launcher.StartSendData (JsonMapper.ToJson (dataLog), "BetaQuestions", Constants.version));
+		StartCoroutine(global::Insight_Launcher.Insight_Launcher.StartSendData (JsonMapper.ToJson (dataLog), "BetaQuestions", Constants.version));
 	}
 
     /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using Insight;
 using LitJson;
 using Insight_Launcher;
-using Uniject;
 
 namespace Insight_React1
 {

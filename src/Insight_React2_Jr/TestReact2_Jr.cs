@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using Insight_Launcher_Jr;
-using Uif;
 
 // To start setup step go here
 namespace Insight_React2_Jr

@@ -5,6 +5,7 @@ using Insight_Launcher_Jr;
 using System;
 using System.IO;
 using System.Linq;
+using Insight_WordRecognition;
 
 namespace Insight_WordRecognition_Jr
 {

@@ -114,6 +114,7 @@ namespace LevelEditor {
 			
 			popUpNew.OnGUI();
 			popUpOpen.OnGUI();
+			popUpSave.OnGUI();
 			
 			if (GUI.Button(new Rect(Screen.width * 0.05f, 0, buttonWidth, buttonHeight ), "File" )) {
 				currentMenu = topMenu.File;

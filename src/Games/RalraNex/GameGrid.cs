@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Common;
 
 namespace Games.RalraNex {
 	/// <summary>
@@ -442,8 +443,8 @@ namespace Games.RalraNex {
 					this.HideAndDisable();
 				}
 
-				foreach (GameBlock block in this.path) {
-					block.SetColorBackground (this.path_color);
+				foreach (GameBlock b in this.path) {
+					b.SetColorBackground (this.path_color);
           		}
 
 				List<List<GameBlock>> curve_blocks = QuadLineRenderer.SplitToStraigthLines (this.path);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Hive.Common;
 
 namespace Games.RalraNexJr {
 public class GameGrid: MonoBehaviour {

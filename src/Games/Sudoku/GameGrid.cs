@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using MSGame;
 using Games.Sudoku;
 
 namespace Games.Sudoku {

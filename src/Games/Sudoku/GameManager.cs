@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Games.Sudoku;
@@ -191,6 +192,17 @@ namespace Games.Sudoku {
 		public void GridComplete() {
 			levels.timer.Stop();
 			StartCoroutine("NextLevel");
+		}
+
+		/// <summary>
+		/// Waits out a pause and a moment to see the solved board, then clears it away.
+		/// </summary>
+		IEnumerator NextLevel() {
+			while (gameState == GS.Pause) {
+				yield return new WaitForSeconds(0.25f);
+			}
+			yield return new WaitForSeconds(1f);
+			HideAndDisableAll();
 		}
 		
 		/// <summary>

@@ -1,0 +1,100 @@
+// The host's session: the scene table registered, the server stand-in started, and the commands a user gives
+// (frames N, wait S, click TEXT, tap X Y, type TEXT, key NAME, touch OBJECT, screen, scene NAME, quit).
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public class HostSession : IDisposable
+{
+	static int serverPort;
+
+	/// <summary>Starts the server stand-in (fresh state from its seed) unless GAME_SERVER_URL names a server already; the app
+	/// (MCP) reads GAME_SERVER_URL. Port: GAME_SERVER_PORT, else 8088; "0" takes a free one.</summary>
+	static void StartServer()
+	{
+		if (serverPort == 0)
+		{
+			if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL"))) return;
+			string setting = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+			serverPort = string.IsNullOrEmpty(setting) ? 8088 : int.Parse(setting, CultureInfo.InvariantCulture);
+			if (serverPort == 0)
+			{
+				var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+				probe.Start();
+				serverPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
+		}
+		ServerHost server = ServerStandIn.Start(serverPort);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+	}
+
+	public void Start(string firstScene)
+	{
+		StartServer();
+		StandIn.Reset();
+		Scenes.Register();
+		StandIn.LoadScene(firstScene);
+		StandIn.Frame();
+	}
+
+	/// <summary>Runs one command; returns what it prints (null for nothing).</summary>
+	public string Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return null;
+		int space = line.IndexOf(' ');
+		string command = space < 0 ? line : line.Substring(0, space);
+		string arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (command)
+		{
+			case "frames": StandIn.Frames(int.Parse(arg, CultureInfo.InvariantCulture)); return null;
+			case "wait": StandIn.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return null;
+			case "click":
+				if (!StandInGUI.Click(arg) && !ClickUiButton(arg)) return "no control \"" + arg + "\" on the screen";
+				StandIn.Frame();
+				return null;
+			case "tap":
+				string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				StandIn.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+				StandIn.Frame();
+				return null;
+			case "type": StandInGUI.Type(arg); StandIn.Frame(); return null;
+			case "key":
+				var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+				StandInGUI.Key(key);
+				StandInInput.KeyDown(key);
+				StandIn.Frame();
+				return null;
+			case "touch":
+				if (!StandIn.Touch(arg)) return "no object \"" + arg + "\" in the scene";
+				StandIn.Frames(2);
+				return null;
+			case "screen": return "[screen " + StandIn.CurrentScene + "]\n" + StandInGUI.Describe();
+			case "scene": StandIn.LoadScene(arg); StandIn.Frame(); return null;
+			case "quit": Application.Quit(); return null;
+			default: return "unknown command: " + command;
+		}
+	}
+
+	/// <summary>A UI Button (not IMGUI) whose label or object name is the text: its onClick runs, as a tap on it would.</summary>
+	static bool ClickUiButton(string text)
+	{
+		foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
+		{
+			UnityEngine.UI.Text label = button.GetComponentInChildren<UnityEngine.UI.Text>();
+			if (button.interactable && (button.name == text || (label != null && label.text == text)))
+			{
+				button.onClick.Invoke();
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public void Dispose()
+	{
+		StandIn.Quit();
+		if (serverPort != 0) ServerStandIn.Stop();
+	}
+}
