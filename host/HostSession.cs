@@ -29,9 +29,16 @@ public class HostSession : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 	}
 
-	public void Start(string firstScene)
+	/// <summary>Starts a run: the server stand-in, then (for a test, a restart of the player) what is to be done before the
+	/// first scene, then the scene table and the first scene.</summary>
+	public void Start(string firstScene, Action beforeScene = null)
 	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_RESOURCES")))
+			foreach (var meta in typeof(HostSession).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
+				if (((System.Reflection.AssemblyMetadataAttribute)meta).Key == "ResourcesRoot" && System.IO.Directory.Exists(((System.Reflection.AssemblyMetadataAttribute)meta).Value))
+					StandIn.ResourcesRoot = ((System.Reflection.AssemblyMetadataAttribute)meta).Value;
 		StartServer();
+		beforeScene?.Invoke();
 		StandIn.Reset();
 		Scenes.Register();
 		StandIn.LoadScene(firstScene);

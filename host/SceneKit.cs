@@ -77,6 +77,7 @@ public static class SceneKit
 		if (type == typeof(GUISkin)) { var skin = ScriptableObject.CreateInstance<GUISkin>(); skin.name = name; return skin; }
 		if (type == typeof(GUIStyle)) return new GUIStyle();
 		if (type == typeof(Font)) return new Font(name);
+		if (type == typeof(TextAsset)) return new TextAsset("") { name = name };
 		if (type == typeof(Sprite)) { var tex = new Texture2D(1, 1); return Sprite.Create(tex, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)); }
 		if (type.IsArray && type.GetArrayRank() == 1) return Array.CreateInstance(type.GetElementType(), 0);
 		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);

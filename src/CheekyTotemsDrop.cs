@@ -1355,7 +1355,8 @@ public class CheekyTotemsDrop : MenuScreen
 	{
 		SendBrainSkillScore();
 		GetComponent<GameTutorial_Screen>().score = score;
-		GetComponent<GameTutorial_Screen>().internalState = GameTutorial_Screen.InternalState.Scores;
+		if (GetComponent<GameTutorial_Screen>().internalState != GameTutorial_Screen.InternalState.Finish)
+			GetComponent<GameTutorial_Screen>().internalState = GameTutorial_Screen.InternalState.Scores;
 		
 		totemParent.SetActive(false);
 		noButton.SetActive(false);

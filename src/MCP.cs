@@ -476,7 +476,7 @@ public class MCP : MonoBehaviour
 	public static bool ownProfile;
 	public static bool reminderTutorial;
 	public static bool maleAvatar;
-	public static bool storeItemPurchasedTripped;
+	public static bool storeItemPurchasedTripped = true;
 	public static bool friendsListNeedsUpdating;
 	public static bool highScoresRecieved;
 	public static bool boosterHighScoresRecieved;
@@ -528,8 +528,7 @@ public class MCP : MonoBehaviour
 
 	void Awake()
 	{
-		if (juniorApp)
-			isJunior = true;
+		isJunior = juniorApp;
 		DontDestroyOnLoad(gameObject);
 	}
 

@@ -94,10 +94,12 @@ public class MapNode : MonoBehaviour
             posZ = transform.position.z;
         }
 
-        // Only these two scenes read PlayerController, and they need an object tagged
-        // PlayerController. In other scenes bMovementEnabled keeps whatever value it last had.
+        // These two scenes read PlayerController, and they need an object tagged
+        // PlayerController. On the course map clicks follow the map's own switch.
         if (Application.loadedLevelName == "Main_Screen" || Application.loadedLevelName == "Main_Screen_Blank")
             bMovementEnabled = GameObject.FindGameObjectWithTag("PlayerController").GetComponent<PlayerController>().arrived;
+        else if (Application.loadedLevelName == "MyZing_Screen")
+            bMovementEnabled = GameObject.FindGameObjectWithTag("MapCamera").GetComponent<ZingMap>().GetMouseClickEnabled();
     }
 
     void OnMouseDown()

@@ -412,8 +412,7 @@ namespace Insight_Launcher{
 	
 	    // Use this for initialization
 	    private void Start () {
-		
-
+		    Init();
 	    }
 
         public override void DoGUI(){

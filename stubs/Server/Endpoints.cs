@@ -44,7 +44,8 @@ static class Endpoints
 		["Messages/DeleteAmbassadorMessage.php"] = (s, r) => { Own(s, r).deleted = true; return "ok"; },
 		["Messages/MarkNotificationAsTripped.php"] = (s, r) => { Own(s, r).hasTripped = "1"; return "ok"; },
 		["Messages/MarkAmbassadorMessageAsTripped.php"] = (s, r) => { Message m = Own(s, r); m.hasTripped = m.viewed = "1"; return "ok"; },
-		["Messages/SendClientReferralEmail.php"] = (s, r) => Add(Auth(s, r).submissions, r, "recipientEmail", "recipientName", "recipientNumber", "sendToSelf", "message"),
+		// Register_Screen and AddClient_Screen post this form with the guid alone, no hash.
+		["Messages/SendClientReferralEmail.php"] = (s, r) => Add((s.FindGuid(r["guid"]) ?? throw new Refused("unknown user")).submissions, r, "recipientEmail", "recipientName", "recipientNumber", "sendToSelf", "message"),
 		["Messages/SendClientAmbassadorEmail.php"] = (s, r) => Add(Auth(s, r).submissions, r, "recipientEmail", "recipientName", "sendToSelf", "message"),
 		["Messages/SubmitContactMessage.php"] = (s, r) => Add(Auth(s, r).submissions, r, "subject", "message"),
 		["Messages/SubmitSuggestion.php"] = (s, r) => { User u = Auth(s, r); u.suggestionsSent = (int.Parse(u.suggestionsSent) + 1).ToString(); return Add(u.submissions, r, "message"); },
@@ -67,7 +68,7 @@ static class Endpoints
 		["CourseData/GetCourseHistory.php"] = (s, r) => Json.Write(Auth(s, r).courseHistory),
 		["CourseData/UpdateCourseHistory.php"] = (s, r) => { Auth(s, r).courseHistory = Json.Read<List<Dictionary<string, string>>>(r["courseHistoryJSON"]) ?? new List<Dictionary<string, string>>(); return "ok"; },
 		["CourseData/CheckActivityLevel.php"] = (s, r) => { User u = Auth(s, r); return Level(u, r["activityA"]) + " " + Level(u, r["activityB"]); },
-		["CourseData/GetCurrentCourses.php"] = (s, r) => Auth(s, r).currentCourses,
+		["CourseData/GetCurrentCourses.php"] = (s, r) => { Auth(s, r); return s.courses; },
 		["CourseData/SetCurrentCourses.php"] = (s, r) => { User u = Auth(s, r); u.currentCourses = u.courseName = r["courses"]; return "ok"; },
 		["Ambassador/GetNumberOfReferrals.php"] = (s, r) => s.users.FindAll(u => u.sguid == Auth(s, r).guid).Count.ToString(),
 		["Ambassador/GetMentorProfile.php"] = (s, r) => Json.Write(Auth(s, r).mentorProfile),
@@ -100,6 +101,12 @@ static class Endpoints
 	/// <summary>The answer to a path, or null for a path the server does not have.</summary>
 	public static string Answer(State s, Request r)
 	{
+		// The science videos are files beside the program (WebVideoPlayer downloads them).
+		if (r.Path.StartsWith("ScienceVideos/", StringComparison.OrdinalIgnoreCase))
+		{
+			string file = Path.Combine(AppContext.BaseDirectory, "ScienceVideos", Path.GetFileName(r.Path));
+			return File.Exists(file) ? File.ReadAllText(file) : null;
+		}
 		Handler handler;
 		if (paths.TryGetValue(r.Path, out handler))
 			return handler(s, r);

@@ -59,6 +59,8 @@ class State
 	public const string Version = "1.0.0.6.3";
 
 	public List<User> users = new List<User>();
+	/// <summary>The courses on offer (comma-separated), which the course selector lists.</summary>
+	public string courses = string.Empty;
 	public List<Message> messages = new List<Message>();
 	public List<ScoreRow> scores = new List<ScoreRow>();
 	public List<ForumPost> forum = new List<ForumPost>();

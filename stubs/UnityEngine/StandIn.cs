@@ -223,6 +223,11 @@ namespace UnityEngine
 			var copy = new GameObject(source.name, true) { tag = source.tag, layer = source.layer, isStatic = source.isStatic };
 			if (!source.activeSelf) copy.SetActive(false);
 			map[source] = copy;
+			if (source.transform is RectTransform rt)
+			{
+				var crt = (RectTransform)copy.AddComponent(typeof(RectTransform));
+				crt.anchorMin = rt.anchorMin; crt.anchorMax = rt.anchorMax; crt.pivot = rt.pivot; crt.sizeDelta = rt.sizeDelta;
+			}
 			map[source.transform] = copy.transform;
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;

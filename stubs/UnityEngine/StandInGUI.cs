@@ -36,6 +36,7 @@ namespace UnityEngine
 
 		// Keyboard focus among the text fields, by their order in the frame.
 		static int focusedField = -1, fieldIndex;
+		static bool selectAll;
 		static string focusedName = "", focusRequest, nextName;
 
 		struct Clip { public Vector2 Offset; public Rect Screen; }
@@ -206,11 +207,12 @@ namespace UnityEngine
 			if (focusRequest != null && focusRequest == name) { focusedField = index; focusRequest = null; }
 			Control c = Add(kind, Shown(text, mask), null, position);
 			Vector2 p;
-			if (Hit(c, out p)) focusedField = index;
+			if (Hit(c, out p)) { selectAll = focusedField != index; focusedField = index; }
 			string value = text;
 			if (typed != null && c.Enabled && (focusedField == index || focusedField < 0))
 			{
-				if (focusedField != index && !multiline) value = ""; // gaining focus selects all of a one-line field
+				if ((focusedField != index || selectAll) && !multiline) value = ""; // gaining focus selects all of a one-line field
+				selectAll = false;
 				focusedField = index;
 				value += multiline ? typed : typed.Replace("\r", "").Replace("\n", "");
 				typed = null;

@@ -15,6 +15,7 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Toggle : Selectable
 	{
 		public enum ToggleTransition { None = 0, Fade = 1 }

@@ -1,0 +1,37 @@
+// The scene table's part for the booster and other games (see Scenes.cs).
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Scenes
+{
+	static partial void RegisterBoosters()
+	{
+		Scene("DanceFever", () =>
+		{
+			GameObject chuck = Obj("Chuck"), gwyn = Obj("Gwyn");
+			chuck.AddComponent<Animator>(); gwyn.AddComponent<Animator>();
+			Booster<DanceFever>("Dance Fever", null, g => { g.chuckObject = chuck; g.gwynObject = gwyn; });
+		});
+		Scene("CheekyTotemsDrop", () => Booster<CheekyTotemsDrop>("Cheeky Totems"));
+
+		// Nothing in the app loads the maze: it runs from this scene under its own name.
+		Scene("MazeGame", () => { MainCamera(); Add<Maze_Game.MazeGame>(Obj("Maze")); });
+	}
+
+	/// <summary>A booster scene: GameTutorial_Screen and the game (disabled until Play) on the Main Camera.
+	/// The database title is the one the boosters' feedback screen reads the scores under.</summary>
+	static T Booster<T>(string title, string databaseTitle = null, System.Action<T> setup = null) where T : Component
+	{
+		GameObject cam = MainCamera();
+		T game = Add<T>(cam, g => { UiPrefabs(g); setup?.Invoke(g); });
+		((Behaviour)(Component)game).enabled = false;
+		Add<GameTutorial_Screen>(cam, s => { s.gameTitle = title; s.gameTitleInHighscoreDatabase = databaseTitle ?? ""; s.gameScript = game; });
+		return game;
+	}
+
+	/// <summary>The canvas and event-system prefabs that a MenuScreen making UI objects (MakeCanvas) instantiates.</summary>
+	static void UiPrefabs(Component c)
+	{
+		if (c is MenuScreen m) { m.canvas = Resources.Load<GameObject>("Prefabs/Canvas"); m.eventSystem = Resources.Load<GameObject>("Prefabs/EventSystem"); }
+	}
+}

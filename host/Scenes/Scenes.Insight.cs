@@ -1,0 +1,86 @@
+// The scene table's part for the adult Insight: the launcher, the questionnaire, the assessments it loads in turn
+// (scene names from Insight_Launcher.levels), the report screens and the tilt game (see Scenes.cs).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Scenes
+{
+	static partial void RegisterInsight()
+	{
+		Scene("Insight_Launcher", () => { MainCamera(); Add<Insight_Launcher.Insight_Launcher>(Obj("Insight_Launcher")); });
+		Scene("InsightQuestionaire", () => Add<Insight_Launcher.InsightQuestionaire>(MainCamera()));
+
+		Assessment<Insight_AudioSweeper.AudioSweeper>("Insight_AudioSweeper", "AuditoryProcessing", cam =>
+		{
+			Add<Insight_AudioSweeper.AudioPlayer>(cam, p => p.audioPolyphony = 4);
+			Add<WhiteNoiseGenerator>(Obj("WhiteNoiseGenerator"));
+		});
+		Assessment<Insight_BalanceCheck.BalanceCheck>("Insight_BalanceCheck", "BalanceCheck", null,
+			b => b.avatar = Avatar());
+		Assessment<Insight_BalanceCheckSpin.BalanceCheckSpin>("Insight_BalanceCheckSpin", "AbilityProfile2");
+		Assessment<Insight_BalanceCheckStatic.BalanceCheckStatic>("Insight_BalanceCheckStatic", "BalanceCheckStatic");
+		Assessment<Insight_ClickTheDots.ClickTheDot>("Insight_ClickTheDots", "ClickTheDot");
+		Assessment<Insight_DividedAttention.Insight_DividedAttention>("Insight_DividedAttention", "DividedAttention");
+		Assessment<Insight_Emotion2.Emotion2_Insight>("Insight_Emotion2", "Emotion2", null, e => e.emotionPlayer = EmotionPlayer());
+		Assessment<Insight_GolfTiming.Insight_GolfTiming>("Insight_GolfTiming", "TimingTest", cam =>
+		{
+			Add<Insight.Rotate>(Billboard("BallBillboard"));
+			Billboard("HoleBillboard");
+			Obj("FogCamera").AddComponent<Camera>();
+			Billboard("FogEmitter").AddComponent<ParticleSystem>();
+			Billboard("VerticalWallBillboard");
+		});
+		Assessment<Insight_JuggleFactor.Insight_JuggleFactor>("Insight_JuggleFactor", "JuggleFactor1");
+		Assessment<Insight_PatternTest.PatternsTest>("Insight_PatternTest", "PatternTest");
+		Assessment<Insight_React1.TestReact1>("Insight_React1", "React1");
+		Assessment<Insight_React2.TestReact2>("Insight_React2", "React2");
+		Assessment<Insight_StackMatch2.StackMatch2>("Insight_StackMatch2", "StackMatch");
+		Assessment<Insight_WordRecognition.Insight_WordRecognition>("Insight_WordRecognition", "WordRecognition");
+	}
+
+	/// <summary>An assessment scene: the test on the Main Camera (Init takes the camera from its own object), the
+	/// "DemoCamera" it shows its demo through, and one instructions screen for DrawInstructionsScreen.</summary>
+	static void Assessment<T>(string scene, string title, Action<GameObject> objects = null, Action<T> setup = null) where T : InsightBase
+	{
+		Scene(scene, () =>
+		{
+			GameObject cam = MainCamera();
+			Obj("DemoCamera").AddComponent<Camera>();
+			objects?.Invoke(cam);
+			Add<T>(cam, t =>
+			{
+				t.insights = new List<InsightBase.InsightAssesment> { new InsightBase.InsightAssesment {
+					insightName = title, levelToLoad = scene,
+					instructionScreen = new List<InsightBase.InstructionsScreen> { new InsightBase.InstructionsScreen { textLines = new string[0] } } } };
+				setup?.Invoke(t);
+			});
+		});
+	}
+
+	static GameObject Billboard(string name)
+	{
+		GameObject go = Obj(name);
+		go.AddComponent<MeshRenderer>();
+		return go;
+	}
+
+	static GameObject Avatar()
+	{
+		GameObject avatar = Obj("Avatar");
+		avatar.AddComponent<Animator>();
+		return avatar;
+	}
+
+	/// <summary>The face player: one blank image for each emotion it can show.</summary>
+	static Insight_Emotion2.EmotionPlayerStatic EmotionPlayer()
+	{
+		GameObject go = Billboard("EmotionPlayerStatic");
+		return Add<Insight_Emotion2.EmotionPlayerStatic>(go, p =>
+		{
+			var all = (Insight_Emotion2.EmotionPlayerStatic.Emotion[])Enum.GetValues(typeof(Insight_Emotion2.EmotionPlayerStatic.Emotion));
+			p.emotions = Array.ConvertAll(all, e => new Insight_Emotion2.EmotionPlayerStatic.EmotionObjectStatic { emotion = e, emotionImage = new Texture2D(1, 1) });
+		});
+	}
+}

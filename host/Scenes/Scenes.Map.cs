@@ -1,0 +1,62 @@
+// The scene table's part for the course map, the map editor and the course tools (see Scenes.cs).
+using System.Linq;
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Scenes
+{
+	static partial void RegisterMap()
+	{
+		// The course map: ZingMap on the map's camera (tag MapCamera, where MapNode sends its clicks).
+		Scene("MyZing_Screen", () =>
+		{
+			MainCamera();
+			GameObject mapCamera = MapCamera();
+			Add<ZingMap>(mapCamera, m =>
+			{
+				m.cameraGo = mapCamera;
+				MapFields(out m.mapHolder, out m.mapBackground, out m.mapTexture, out m.avatarPrefab);
+			});
+		});
+
+		// The course selectors, Insight steps that the launchers load by these names. Their questions are inspector data
+		// that did not come with the scripts: one placeholder question with three answers scored 1 to 3 stands in.
+		if (!StandIn.SceneNames.Contains("CourseSelector"))
+			Scene("CourseSelector", () => Add<CourseSelector>(MainCamera(), c => c.questions.Add(new CourseSelector.Question { text = "1",
+				answers = new[] { 1, 2, 3 }.Select(n => new CourseSelector.Answer { text = n.ToString(), score = n }).ToArray() })));
+		if (!StandIn.SceneNames.Contains("CourseSelectorJr"))
+			Scene("CourseSelectorJr", () => Add<CourseSelectorJr>(MainCamera(), c => c.questions.Add(new CourseSelectorJr.Question { text = "1",
+				answers = new[] { 1, 2, 3 }.Select(n => new CourseSelectorJr.Answer { text = n.ToString(), score = n }).ToArray() })));
+	}
+
+	/// <summary>The map's camera, orthographic, looking at the map from in front.</summary>
+	static GameObject MapCamera()
+	{
+		GameObject mapCamera = Obj("MapCamera", "MapCamera");
+		Camera cam = mapCamera.AddComponent<Camera>();
+		cam.orthographic = true;
+		mapCamera.transform.position = new Vector3(0, 0, -10);
+		return mapCamera;
+	}
+
+	/// <summary>What a map script is given in the scene: the node holder, the glass background, the map quad and the
+	/// current-day avatar prefab (kept under an inactive holder, as a prefab is kept out of the scene).</summary>
+	static void MapFields(out GameObject holder, out GUITexture background, out GameObject texture, out GameObject avatar)
+	{
+		holder = Obj("MapHolder");
+		background = Obj("MapBackground").AddComponent<GUITexture>();
+		texture = Obj("MapTexture");
+		texture.AddComponent<MeshRenderer>();
+		avatar = Obj("MapAvatar", null, Inactive(Obj("Prefabs")));
+		avatar.AddComponent<MeshRenderer>();
+		avatar.AddComponent<SphereCollider>();
+		GameObject back = Obj("AvatarBackground", null, avatar);
+		back.AddComponent<MeshRenderer>();
+		Add<StaticSpriteSheet>(avatar, s =>
+		{
+			s.backgroundQuad = back;
+			s.avatarSheet = new[] { new StaticSpriteSheet.AvatarSheet { tilesX = 8, tilesY = 8 } };
+			s.monsterColors = Enumerable.Range(0, 6).Select(i => new StaticSpriteSheet.MonsterColor()).ToList();
+		});
+	}
+}

@@ -1,0 +1,73 @@
+// The scene table's part for the social, ambassador, mentor and admin screens (see Scenes.cs).
+using System.Collections.Generic;
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Scenes
+{
+	static partial void RegisterSocial()
+	{
+		Scene("ZingSocial_Screen", () =>
+		{
+			GameObject avatar = SocialAvatar();
+			Add<ZingSocial>(MainCamera(), s => { s.avatarPrefab = avatar; s.storeEntriesText = Resources.Load("StoreEntries") as TextAsset; });
+		});
+		Scene("ClientProfile_Screen", () => { GameObject avatar = SocialAvatar(); Add<ClientProfile_Screen>(MainCamera(), s => s.avatarPrefab = avatar); });
+		Scene("Messages_screen", () => Add<Messages_Screen>(Obj("Messages")));
+
+		// Ambassador Central: each tab is a scene of its own.
+		Scene("MyZingTeam_Screen", () => { GameObject avatar = SocialAvatar(); Add<MyZingTeam_Screen>(MainCamera(), s => s.avatarPrefab = avatar); });
+		Scene("AddClient_Screen", () => Add<AddClient_Screen>(MainCamera()));
+		Scene("SalesResources_Screen", () => Add<SalesResources_Screen>(MainCamera()));
+		Scene("TeamSheet_Screen", () => Add<TeamSheet_Screen>(MainCamera()));
+		Scene("MyTraining_Screen", () => Add<MyTraining_Screen>(MainCamera(), s =>
+		{
+			s.comingSoon = false;
+			s.questionStorageJSON = Resources.Load("Training/QuestionStorage") as TextAsset;
+			s.trainingStorageJSON = Resources.Load("Training/TrainingStorage") as TextAsset;
+		}));
+		Scene("MentorProfileViewer_Screen", () => Add<MentorProfileViewer_Screen>(MainCamera(), s => s.webCamPlane = Obj("WebCamPlane")));
+		Scene("MLM_Test", () =>
+		{
+			GameObject cam = MainCamera();
+			GameObject glass = Obj("Glass");
+			Add<MLM_Downstream>(cam, s => { s.glassBackground = glass.AddComponent<GUITexture>(); s.graphCam = Obj("Graph Camera").AddComponent<Camera>(); });
+		});
+		Scene("AmbForum_Screen", () => Add<AmbForum_Screen>(MainCamera(), s => s.comingSoon = false));
+
+		// Resource libraries.
+		Scene("TeamResources_Screen", () => Add<MyZingTeamResources_Screen>(MainCamera()));
+		Scene("VideoLibrary_Screen", () => Add<VideoResources_Screen>(MainCamera()));
+		Scene("WebVideoPlayer", () => Add<WebVideoPlayer>(MainCamera()));
+		Scene("DocumentLibrary_Screen", () => Add<DocumentResources_Screen>(MainCamera()));
+		Scene("PresentationLibrary_Screen", () => Add<PresentationResources_Screen>(MainCamera()));
+
+		Scene("Admin_Screen", () => Add<Admin_Screen>(MainCamera()));
+		Scene("MentorTraining_Screen", () => Add<MentorTraining_Screen>(MainCamera()));
+
+		// Nothing in the app loads these screens: each runs from a scene under its own name.
+		Scene("MentorZone_Screen", () => Add<MentorZone_Screen>(MainCamera()));
+		Scene("MentorTest_Screen", () => Add<MentorTest_Screen>(MainCamera()));
+		Scene("Training_MTP", () => Add<Training_MTP>(MainCamera()));
+		Scene("ClientMessages_Screen", () => Add<ClientMessages_Screen>(MainCamera()));
+		Scene("FriendProfile_Screen", () => Add<FriendProfile_Screen>(MainCamera()));
+		Scene("Forum_Screen", () => Add<Forum_Screen>(MainCamera()));
+		Scene("MLM_Simulation", () => { MainCamera(); Add<MLM_Simulation>(Obj("Simulation")); });
+	}
+
+	/// <summary>The scene object "AvatarImage": the avatar quad with its sprite sheet (the six colours it indexes) and background quad.</summary>
+	static GameObject SocialAvatar()
+	{
+		GameObject avatar = Obj("AvatarImage");
+		avatar.AddComponent<MeshRenderer>();
+		GameObject back = Obj("Background", null, avatar);
+		back.AddComponent<MeshRenderer>();
+		Add<StaticSpriteSheet>(avatar, s =>
+		{
+			s.backgroundQuad = back;
+			s.monsterColors = new List<StaticSpriteSheet.MonsterColor>();
+			for (int i = 0; i < 6; i++) s.monsterColors.Add(new StaticSpriteSheet.MonsterColor());
+		});
+		return avatar;
+	}
+}
