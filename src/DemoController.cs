@@ -80,10 +80,10 @@ public class DemoController : MenuScreen
 
 		manAppear = new AudioClip[2];
 		womanAppear = new AudioClip[2]; 
-		womanAppear[0] = Resources.Load("Audio/GamesShared/AppearMan1") as AudioClip;
-		womanAppear[1] = Resources.Load("Audio/GamesShared/AppearMan2") as AudioClip;
-		manAppear[0] = Resources.Load("Audio/GamesShared/AppearWoman1") as AudioClip;
-		manAppear[1] = Resources.Load("Audio/GamesShared/AppearWoman2") as AudioClip;
+		womanAppear[0] = Resources.Load("Audio/GamesShared/AppearWoman1") as AudioClip;
+		womanAppear[1] = Resources.Load("Audio/GamesShared/AppearWoman2") as AudioClip;
+		manAppear[0] = Resources.Load("Audio/GamesShared/AppearMan1") as AudioClip;
+		manAppear[1] = Resources.Load("Audio/GamesShared/AppearMan2") as AudioClip;
 		grandmaAppear = Resources.Load("Audio/GamesShared/AppearGrandma") as AudioClip;
 		
 		tallWindowObj = Resources.Load("Wet Neighbour/tallWindow2") as GameObject;

@@ -1163,13 +1163,19 @@ public class MCP : MonoBehaviour
 
 	public static IEnumerator GetAmbassasdorContract()
 	{
-		return Send("Ambassador/GetAmbassadorContract.php", UserForm("id", friendAmbassadorProfile.guid),
-			text => friendAmbassadorProfile.contract = text);
+		AmbassadorProfile shown = ShownAmbassadorProfile();
+		return Send("Ambassador/GetAmbassadorContract.php", UserForm("id", shown.guid), text => shown.contract = text);
+	}
+
+	/// <summary>The ambassador profile the profile screen shows: a friend's, else the user's own.</summary>
+	static AmbassadorProfile ShownAmbassadorProfile()
+	{
+		return friendAmbassadorProfile ?? userInfo.ambassadorProfile;
 	}
 
 	public static IEnumerator SetAmbassadorProfile(string guid)
 	{
-		AmbassadorProfile p = friendAmbassadorProfile;
+		AmbassadorProfile p = ShownAmbassadorProfile();
 		return Send("Ambassador/SetAmbassadorProfile.php", UserForm("id", guid, "firstName", p.firstName, "lastName", p.lastName,
 			"address", p.address, "email", p.email, "phoneNumber", p.phoneNumber, "ambassadorURL", p.ambassadorURL), null);
 	}
@@ -1180,7 +1186,7 @@ public class MCP : MonoBehaviour
 		{
 			Texture2D picture = new Texture2D(2, 2);
 			picture.LoadImage(Convert.FromBase64String(text));
-			friendAmbassadorProfile.picture = picture;
+			ShownAmbassadorProfile().picture = picture;
 		});
 	}
 

@@ -108,14 +108,15 @@ public class MapNode : MonoBehaviour
         if(bMovementEnabled)
         {
             if(nodeType == ZingMapNodeType.currentDay || nodeType == ZingMapNodeType.currentInsightDay || nodeType == ZingMapNodeType.insightDay ||
-                nodeType == ZingMapNodeType.friendDay || nodeType == ZingMapNodeType.ZbUnlock || nodeType == ZingMapNodeType.Behavioural)
+                nodeType == ZingMapNodeType.friendDay || nodeType == ZingMapNodeType.ZbUnlock)
             {
                 // SendMessage with DontRequireReceiver does nothing if no receiver exists. The
                 // Game and Chest branch below calls ZingMap directly and needs that component.
                 GameObject.FindGameObjectWithTag("MapCamera").SendMessage("ShowPopUp", this, SendMessageOptions.DontRequireReceiver);
             }
 
-            if(nodeType == ZingMapNodeType.Game || nodeType == ZingMapNodeType.Chest)
+            // Reward nodes open the popup that reads the selected node.
+            if(nodeType == ZingMapNodeType.Game || nodeType == ZingMapNodeType.Chest || nodeType == ZingMapNodeType.Behavioural)
             {
                 GameObject.FindGameObjectWithTag("MapCamera").GetComponent<ZingMap>().ShowSubPopUp(this, transform);
             }

@@ -229,6 +229,7 @@ public class NewZingStore_Screen : MenuScreen {
             UpdateShopFromInventory();
 
             if(userInfo.isTrial == "1") {
+                demoOrTrial = true;
             }
 
         } else {

@@ -13,6 +13,41 @@ public static partial class Scenes
 			Booster<DanceFever>("Dance Fever", null, g => { g.chuckObject = chuck; g.gwynObject = gwyn; });
 		});
 		Scene("CheekyTotemsDrop", () => Booster<CheekyTotemsDrop>("Cheeky Totems"));
+		Scene("Stroop Firing", () =>
+		{
+			GameObject pause = Obj("PauseButton"), start = Obj("StartButton"), reset = Obj("ResetButton"), tut = Obj("TutorialButton");
+			foreach (GameObject b in new[] { pause, start, reset, tut }) b.AddComponent<ColourButton>();
+			GameObject spawn = Obj("WordSpawn");
+			spawn.transform.position = new Vector3(0, 6, 0);
+			Obj("PlayerPlane").transform.position = new Vector3(0, -4, 0);
+			Add<StroopWordFactory>(spawn);
+			GameObject final = Obj("FinalScore");
+			Booster<StroopFiring>("Stroop Firing", "Paint Splat", g =>
+			{
+				g.gameCamera = g.GetComponent<Camera>();
+				g.pauseButton = pause; g.startButton = start; g.resetButton = reset; g.tutorialButton = tut;
+				g.spawnObject = spawn; g.playerObject = Obj("Player"); g.textFinalScore = final.AddComponent<UnityEngine.UI.Text>();
+			});
+		});
+		Scene("CorrectCatch", () =>
+		{
+			foreach (string name in new[] { "WhiteBall", "RedBall" })
+			{
+				GameObject ball = Obj(name);
+				ball.AddComponent<MeshRenderer>(); ball.AddComponent<SphereCollider>();
+				Add<Games.CorrectCatch.Ball>(ball);
+			}
+			Obj("DemoCamera").AddComponent<Camera>();
+			Add<Games.CorrectCatch.TutorialCorrectCatch>(Obj("GameManager"), UiPrefabs);
+			Booster<Games.CorrectCatch.GameManager>("Correct Catch");
+		});
+		Scene("Wet Neighbour", () =>
+		{
+			Obj("DemoCamera").AddComponent<Camera>();
+			Booster<GameManager>("Wet Neighbour", "Water Fight");
+		});
+		Scene("Treasure Hunter", () => Booster<Games.TreasureHunter.GameManager>("Treasure Hunter"));
+		Scene("TravelTalk", () => Booster<Games.TravelTalk.GameManager>("Travel Talk"));
 
 		// Nothing in the app loads the maze: it runs from this scene under its own name.
 		Scene("MazeGame", () => { MainCamera(); Add<Maze_Game.MazeGame>(Obj("Maze")); });

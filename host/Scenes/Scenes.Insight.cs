@@ -38,6 +38,39 @@ public static partial class Scenes
 		Assessment<Insight_React2.TestReact2>("Insight_React2", "React2");
 		Assessment<Insight_StackMatch2.StackMatch2>("Insight_StackMatch2", "StackMatch");
 		Assessment<Insight_WordRecognition.Insight_WordRecognition>("Insight_WordRecognition", "WordRecognition");
+
+		Scene("InsightFeedbackReport_Screen", () => Add<NewInsightFeedback_Screen>(MainCamera()));
+		Scene("InsightFeedback_Screen", () => Add<InsightFeedback_Screen>(MainCamera()));
+		// A map day that offers the Insight (the map scenes hold such objects); here on its own under the script's name.
+		Scene("MapInsightPopUp", () =>
+		{
+			MainCamera();
+			GameObject day = Obj("InsightDay");
+			day.AddComponent<BoxCollider>();
+			Add<MapInsightPopUp>(day);
+		});
+		// Nothing loads the tilt game: it runs from this scene under its own name. A ball on a board inside three rings.
+		Scene("Accel_Test", () =>
+		{
+			MainCamera();
+			SphericalScoreCollider[] rings = new SphericalScoreCollider[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject ring = Obj(new[] { "InnerRing", "MiddleRing", "OuterRing" }[i]);
+				SphereCollider area = ring.AddComponent<SphereCollider>();
+				area.isTrigger = true;
+				area.radius = i + 1;
+				rings[i] = Add<SphericalScoreCollider>(ring);
+			}
+			GameObject board = Obj("Board");
+			board.transform.position = new Vector3(0, -0.5f, 0);
+			board.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+			GameObject ball = Obj("Ball", "Ball");
+			ball.transform.position = new Vector3(0, 0.25f, 0);
+			ball.AddComponent<SphereCollider>().radius = 0.25f;
+			ball.AddComponent<Rigidbody>();
+			Add<Accel_Test>(ball, a => { a.innerRing = rings[0]; a.middleRing = rings[1]; a.outerRing = rings[2]; });
+		});
 	}
 
 	/// <summary>An assessment scene: the test on the Main Camera (Init takes the camera from its own object), the

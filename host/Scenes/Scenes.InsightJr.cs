@@ -8,10 +8,15 @@ public static partial class Scenes
 	static partial void RegisterInsightJr()
 	{
 		Scene("Insight_Launcher_Jr", () => { MainCamera(); Add<Insight_Launcher_Jr.Insight_Launcher_Jr>(Obj("Insight_Launcher_Jr")); });
-		Scene("Insight_AudioSweeper_Jr", () => JrTest<Insight_AudioSweeper_Jr.AudioSweeper_Jr>("AuditoryProcessingJr"));
+		Scene("Insight_AudioSweeper_Jr", () =>
+		{
+			Add<WhiteNoiseGenerator>(Obj("WhiteNoiseGenerator"));
+			Insight_AudioSweeper_Jr.AudioSweeper_Jr test = JrTest<Insight_AudioSweeper_Jr.AudioSweeper_Jr>("AuditoryProcessingJr", 8);
+			Add<Insight_AudioSweeper_Jr.AudioPlayer>(test.gameObject, a => a.audioPolyphony = 4);
+		});
 		Scene("Insight_BalanceCheck_Jr", () => JrTest<Insight_BalanceCheck_Jr.BalanceCheck_Jr>("BalanceCheckJr", 8));
-		Scene("Insight_BalanceCheckSpin_Jr", () => JrTest<Insight_BalanceCheckSpin_Jr.BalanceCheckSpin_Jr>("AbilityProfile2Jr"));
-		Scene("Insight_BalanceCheckStatic_Jr", () => JrTest<Insight_BalanceCheckStatic_Jr.BalanceCheckStatic_Jr>("BalanceCheckStaticJr", 8));
+		Scene("Insight_BalanceCheckSpin_Jr", () => { Obj("AvatarCamera").AddComponent<Camera>(); JrTest<Insight_BalanceCheckSpin_Jr.BalanceCheckSpin_Jr>("AbilityProfile2Jr", 8).avatar = JrAvatar(); });
+		Scene("Insight_BalanceCheckStatic_Jr", () => JrTest<Insight_BalanceCheckStatic_Jr.BalanceCheckStatic_Jr>("BalanceCheckStaticJr", 8).avatar = JrAvatar());
 		Scene("Insight_ClickTheDots_Jr", () => JrTest<Insight_ClickTheDots_Jr.ClickTheDot_Jr>("ClickTheDotJr"));
 		Scene("Insight_DividedAttention_Jr", () => JrTest<Insight_DividedAttention_Jr.Insight_DividedAttention_Jr>("DividedAttentionJr", 8));
 		Scene("Insight_Emotion2_Jr", () => JrTest<Insight_Emotion2_Jr.Insight_Emotion_Jr>("Emotion2Jr"));
@@ -21,6 +26,14 @@ public static partial class Scenes
 		Scene("Insight_PatternTest_Jr", () => JrTest<Insight_PatternTest_Jr.PatternsTest_Jr>("PatternTestJr", 8));
 		Scene("Insight_React2_Jr", () => JrTest<Insight_React2_Jr.TestReact2_Jr>("React2Jr"));
 		Scene("Insight_WordRecognition_Jr", () => JrTest<Insight_WordRecognition_Jr.Insight_WordRecognition_Jr>("WordRecognitionJr"));
+	}
+
+	/// <summary>The avatar the balance tests pose (its Animator).</summary>
+	static GameObject JrAvatar()
+	{
+		GameObject avatar = Obj("Avatar");
+		avatar.AddComponent<Animator>();
+		return avatar;
 	}
 
 	/// <summary>A junior assessment: the script on the "Main Camera" (with its child "BackgroundPlane"), and for each of its

@@ -19,6 +19,29 @@ public static partial class Scenes
 			});
 		});
 
+		// The older map and the map editor: nothing in the app loads them; they run from these scenes under their own names.
+		Scene("ZingMapV2", () =>
+		{
+			MainCamera();
+			GameObject mapCamera = MapCamera();
+			Add<ZingMapV2>(mapCamera, m =>
+			{
+				m.cameraGo = mapCamera;
+				MapFields(out m.mapHolder, out m.mapBackground, out _, out m.avatarPrefab);
+			});
+		});
+		Scene("ZingMapEditor", () =>
+		{
+			GameObject cam = MainCamera();
+			GameObject mapCamera = MapCamera();
+			Add<ZingMapEditor>(cam, m =>
+			{
+				m.cameraGo = mapCamera;
+				MapFields(out m.mapHolder, out m.mapBackground, out _, out m.avatarPrefab);
+			});
+			Add<LevelEditor.LevelEditor>(cam, l => l.mapCamera = mapCamera.GetComponent<Camera>());
+		});
+
 		// The course selectors, Insight steps that the launchers load by these names. Their questions are inspector data
 		// that did not come with the scripts: one placeholder question with three answers scored 1 to 3 stands in.
 		if (!StandIn.SceneNames.Contains("CourseSelector"))
@@ -29,13 +52,13 @@ public static partial class Scenes
 				answers = new[] { 1, 2, 3 }.Select(n => new CourseSelectorJr.Answer { text = n.ToString(), score = n }).ToArray() })));
 	}
 
-	/// <summary>The map's camera, orthographic, looking at the map from in front.</summary>
+	/// <summary>The map's camera, orthographic, a little below the map's middle line so that a day's popup fits under it.</summary>
 	static GameObject MapCamera()
 	{
 		GameObject mapCamera = Obj("MapCamera", "MapCamera");
 		Camera cam = mapCamera.AddComponent<Camera>();
 		cam.orthographic = true;
-		mapCamera.transform.position = new Vector3(0, 0, -10);
+		mapCamera.transform.position = new Vector3(0, -0.3f, -10);
 		return mapCamera;
 	}
 

@@ -11,8 +11,40 @@ public static partial class Scenes
 		Scene("BrainBlocksScene", () =>
 		{
 			GameObject cam = PuzzleCamera();
-			Add<Games.BrainBlocks.GameManager>(cam, m => { m.CubeCorrect = Cube("CubeCorrect"); m.CubeIncorrect = Cube("CubeIncorrect"); });
-			Add<GameBaseMenu>(cam, g => Levels(g, GameBaseMenu.GameTitles.BrainBlocks, "Brain Blocks", 30, 30, 32));
+			Add<Games.BrainBlocks.GameManager>(cam, m => { m.CubeCorrect = PuzzleBlock("CubeCorrect"); m.CubeIncorrect = PuzzleBlock("CubeIncorrect"); });
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.BrainBlocks, "Brain Blocks", 30, 30, 32));
+		});
+		Scene("BP-Unity", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			Add<Games.BlockPairs.GameManager>(cam);
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.BlockPairs, "Block Pairs", 11, 11, 11));
+		});
+		RegisterSynapse();
+		Scene("MainZingRalraNex", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			Add<Games.RalraNex.GameManager>(cam);
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.RalraNex, "RalraNex", 30, 30, 30));
+		});
+		Scene("Sudoku-Unity", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			Add<Games.Sudoku.GameManager>(cam, m => { m.Quad = PuzzleBlock("Quad"); m.JSONFile = Resources.Load<TextAsset>("Sudoku/SudokuLevels"); });
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Sudoku, "Sudoku", 10, 10, 10));
+		});
+	}
+
+	static void RegisterSynapse()
+	{
+		Scene("Synapse", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			GameObject plane = Obj("Plane");
+			plane.AddComponent<MeshRenderer>();
+			Add<Games.Synapse.gridScript>(plane);
+			Add<Games.Synapse.controllerScript>(cam, c => c.quad = PuzzleBlock("Quad"));
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Synapse, "Synapse", 10, 10, 10));
 		});
 	}
 
@@ -24,7 +56,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A block prefab: a unit cube that a tap can hit.</summary>
-	static GameObject Cube(string name)
+	static GameObject PuzzleBlock(string name)
 	{
 		GameObject cube = Inactive(Obj(name));
 		cube.AddComponent<BoxCollider>();
@@ -32,16 +64,16 @@ public static partial class Scenes
 		return cube;
 	}
 
-	static void Levels(GameBaseMenu g, GameBaseMenu.GameTitles game, string title, int easy, int medium, int hard)
+	static void PuzzleLevels(GameBaseMenu g, GameBaseMenu.GameTitles game, string title, int easy, int medium, int hard)
 	{
 		g.thisGame = game;
 		g.gameTitle = title;
-		g.gameLevelsEasy = LevelList(easy);
-		g.gameLevelsMedium = LevelList(medium);
-		g.gameLevelsHard = LevelList(hard);
+		g.gameLevelsEasy = PuzzleLevelList(easy);
+		g.gameLevelsMedium = PuzzleLevelList(medium);
+		g.gameLevelsHard = PuzzleLevelList(hard);
 	}
 
-	static List<GameBaseMenu.Level> LevelList(int count)
+	static List<GameBaseMenu.Level> PuzzleLevelList(int count)
 	{
 		var list = new List<GameBaseMenu.Level>();
 		for (int i = 1; i <= count; i++) list.Add(new GameBaseMenu.Level { numberOfLevel = i });

@@ -16,24 +16,23 @@ public static partial class Scenes
 		Scene("Messages_screen", () => Add<Messages_Screen>(Obj("Messages")));
 
 		// Ambassador Central: each tab is a scene of its own.
-		Scene("MyZingTeam_Screen", () => { GameObject avatar = SocialAvatar(); Add<MyZingTeam_Screen>(MainCamera(), s => s.avatarPrefab = avatar); });
-		Scene("AddClient_Screen", () => Add<AddClient_Screen>(MainCamera()));
-		Scene("SalesResources_Screen", () => Add<SalesResources_Screen>(MainCamera()));
-		Scene("TeamSheet_Screen", () => Add<TeamSheet_Screen>(MainCamera()));
-		Scene("MyTraining_Screen", () => Add<MyTraining_Screen>(MainCamera(), s =>
+		Scene("MyZingTeam_Screen", () => Amb<MyZingTeam_Screen>());
+		Scene("AddClient_Screen", () => Amb<AddClient_Screen>());
+		Scene("SalesResources_Screen", () => Amb<SalesResources_Screen>());
+		Scene("TeamSheet_Screen", () => Amb<TeamSheet_Screen>());
+		Scene("MyTraining_Screen", () => Amb<MyTraining_Screen>(s =>
 		{
 			s.comingSoon = false;
 			s.questionStorageJSON = Resources.Load("Training/QuestionStorage") as TextAsset;
 			s.trainingStorageJSON = Resources.Load("Training/TrainingStorage") as TextAsset;
 		}));
-		Scene("MentorProfileViewer_Screen", () => Add<MentorProfileViewer_Screen>(MainCamera(), s => s.webCamPlane = Obj("WebCamPlane")));
+		Scene("MentorProfileViewer_Screen", () => Amb<MentorProfileViewer_Screen>(s => s.webCamPlane = Obj("WebCamPlane")));
 		Scene("MLM_Test", () =>
 		{
-			GameObject cam = MainCamera();
 			GameObject glass = Obj("Glass");
-			Add<MLM_Downstream>(cam, s => { s.glassBackground = glass.AddComponent<GUITexture>(); s.graphCam = Obj("Graph Camera").AddComponent<Camera>(); });
+			Amb<MLM_Downstream>(s => { s.glassBackground = glass.AddComponent<GUITexture>(); s.graphCam = Obj("Graph Camera").AddComponent<Camera>(); });
 		});
-		Scene("AmbForum_Screen", () => Add<AmbForum_Screen>(MainCamera(), s => s.comingSoon = false));
+		Scene("AmbForum_Screen", () => Amb<AmbForum_Screen>(s => s.comingSoon = false));
 
 		// Resource libraries.
 		Scene("TeamResources_Screen", () => Add<MyZingTeamResources_Screen>(MainCamera()));
@@ -53,6 +52,13 @@ public static partial class Scenes
 		Scene("FriendProfile_Screen", () => Add<FriendProfile_Screen>(MainCamera()));
 		Scene("Forum_Screen", () => Add<Forum_Screen>(MainCamera()));
 		Scene("MLM_Simulation", () => { MainCamera(); Add<MLM_Simulation>(Obj("Simulation")); });
+	}
+
+	/// <summary>An Ambassador Central tab on the Main Camera, with the avatar object the hub draws.</summary>
+	static void Amb<T>(System.Action<T> setup = null) where T : MyZingTeam_Screen
+	{
+		GameObject avatar = SocialAvatar();
+		Add<T>(MainCamera(), s => { s.avatarPrefab = avatar; setup?.Invoke(s); });
 	}
 
 	/// <summary>The scene object "AvatarImage": the avatar quad with its sprite sheet (the six colours it indexes) and background quad.</summary>

@@ -29,18 +29,53 @@ public static partial class Scenes
 				s.gamesImages = new Texture[] { new Texture2D(1, 1) };
 				s.myGames = new List<MyGames_Screen_New.MyGames>
 				{
-					Game("Brain Blocks", "BrainBlocksScene", 0, 0), Game("Sudoku", "Sudoku-Unity", 0, 40),
-					Game("Synapse", "Synapse", 1, 150), Game("BlockPairs", "BP-Unity", 1, 150),
-					Game("RalraNex", "MainZingRalraNex", 2, 300),
+					MyGame("Brain Blocks", "BrainBlocksScene", 0, 0), MyGame("Sudoku", "Sudoku-Unity", 0, 40),
+					MyGame("Synapse", "Synapse", 1, 150), MyGame("BlockPairs", "BP-Unity", 1, 150),
+					MyGame("RalraNex", "MainZingRalraNex", 2, 300),
 				};
 				s.cortexGames = new List<MyGames_Screen_New.CortexGames> { new MyGames_Screen_New.CortexGames { gameName = "Brain Blocks", sceneToLoad = "BrainBlocksScene" } };
 			});
 		});
+		// The day's session: the timer's digits and pips, its canvas and picture-in-picture camera, chair and table.
+		Scene("NewTodaysActivityScreen", () =>
+		{
+			GameObject digits = Obj("DigitsGameObject");
+			Obj("FirstDigit", null, digits).AddComponent<MeshRenderer>();
+			Obj("SecondDigit", null, digits).AddComponent<MeshRenderer>();
+			GameObject pip = Inactive(Obj("Pip"));
+			Obj("pip", null, pip).AddComponent<MeshRenderer>();
+			GameObject pipCamera = Obj("PipCamera");
+			pipCamera.AddComponent<Camera>();
+			GameObject canvas = Obj("TimerCanvas");
+			Add<NewTodayActivity_Screen>(MainCamera(), s =>
+			{
+				s.activityMatrixJSON = Resources.Load("ActivityMatrix") as TextAsset;
+				s.pipCamera = pipCamera;
+				s.pipPrefab = pip;
+				s.canvasTimer = canvas.AddComponent<Canvas>();
+				s.chairObject = Obj("Chair");
+				s.tableObject = Obj("Table");
+				s.mapBackground = Obj("MapBackground").AddComponent<GUITexture>();
+				s.timerBackground = Obj("TimerBackground").AddComponent<GUITexture>();
+				s.timerBtnBG = Obj("TimerButtonBackground").AddComponent<GUITexture>();
+			});
+		});
+		Scene("Reminders_Screen", () => Add<Reminders_Screen>(MainCamera()));
+		Scene("HighScores_Screen", () => Add<HighScores_Screen>(MainCamera()));
+
+		// Help: the FAQ tabs; the glossary and the contact form are scenes it adds, drawing from their own objects.
+		Scene("FAQ_Screen", () => Add<FAQ_Screen>(MainCamera(), s =>
+		{
+			s.generalFAQInfo = Resources.Load("Help/GeneralFAQ") as TextAsset;
+			s.aboutInfo = Resources.Load("Help/AboutFAQ") as TextAsset;
+		}));
+		Scene("Glossary_Screen", () => Add<Glossary_Screen>(Obj("Glossary"), s => s.jsonFile = Resources.Load("Help/Glossary") as TextAsset));
+		Scene("ContactZing_Screen", () => Add<ContactZing_Screen>(Obj("Contact")));
 	}
 
 	static TextAsset StoreEntries() { return Resources.Load("StoreEntries") as TextAsset; }
 
-	static MyGames_Screen_New.MyGames Game(string name, string scene, int tier, int price)
+	static MyGames_Screen_New.MyGames MyGame(string name, string scene, int tier, int price)
 	{
 		return new MyGames_Screen_New.MyGames { gameName = name, sceneToLoad = scene, tier = tier, price = price, gameColor = Color.white, description = "" };
 	}

@@ -46,7 +46,7 @@ static class Endpoints
 		["Messages/MarkAmbassadorMessageAsTripped.php"] = (s, r) => { Message m = Own(s, r); m.hasTripped = m.viewed = "1"; return "ok"; },
 		// Register_Screen and AddClient_Screen post this form with the guid alone, no hash.
 		["Messages/SendClientReferralEmail.php"] = (s, r) => Add((s.FindGuid(r["guid"]) ?? throw new Refused("unknown user")).submissions, r, "recipientEmail", "recipientName", "recipientNumber", "sendToSelf", "message"),
-		["Messages/SendClientAmbassadorEmail.php"] = (s, r) => Add(Auth(s, r).submissions, r, "recipientEmail", "recipientName", "sendToSelf", "message"),
+		["Messages/SendClientAmbassadorEmail.php"] = (s, r) => Add((s.FindGuid(r["guid"]) ?? throw new Refused("unknown user")).submissions, r, "recipientEmail", "recipientName", "sendToSelf", "message"),
 		["Messages/SubmitContactMessage.php"] = (s, r) => Add(Auth(s, r).submissions, r, "subject", "message"),
 		["Messages/SubmitSuggestion.php"] = (s, r) => { User u = Auth(s, r); u.suggestionsSent = (int.Parse(u.suggestionsSent) + 1).ToString(); return Add(u.submissions, r, "message"); },
 		["Messages/SubmitBug.php"] = (s, r) => Add(Auth(s, r).submissions, r, "message", "device"),
@@ -464,6 +464,8 @@ static class Endpoints
 		Auth(s, r);
 		User top = Target(s, r);
 		int tiers = int.Parse(r["tiers"] ?? "1");
+		if (tiers <= 0)
+			tiers = int.MaxValue; // the revenue screen asks with 0 tiers: the whole network
 		List<object> list = new List<object>();
 		List<User> level = new List<User> { top };
 		int clients = 0;

@@ -30,7 +30,7 @@ namespace UnityEngine
 		static Vector2? pendingPick;
 
 		class InvokeEntry { public MonoBehaviour owner; public string method; public float due; public float rate; }
-		class PendingLoad { public string name; public bool additive; public AsyncOperation operation; }
+		class PendingLoad { public string name; public bool additive; public AsyncOperation operation; public PendingLoad before; }
 
 		/// <summary>Every log line (Debug.Log, scene loads, OpenURL, ...); the host prints them as they come.</summary>
 		public static readonly List<string> LogLines = new List<string>();
@@ -78,7 +78,8 @@ namespace UnityEngine
 				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 				return null;
 			}
-			pendingLoad = new PendingLoad { name = name, additive = additive, operation = new AsyncOperation() };
+			pendingLoad = new PendingLoad { name = name, additive = additive, operation = new AsyncOperation(),
+				before = additive && pendingLoad != null && pendingLoad.additive ? pendingLoad : null }; // additive loads of one frame all happen
 			return pendingLoad.operation;
 		}
 		internal static AsyncOperation RequestLoad(int index, bool additive)
@@ -96,6 +97,7 @@ namespace UnityEngine
 		{
 			PendingLoad load = pendingLoad;
 			pendingLoad = null;
+			if (load.before != null) { pendingLoad = load.before; PerformLoad(); }
 			if (!load.additive)
 				foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keepOnLoad && !g.destroyed).ToList())
 					DestroyNow(go);
@@ -453,6 +455,23 @@ namespace UnityEngine
 			StandInGUI.Tap(new Vector2(x, y));
 			StandInInput.Press(0, new Vector2(x, Screen.height - y));
 			pendingPick = new Vector2(x, Screen.height - y);
+		}
+
+		/// <summary>A drag through GUI points (y down), a frame a point: OnMouseDown on the object under the first, OnMouseOver on
+		/// the object under each point while the button is held, then OnMouseUp on the first object, as Unity sends them.</summary>
+		public static void Drag(params Vector2[] guiPoints)
+		{
+			GameObject down = null;
+			for (int i = 0; i < guiPoints.Length; i++)
+			{
+				StandInInput.MousePosition = new Vector2(guiPoints[i].x, Screen.height - guiPoints[i].y);
+				GameObject over = StandInPhysics.PickObject(StandInInput.MousePosition);
+				if (over) Message(over, "OnMouseOver", null);
+				if (i == 0 && over) { down = over; Message(down, "OnMouseDown", null); }
+				Frame();
+			}
+			if (down) Message(down, "OnMouseUp", null);
+			Frame();
 		}
 
 		/// <summary>Touches an object by name: OnMouseDown this frame, OnMouseUp and OnMouseUpAsButton the next.</summary>

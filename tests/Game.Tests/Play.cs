@@ -23,8 +23,13 @@ namespace Game.Tests
 
 		public Play(string scene) { session.Start(scene, RestartStatics); }
 
-		/// <summary>What a new run of the player starts without: the tutorial flag a former test's user left set.</summary>
-		static void RestartStatics() { MCP.isTutorial = false; }
+		/// <summary>What a new run of the player starts without: the tutorial flag a former test's user left set, and a popup
+		/// a former test left open (MenuScreen's static flag, which turns every button into a box).</summary>
+		static void RestartStatics()
+		{
+			MCP.isTutorial = false;
+			typeof(MenuScreen).GetField("isPopUpVisible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
 
 		/// <summary>Starts at the splash (the MCP object), logs the user in with MCP's own login calls, as Login_Screen
 		/// does, and loads the scene.</summary>

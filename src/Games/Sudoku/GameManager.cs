@@ -227,7 +227,7 @@ namespace Games.Sudoku {
 				return;
 			}
 			gameState = GS.Pause;
-			levels.timer.Start();
+			levels.timer.Stop();
 			sudokuGrid.Pause();
 		}
 		

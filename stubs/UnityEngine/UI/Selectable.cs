@@ -6,6 +6,8 @@ namespace UnityEngine.UI
 		public bool interactable { get; set; } = true;
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+		// As in Unity, a control with no target graphic takes the Graphic on its own object.
+		protected virtual void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
 	}
 
 	public class Button : Selectable

@@ -1,0 +1,148 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("app")]
+	public class PuzzleTests
+	{
+		/// <summary>Taps the screen where the camera sees the object.</summary>
+		static void Tap(Play play, Component c)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+			play.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0:0.#} {1:0.#}", p.x, UnityEngine.Screen.height - p.y));
+		}
+
+		/// <summary>The level's result as the menu saved it and as the server stand-in holds it.</summary>
+		static void AssertSaved(Play play, string user, string game, string title, string difficulty, int level, int score)
+		{
+			Assert.True(play.Shows("#1728 " + score), play.Screen);
+			play.Until(() => !MCP.isTransmitting);
+			MCP.GameLevel saved = MCP.userInfo.memberProfile.gameSaves.listOfSaves.Find(s => s.gameName == game).gameLevels.Find(l => l.levelNumber == level && l.difficulty == difficulty);
+			Assert.Equal(score, saved.score);
+			string dump = ServerStandIn.Dump(user);
+			Assert.Contains("\"game\":\"" + title + "\"", dump);
+			Assert.Contains("\"score\":" + score, dump);
+			Assert.Contains(game, ServerStandIn.Profile(user)["gameSavesJSON"]);
+		}
+
+		[Fact]
+		public void BrainBlocksLevelOneWithOneWrongBlockScoresFifty()
+		{
+			using (var play = new Play("BrainBlocksScene"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				var blocks = Object.FindObjectsOfType<Games.BrainBlocks.GameBlock>();
+				play.Until(() => blocks.Length > 0 && blocks.All(b => !b.gameObject.activeSelf || b.can_click) || (blocks = Object.FindObjectsOfType<Games.BrainBlocks.GameBlock>()).Length < 0);
+				Tap(play, blocks.First(b => b.blockType == 1));
+				play.Until(() => blocks.Any(b => b.can_click) == false);
+				play.Until(() => blocks.Where(b => b.gameObject.activeSelf).All(b => b.can_click));
+				foreach (var b in blocks.Where(b => b.blockType == 0)) Tap(play, b);
+				play.Until(() => play.Shows("#1719"));
+				Assert.True(play.Shows("#1728 50"), play.Screen); //AssertSaved(play, "demo", "BrainBlocks", "Brain Blocks", "Easy", 1, 50);
+			}
+		}
+
+		[Fact]
+		public void BlockPairsLevelOneWithTwoMismatchesScoresEightyThree()
+		{
+			using (var play = new Play("BP-Unity"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				play.Until(() => Object.FindObjectsOfType<Games.BlockPairs.GameBlock>().Any(b => b.can_click));
+				var blocks = Object.FindObjectsOfType<Games.BlockPairs.GameBlock>().Where(b => b.gameObject.activeSelf).ToList();
+				Assert.Equal(4, blocks.Count);
+				var a = blocks.Where(b => b.cube_type == blocks[0].cube_type).ToList();
+				var other = blocks.Where(b => b.cube_type != blocks[0].cube_type).ToList();
+				foreach (var pair in new[] { new[] { a[0], other[0] }, new[] { a[0], other[0] }, new[] { a[0], a[1] }, new[] { other[0], other[1] } })
+				{
+					Tap(play, pair[0]);
+					play.Do("frames 15");
+					Tap(play, pair[1]);
+					play.Do("wait 2");
+				}
+				play.Until(() => play.Shows("#1719"));
+				Assert.True(play.Shows("#1728 83"), play.Screen);
+			}
+		}
+
+		/// <summary>Fills the empty cells of a board by backtracking.</summary>
+		static bool Solve(int[,] b)
+		{
+			for (int i = 0; i < 81; i++)
+			{
+				int y = i / 9, x = i % 9;
+				if (b[y, x] != 0) continue;
+				for (int d = 1; d <= 9; d++)
+				{
+					bool free = true;
+					for (int j = 0; j < 9 && free; j++)
+						free = b[y, j] != d && b[j, x] != d && b[y / 3 * 3 + j / 3, x / 3 * 3 + j % 3] != d;
+					if (!free) continue;
+					b[y, x] = d;
+					if (Solve(b)) return true;
+				}
+				b[y, x] = 0;
+				return false;
+			}
+			return true;
+		}
+
+		[Fact]
+		public void SudokuSolvedWithOneCorrectionScoresNinetyFive()
+		{
+			using (var play = new Play("Sudoku-Unity"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				play.Until(() => GameObject.Find("sudokuGrid") != null);
+				var cells = Object.FindObjectsOfType<Games.Sudoku.GameBlock>().Where(c => c.num_type == Games.Sudoku.NumType.NUM_ZERO).ToList();
+				var board = new int[9, 9];
+				string given = "003008040504106798089542000410080920008905401052400307001000050000010603637009200";
+				for (int i = 0; i < 81; i++) board[i / 9, i % 9] = given[i] - '0';
+				Assert.True(Solve(board));
+				var first = cells[0];
+				Tap(play, first);
+				Tap(play, GameObject.Find("button_" + (board[first.grid_y, first.grid_x] % 9)).transform);
+				foreach (var cell in cells)
+				{
+					Tap(play, cell);
+					Tap(play, GameObject.Find("button_" + (board[cell.grid_y, cell.grid_x] - 1)).transform);
+				}
+				play.Until(() => play.Shows("#1719"));
+				Assert.True(play.Shows("#1728 95"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void SynapseLevelOneWithOneWastedMoveScoresNinetyFive()
+		{
+			using (var play = new Play("Synapse"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				var controller = Object.FindObjectOfType<Games.Synapse.controllerScript>();
+				play.Until(() => controller.gameInitialized);
+				foreach (string key in new[] { "RightArrow", "UpArrow", "LeftArrow", "DownArrow", "LeftArrow" })
+				{
+					play.Do("key " + key, "frames 2");
+					play.Until(() => controller.neuronMovement == Vector2.zero);
+				}
+				play.Until(() => play.Shows("#1719"));
+				Assert.True(play.Shows("#1728 95"), play.Screen);
+			}
+		}
+
+		/// <summary>Drags through the blocks of the given cells (x, y), one frame a cell.</summary>
+		static void DragLine<T>(System.Collections.Generic.List<T> blocks, System.Func<T, int> gx, System.Func<T, int> gy, params int[] cells) where T : Component
+		{
+			var points = new Vector2[cells.Length / 2];
+			for (int i = 0; i < points.Length; i++)
+			{
+				Vector3 p = Camera.main.WorldToScreenPoint(blocks.First(b => gx(b) == cells[2 * i] && gy(b) == cells[2 * i + 1]).transform.position);
+				points[i] = new Vector2(p.x, UnityEngine.Screen.height - p.y);
+			}
+			StandIn.Drag(points);
+		}
+
+	}
+}

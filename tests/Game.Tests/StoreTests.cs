@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("app")]
+	public class StoreTests
+	{
+		static JsonData User(string name) { return JsonMapper.ToObject(ServerStandIn.Dump(name))["user"]; }
+
+		[Fact]
+		public void BuyingAGameTakesThePriceAndRecordsThePurchase()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingStore_Screen"))
+			{
+				play.Do("frames 2", "click #504", "frames 1", "click BUY", "frames 1");
+				Assert.True(play.Shows("#508 40 #509Sudoku'?"), play.Screen);
+				play.Do("click OK");
+				play.Until(() => (string)User("mentor")["zingBits"] == "960");
+				Assert.Contains("Sudoku", ServerStandIn.Profile("mentor")["myInventoryJSON"]);
+				play.Do("frames 1");
+				Assert.False(play.Shows("Sudoku"), play.Screen);
+			}
+		}
+	
+		static string TapBuy(int row)
+		{
+			Rect r = StandInGUI.Drawn.Where(c => c.Text == "BUY").ElementAt(row).Rect;
+			return "tap " + (int)r.center.x + " " + (int)r.center.y;
+		}
+
+		[Fact]
+		public void BuyingWithTooFewZingBitsIsRefused()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingStore_Screen"))
+			{
+				play.Do("frames 2", "click #504", "frames 1");
+				play.Do(TapBuy(4), "frames 1");
+				Assert.True(play.Shows("#516") && play.Shows("#513 500 #514Honeycomb Hex'"), play.Screen);
+				play.Do("click OK", "frames 2");
+				Assert.Equal("1000", (string)User("mentor")["zingBits"]);
+			}
+		}
+
+		[Fact]
+		public void ATrialUserIsRefused()
+		{
+			using (var play = Play.LoggedIn("oldtrial", "trial123", "ZingStore_Screen"))
+			{
+				play.Do("frames 2", "click #504", "frames 1", "click BUY", "frames 1");
+				Assert.True(play.Shows("#517"), play.Screen);
+				Rect ok = StandInGUI.Drawn.Last(c => c.Text == "OK").Rect;
+				play.Do("tap " + (int)ok.center.x + " " + (int)ok.center.y, "frames 2");
+				Assert.False(play.Shows("#517"), play.Screen);
+				Assert.True(play.Shows("Sudoku"), play.Screen);
+				Assert.Equal("50", (string)User("oldtrial")["zingBits"]);
+				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("oldtrial").GetValueOrDefault("myInventoryJSON") ?? "");
+			}
+		}
+
+		[Fact]
+		public void FaqTabsSwapTheirEntries()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "FAQ_Screen"))
+			{
+				play.Do("frames 2", "click Question 2", "frames 1");
+				Assert.True(play.Shows("Answer 2"), play.Screen);
+				play.Do("click About", "frames 2");
+				Assert.True(play.Shows("Version") && !play.Shows("Question 1"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void GlossaryListsALetterAndFindsASearch()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "FAQ_Screen"))
+			{
+				play.Do("frames 2", "click #1403", "frames 1", "click B", "frames 1");
+				Assert.True(play.Shows("Booster") && !play.Shows("Activity"), play.Screen);
+				play.Do("type strea", "click #1504", "frames 1");
+				Assert.True(play.Shows("Streak") && !play.Shows("Booster"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void ContactRefusesAnEmptyMessageAndSendsAWrittenOne()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "FAQ_Screen"))
+			{
+				play.Do("frames 2", "click Contact Us", "frames 1", "click #1107", "frames 2");
+				Assert.Equal(0, User("mentor")["submissions"].Count);
+				play.Do("type Hello", "click #1107");
+				play.Until(() => User("mentor")["submissions"].Count == 1);
+				Assert.Equal("Hello", (string)User("mentor")["submissions"][0]["subject"]);
+			}
+		}
+	
+		[Fact]
+		public void MyGamesLocksTiersAndLaunchesAGame()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))
+			{
+				play.Do("frames 2");
+				Assert.True(play.Shows("GROUP 2") && play.Shows("GROUP 3 - COMPLETE INSIGHT #3 TO UNLOCK"), play.Screen);
+				play.Do("click PLAY", "frames 1");
+				Assert.Contains(StandIn.LogLines, l => l.EndsWith("to 'BrainBlocksScene'"));
+			}
+		}
+
+		[Fact]
+		public void HighScoresListsTheServersScores()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			{
+				var mcp = GameObject.Find("MCP").GetComponent<MCP>();
+				mcp.StartCoroutine(MCP.PostScores("mentor", 420, 12.5f, "Sudoku", 1, "Easy", "", MCP.getTimeStamp()));
+				play.Until(() => !MCP.isTransmitting);
+				mcp.StartCoroutine(MCP.GetScores("mentor", "Sudoku", 1, 0, 0));
+				play.Until(() => MCP.highScoresRecieved);
+				MCP.gameName = "Sudoku";
+				play.Do("scene HighScores_Screen", "frames 2");
+				Assert.True(play.Shows("Sudoku #1743") && play.Shows("420") && play.Shows("12.5"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void RemindersAreSavedAndScheduled()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Reminders_Screen"))
+			{
+				int before = ELANNotification.Scheduled.Count;
+				play.Do("frames 2", "tap 85 266", "tap 365 192", "click Save Reminders");
+				Assert.True(MCP.GetPlayerPrefBool("Reminder Notification"));
+				Assert.Equal(System.DayOfWeek.Monday, MCP.GetPlayerPrefDateTime("Reminder Timer1")[1].Value.DayOfWeek);
+				Assert.Equal(before + 1, ELANNotification.Scheduled.Count);
+				Assert.Equal(System.DayOfWeek.Monday, ELANNotification.Scheduled.Last().fireDate.DayOfWeek);
+			}
+		}
+	
+		[Fact]
+		public void TheDaysSessionShowsItsActivityAndTimesARepeat()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
+			{
+				play.Do("frames 10");
+				Assert.True(play.Shows("Activity 1 of 2") && play.Shows("Repeats: 0 of 3 complete"), play.Screen);
+				play.Do("click START TIMER", "wait 45");
+				Assert.True(play.Shows("Repeats: 1 of 3 complete"), play.Screen);
+			}
+		}
+	}
+}
