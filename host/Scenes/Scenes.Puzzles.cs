@@ -21,10 +21,31 @@ public static partial class Scenes
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.BlockPairs, "Block Pairs", 11, 11, 11));
 		});
 		RegisterSynapse();
+		Scene("RalraNexJr", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			Add<Games.RalraNexJr.GameManager>(cam, m =>
+			{
+				m.file_5x5 = RalraNexLevels(5); m.file_6x6 = RalraNexLevels(6); m.file_7x7 = RalraNexLevels(7);
+				m.file_8x8 = RalraNexLevels(8); m.file_9x9 = RalraNexLevels(9); m.file_12x12 = RalraNexLevels(12);
+			});
+			Add<GameBaseMenuJr>(cam, g =>
+			{
+				g.thisGame = GameBaseMenuJr.GameTitles.RalraNexJr;
+				g.gameTitle = "RalraNex";
+				g.gameLevelsEasy = PuzzleJrLevels(30);
+				g.gameLevelsMedium = PuzzleJrLevels(30);
+				g.gameLevelsHard = PuzzleJrLevels(30);
+			});
+		});
 		Scene("MainZingRalraNex", () =>
 		{
 			GameObject cam = PuzzleCamera();
-			Add<Games.RalraNex.GameManager>(cam);
+			Add<Games.RalraNex.GameManager>(cam, m =>
+			{
+				m.file_5x5 = RalraNexLevels(5); m.file_6x6 = RalraNexLevels(6); m.file_7x7 = RalraNexLevels(7);
+				m.file_8x8 = RalraNexLevels(8); m.file_9x9 = RalraNexLevels(9); m.file_12x12 = RalraNexLevels(12);
+			});
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.RalraNex, "RalraNex", 30, 30, 30));
 		});
 		Scene("Sudoku-Unity", () =>
@@ -47,6 +68,8 @@ public static partial class Scenes
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Synapse, "Synapse", 10, 10, 10));
 		});
 	}
+
+	static TextAsset RalraNexLevels(int size) { return Resources.Load<TextAsset>("RalraNexJr/JSON/levels_grid_" + size + "x" + size); }
 
 	static GameObject PuzzleCamera()
 	{
@@ -71,6 +94,13 @@ public static partial class Scenes
 		g.gameLevelsEasy = PuzzleLevelList(easy);
 		g.gameLevelsMedium = PuzzleLevelList(medium);
 		g.gameLevelsHard = PuzzleLevelList(hard);
+	}
+
+	static List<GameBaseMenuJr.Level> PuzzleJrLevels(int count)
+	{
+		var list = new List<GameBaseMenuJr.Level>();
+		for (int i = 1; i <= count; i++) list.Add(new GameBaseMenuJr.Level { numberOfLevel = i });
+		return list;
 	}
 
 	static List<GameBaseMenu.Level> PuzzleLevelList(int count)

@@ -15,9 +15,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>The level's result as the menu saved it and as the server stand-in holds it.</summary>
-		static void AssertSaved(Play play, string user, string game, string title, string difficulty, int level, int score)
+		static void AssertSaved(Play play, string shown, string user, string game, string title, string difficulty, int level, int score)
 		{
-			Assert.True(play.Shows("#1728 " + score), play.Screen);
+			Assert.True(play.Shows(shown), play.Screen);
 			play.Until(() => !MCP.isTransmitting);
 			MCP.GameLevel saved = MCP.userInfo.memberProfile.gameSaves.listOfSaves.Find(s => s.gameName == game).gameLevels.Find(l => l.levelNumber == level && l.difficulty == difficulty);
 			Assert.Equal(score, saved.score);
@@ -27,27 +27,31 @@ namespace Game.Tests
 			Assert.Contains(game, ServerStandIn.Profile(user)["gameSavesJSON"]);
 		}
 
+		static Games.BrainBlocks.GameBlock[] ClickableBrainBlocks()
+		{
+			return Object.FindObjectsOfType<Games.BrainBlocks.GameBlock>().Where(b => b.can_click).ToArray();
+		}
+
 		[Fact]
 		public void BrainBlocksLevelOneWithOneWrongBlockScoresFifty()
 		{
-			using (var play = new Play("BrainBlocksScene"))
+			using (var play = Play.LoggedIn("demo", "demo123", "BrainBlocksScene"))
 			{
 				play.Do("frames 2", "click #1722 1");
-				var blocks = Object.FindObjectsOfType<Games.BrainBlocks.GameBlock>();
-				play.Until(() => blocks.Length > 0 && blocks.All(b => !b.gameObject.activeSelf || b.can_click) || (blocks = Object.FindObjectsOfType<Games.BrainBlocks.GameBlock>()).Length < 0);
-				Tap(play, blocks.First(b => b.blockType == 1));
-				play.Until(() => blocks.Any(b => b.can_click) == false);
-				play.Until(() => blocks.Where(b => b.gameObject.activeSelf).All(b => b.can_click));
-				foreach (var b in blocks.Where(b => b.blockType == 0)) Tap(play, b);
+				play.Until(() => ClickableBrainBlocks().Any());
+				Tap(play, ClickableBrainBlocks().First(b => b.blockType == 1));
+				play.Until(() => !ClickableBrainBlocks().Any());
+				play.Until(() => ClickableBrainBlocks().Any());   // the level again, after the answer was shown
+				foreach (var b in ClickableBrainBlocks().Where(b => b.blockType == 0)) Tap(play, b);
 				play.Until(() => play.Shows("#1719"));
-				Assert.True(play.Shows("#1728 50"), play.Screen); //AssertSaved(play, "demo", "BrainBlocks", "Brain Blocks", "Easy", 1, 50);
+				AssertSaved(play, "#1728 50", "demo", "BrainBlocks", "Brain Blocks", "Easy", 1, 50);
 			}
 		}
 
 		[Fact]
 		public void BlockPairsLevelOneWithTwoMismatchesScoresEightyThree()
 		{
-			using (var play = new Play("BP-Unity"))
+			using (var play = Play.LoggedIn("demo", "demo123", "BP-Unity"))
 			{
 				play.Do("frames 2", "click #1722 1");
 				play.Until(() => Object.FindObjectsOfType<Games.BlockPairs.GameBlock>().Any(b => b.can_click));
@@ -63,7 +67,7 @@ namespace Game.Tests
 					play.Do("wait 2");
 				}
 				play.Until(() => play.Shows("#1719"));
-				Assert.True(play.Shows("#1728 83"), play.Screen);
+				AssertSaved(play, "#1728 83", "demo", "BlockPairs", "Block Pairs", "Easy", 1, 83);
 			}
 		}
 
@@ -92,7 +96,7 @@ namespace Game.Tests
 		[Fact]
 		public void SudokuSolvedWithOneCorrectionScoresNinetyFive()
 		{
-			using (var play = new Play("Sudoku-Unity"))
+			using (var play = Play.LoggedIn("demo", "demo123", "Sudoku-Unity"))
 			{
 				play.Do("frames 2", "click #1722 1");
 				play.Until(() => GameObject.Find("sudokuGrid") != null);
@@ -110,14 +114,14 @@ namespace Game.Tests
 					Tap(play, GameObject.Find("button_" + (board[cell.grid_y, cell.grid_x] - 1)).transform);
 				}
 				play.Until(() => play.Shows("#1719"));
-				Assert.True(play.Shows("#1728 95"), play.Screen);
+				AssertSaved(play, "#1728 95", "demo", "Sudoku", "Sudoku", "Easy", 1, 95);
 			}
 		}
 
 		[Fact]
 		public void SynapseLevelOneWithOneWastedMoveScoresNinetyFive()
 		{
-			using (var play = new Play("Synapse"))
+			using (var play = Play.LoggedIn("demo", "demo123", "Synapse"))
 			{
 				play.Do("frames 2", "click #1722 1");
 				var controller = Object.FindObjectOfType<Games.Synapse.controllerScript>();
@@ -128,7 +132,7 @@ namespace Game.Tests
 					play.Until(() => controller.neuronMovement == Vector2.zero);
 				}
 				play.Until(() => play.Shows("#1719"));
-				Assert.True(play.Shows("#1728 95"), play.Screen);
+				AssertSaved(play, "#1728 95", "demo", "Synapse", "Synapse", "Easy", 1, 95);
 			}
 		}
 
@@ -142,6 +146,49 @@ namespace Game.Tests
 				points[i] = new Vector2(p.x, UnityEngine.Screen.height - p.y);
 			}
 			StandIn.Drag(points);
+		}
+
+		[Fact]
+		public void RalraNexLevelOneWithTwoBrokenLinesScoresSixty()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "MainZingRalraNex"))
+			{
+				play.Do("frames 2", "click #1722 1", "wait 2");
+				var blocks = Object.FindObjectsOfType<Collider>().Select(c => c.GetComponent<Games.RalraNex.GameBlock>()).Where(b => b != null).ToList();
+				System.Func<Games.RalraNex.GameBlock, int> x = b => b.grid_x, y = b => b.grid_y;
+				DragLine(blocks, x, y, 4, 4, 3, 4, 2, 4, 2, 3);
+				DragLine(blocks, x, y, 2, 3, 2, 4);   // from a source while a line is held: both cleared, a fail
+				DragLine(blocks, x, y, 4, 4, 3, 4, 2, 4, 2, 3);   // the same again over the unfinished line: a second fail
+				DragLine(blocks, x, y, 1, 3, 1, 4, 0, 4, 0, 3, 0, 2, 1, 2, 1, 1, 0, 1, 0, 0);
+				DragLine(blocks, x, y, 1, 0, 2, 0, 2, 1, 2, 2, 3, 2, 3, 3, 4, 3, 4, 2);
+				DragLine(blocks, x, y, 4, 1, 4, 0, 3, 0, 3, 1);
+				play.Until(() => play.Shows("#1719"));
+				AssertSaved(play, "#1728 60", "demo", "RalraNex", "RalraNex", "Easy", 1, 60);
+			}
+		}
+
+		[Fact]
+		public void RalraNexJrLevelOneForAJuniorSavesItsScore()
+		{
+			using (var play = Play.LoggedIn("junior", "junior123", "RalraNexJr", true))
+			{
+				play.Do("frames 2", "click games_newgame", "frames 2", "click Level 1", "wait 2");
+				var blocks = Object.FindObjectsOfType<Collider>().Select(c => c.GetComponent<Games.RalraNexJr.GameBlock>()).Where(b => b != null).ToList();
+				System.Func<Games.RalraNexJr.GameBlock, int> x = b => b.grid_x, y = b => b.grid_y;
+				DragLine(blocks, x, y, 4, 4, 3, 4, 2, 4, 2, 3);
+				DragLine(blocks, x, y, 1, 3, 1, 4, 0, 4, 0, 3, 0, 2, 1, 2, 1, 1, 0, 1, 0, 0);
+				DragLine(blocks, x, y, 1, 0, 2, 0, 2, 1, 2, 2, 3, 2, 3, 3, 4, 3, 4, 2);
+				DragLine(blocks, x, y, 4, 1, 4, 0, 3, 0, 3, 1);
+				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("Your score was")));
+				AssertSaved(play, "Your score was 100", "junior", "RalraNexJr", "RalraNex", "Easy", 1, 100);
+			}
+		}
+
+		/// <summary>Runs an MCP call as the app does and waits for it.</summary>
+		static void Call(Play play, System.Collections.IEnumerator call)
+		{
+			GameObject.Find("MCP").GetComponent<MCP>().StartCoroutine(call);
+			play.Until(() => !MCP.isTransmitting);
 		}
 
 	}
