@@ -74,6 +74,7 @@ public static partial class Scenes
 	static GameObject PuzzleCamera()
 	{
 		GameObject cam = MainCamera();
+		cam.transform.position = new Vector3(0, 0, -10);   // looking at the board's centre
 		cam.AddComponent<AudioSource>();
 		return cam;
 	}

@@ -1,6 +1,7 @@
 // Part of the engine stand-in (UnityEngine): Resources.Load reads the project's Resources/<path>.<ext>.
 // .png/.jpg -> Texture2D (blank, size from the file's header) or Sprite; .wav/.ogg/.mp3 -> silent AudioClip of the file's length;
-// .txt/.json/.xml/.csv/.bytes -> TextAsset; .prefab -> a GameObject template (lines "tag T", "layer N", "component TypeName", "child Name");
+// .txt/.json/.xml/.csv/.bytes -> TextAsset; .prefab -> a GameObject template (lines "tag T", "layer N", "component TypeName", "child Name",
+// "position X Y Z", "set Field Value" (a number field of the last component), "link Field ChildName" (a Transform field));
 // .mat -> Material; .guiskin -> GUISkin; .ttf/.otf -> Font. No file: null, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -136,6 +137,8 @@ namespace UnityEngine
 		{
 			var root = new GameObject(name, true);
 			GameObject current = root;
+			Component last = null;
+			var links = new List<Action>();
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
@@ -149,9 +152,22 @@ namespace UnityEngine
 				{
 					Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(value)).FirstOrDefault(x => x != null);
 					if (t == null) { Debug.LogError("Prefab " + name + ": no component type " + value); continue; }
-					current.AddComponent(t);
+					last = current.AddComponent(t);
+				}
+				else if (word == "position")
+				{
+					float[] v = value.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+					current.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+				}
+				else if (word == "set" || word == "link")
+				{
+					string[] fv = value.Split(' ', 2);
+					System.Reflection.FieldInfo f = last.GetType().GetField(fv[0]);
+					links.Add(() => f.SetValue(last, word == "link" ? root.transform.Find(fv[1])
+						: Convert.ChangeType(fv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture)));
 				}
 			}
+			foreach (Action link in links) link();
 			return root;
 		}
 	}

@@ -31,6 +31,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MainMenuButtonsLoadTheScreensTheyName()
+		{
+			using (var play = MainMenu("mentor", "mentor123"))
+			{
+				// The four top buttons show their text as a label over a blank button: they are tapped.
+				foreach (var (button, scene) in new[] { ("tap 150 57", "NewTodaysActivityScreen"), ("tap 351 57", "ZingSocial_Screen"),
+					("tap 552 57", "MyGames_Screen_New"), ("tap 753 57", "FAQ_Screen"), ("click ZINGUP REPORT", "InsightFeedbackReport_Screen"), ("click REMINDERS", "Reminders_Screen") })
+				{
+					int since = StandIn.LogLines.Count;
+					play.Do(button, "frames 2");
+					Assert.True(Asked(scene, since), button + " -> " + scene + "\n" + play.Screen);
+					Ready(play.Do("scene Main_Screen_Blank"));
+				}
+			}
+		}
+
+		[Fact]
+		public void SideMenuOpensSettingsAndLogsOut()
+		{
+			using (var play = MainMenu("mentor", "mentor123"))
+			{
+				play.Do("tap 990 30", "frames 2");
+				Assert.True(play.Shows("ADMIN"), play.Screen);
+				play.Do("click SETTINGS", "frames 2");
+				Assert.Equal("Settings_Screen", StandIn.CurrentScene);
+				play.Do("frames 2", "tap 990 30", "frames 2", "click LOGOUT", "frames 3");
+				Assert.Equal("Splash_Screen", StandIn.CurrentScene);
+				Assert.False(MCP.loginSuccess);
+			}
+		}
+
+		[Fact]
 		public void SettingsSoundTabIsSavedAndSent()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))

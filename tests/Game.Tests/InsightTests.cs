@@ -53,7 +53,64 @@ namespace Game.Tests
 				Assert.Equal(1, Insight_Launcher.Insight_Launcher.currentAssessment);
 			}
 		}
+			[Fact]
+		public void React2CountsAnEarlyPressAndStoresThreeTimedStages()
+		{
+			using (Play play = Started("Insight_React2"))
+			{
+				play.Do("frames 2", "tap 512 384");
+				for (int stage = 0; stage < 4; stage++)
+				{
+					play.Do("wait 7.5", "tap 512 384", "frames 1");
+					if (stage < 3) play.Do("click #3102", "frames 1");
+				}
+				HandsOver(play, 0);
+				JsonElement log = Stored("demo", "React2").GetProperty("insightData");
+				Assert.Equal(3, log.GetArrayLength());
+				Assert.Equal(1, log[0].GetProperty("clickedEarly").GetInt32());
+				Assert.InRange(log[1].GetProperty("time").GetDouble(), 0.4, 3.6);
+			}
+		}
+
+		[Fact]
+		public void React1TimesTheStopAfterTheCornerTapsAndStoresAnEarlyStop()
+		{
+			using (Play play = Started("Insight_React1"))
+			{
+				play.Do("frames 2", "tap 512 461");
+				for (int stage = 0; stage < 4; stage++)
+				{
+					play.Until(() => { if (!play.Shows("#3003")) play.Do("click shape_circle_filled"); return play.Shows("#3003"); });
+					play.Do("frames 10", "click #3003", "frames 1");
+					if (stage < 3) play.Do("click #3002", "frames 1");
+				}
+				HandsOver(play, 0);
+				JsonElement log = Stored("demo", "React1").GetProperty("insightData");
+				Assert.Equal(3, log.GetArrayLength());
+				Assert.Equal(1, log[0].GetProperty("clickedEarly").GetInt32());
+				Assert.InRange(log[2].GetProperty("time").GetDouble(), 0.3, 0.5);
+			}
+		}
 	
+		[Fact]
+		public void Emotion2StoresEachFaceAnsweredWithTheWrongWordCountedWrong()
+		{
+			using (Play play = Started("Insight_Emotion2"))
+			{
+				int faces = 0;
+				play.Until(() =>
+				{
+					var words = StandInGUI.Drawn.Where(c => c.Kind == "Button" && c.Text.Length > 0).ToList();
+					if (words.Count == 4) { play.Do("click " + words[faces == 0 ? 1 : 0].Text, "frames 1"); faces++; }
+					return ServerStandIn.Dump("demo").Contains("Emotion2");
+				}, 120);
+				HandsOver(play, 0);
+				JsonElement log = Stored("demo", "Emotion2").GetProperty("insightData");
+				Assert.Equal(faces, log.GetArrayLength());
+				Assert.False(log[0].GetProperty("correct").GetBoolean());
+				Assert.All(log.EnumerateArray().Skip(1), e => Assert.True(e.GetProperty("correct").GetBoolean()));
+			}
+		}
 	
 		[Theory]
 		[InlineData(true, false, "Start Insight", "Insight_Launcher")]

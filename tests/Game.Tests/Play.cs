@@ -1,7 +1,10 @@
 // What the tests share: a host session on a fresh stand-in (server stand-in on a free port, PlayerPrefs in a
 // temporary folder), commands run as the host runs them.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,12 +26,42 @@ namespace Game.Tests
 
 		public Play(string scene) { session.Start(scene, RestartStatics); }
 
-		/// <summary>What a new run of the player starts without: the tutorial flag a former test's user left set, and a popup
-		/// a former test left open (MenuScreen's static flag, which turns every button into a box).</summary>
+		static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+		/// <summary>What a new run of the player starts with: the static fields of the app's scripts as they were before the
+		/// first run of this process (taken then; collections and other objects copied, so later runs cannot change them).</summary>
 		static void RestartStatics()
 		{
-			MCP.isTutorial = false;
-			typeof(MenuScreen).GetField("isPopUpVisible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			StandIn.LogLines.Clear();
+			if (initialStatics == null)
+			{
+				initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+				foreach (Type t in typeof(MCP).Assembly.GetTypes())
+				{
+					if (t.ContainsGenericParameters) continue;
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral)
+							try { initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null)))); }
+							catch (TypeInitializationException) { }
+				}
+				return;
+			}
+			foreach (var pair in initialStatics)
+			{
+				if (!pair.Key.IsInitOnly) { pair.Key.SetValue(null, Copy(pair.Value)); continue; }
+				object now = pair.Key.GetValue(null);
+				if (now is IList list && pair.Value is IList before && !list.IsFixedSize) { list.Clear(); foreach (object o in before) list.Add(o); }
+				else if (now is IDictionary map && pair.Value is IDictionary was) { map.Clear(); foreach (DictionaryEntry e in was) map.Add(e.Key, e.Value); }
+			}
+		}
+
+		static object Copy(object value)
+		{
+			if (value == null || value is string || value.GetType().IsValueType || value is UnityEngine.Object || value is Delegate || value is Type || value is MemberInfo) return value;
+			if (value is Array array) return array.Clone();
+			if (value is IList || value is IDictionary)
+				try { return Activator.CreateInstance(value.GetType(), value); } catch (MissingMethodException) { }
+			return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
 		}
 
 		/// <summary>Starts at the splash (the MCP object), logs the user in with MCP's own login calls, as Login_Screen

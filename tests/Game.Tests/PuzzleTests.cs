@@ -191,5 +191,49 @@ namespace Game.Tests
 			play.Until(() => !MCP.isTransmitting);
 		}
 
+		[Fact]
+		public void BrainBlocksMenuShowsHelpAndHighScoresAndSendsAChallenge()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "BrainBlocksScene"))
+			{
+				// demo asks mentor to be a friend; mentor accepts (MCP's own calls)
+				MCP.UserInfo mentor = MCP.userInfo;
+				Call(play, MCP.CheckLogin("demo", MCP.Md5Sum("demo123" + MCP.secretKey)));
+				Call(play, MCP.AddFriend("mentor"));
+				Call(play, MCP.CheckLogin("mentor", MCP.Md5Sum("mentor123" + MCP.secretKey)));
+				MCP.userInfo = mentor;
+				Call(play, MCP.AcceptFriend());
+
+				play.Do("scene BrainBlocksScene", "frames 2");
+				Assert.True(play.Shows("INSTRUCTIONS"), play.Screen);
+				play.Do("click #1722 1");
+				play.Until(() => ClickableBrainBlocks().Any());
+				foreach (var b in ClickableBrainBlocks().Where(b => b.blockType == 0)) Tap(play, b);
+				play.Until(() => play.Shows("#1728 100"));
+
+				play.Do("click #1734", "frames 2");
+				play.Do("click #1711", "frames 2", "click Dismiss", "frames 2");
+				play.Until(() => !MCP.isTransmitting);
+				Assert.Contains("#1713", ServerStandIn.Dump("demo"));
+
+				play.Do("scene BrainBlocksScene", "frames 2", "click HIGHSCORES");
+				play.Until(() => play.Shows("Top 10:"));
+				Assert.True(play.Shows("mentor"), play.Screen);
+				play.Do("click View All", "frames 2");
+				Assert.Equal("HighScores_Screen", StandIn.CurrentScene);
+			}
+		}
+
+		[Fact]
+		public void MyGamesOpensBrainBlocksThroughItsMenu()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))
+			{
+				play.Do("frames 2", "click BRAIN BLOCKS");
+				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene");
+				play.Do("frames 2");
+				Assert.True(play.Shows("#1722 1"), play.Screen);
+			}
+		}
 	}
 }
