@@ -1,5 +1,5 @@
 // The host's session: the scene table registered, the server stand-in started, and the commands a user gives
-// (frames N, wait S, click TEXT, tap X Y, type TEXT, key NAME, touch OBJECT, screen, scene NAME, quit).
+// (frames N, wait S, click TEXT, tap X Y, drag X1 Y1 X2 Y2 ..., type TEXT, key NAME, touch OBJECT, screen, scene NAME, quit).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -65,6 +65,13 @@ public class HostSession : IDisposable
 				string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				StandIn.Tap(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 				StandIn.Frame();
+				return null;
+			case "drag":
+				string[] n = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				var points = new Vector2[n.Length / 2];
+				for (int i = 0; i < points.Length; i++)
+					points[i] = new Vector2(float.Parse(n[2 * i], CultureInfo.InvariantCulture), float.Parse(n[2 * i + 1], CultureInfo.InvariantCulture));
+				StandIn.Drag(points);
 				return null;
 			case "type": StandInGUI.Type(arg); StandIn.Frame(); return null;
 			case "key":

@@ -42,6 +42,14 @@ public static partial class Scenes
 		Scene("Main_Screen", MainMenu);
 		Scene("Main_Screen_Blank", MainMenu);
 		Scene("ChooseAvatar_Screen", () => { Add<ChooseAvatar_Screen>(MainCamera()); AvatarCamera(); });
+		// The older side menu's logout (never called) loads the login under its older name.
+		Scene("Login_Screen", () => Add<Login_Screen>(MainCamera()));
+		// Scenes the code loads whose scripts are not among the sources: only their camera.
+		Scene("MessyShop", () => MainCamera());
+		Scene("MyFriends_Screen", () => MainCamera());
+		Scene("ArchivedMessages_Screen", () => MainCamera());
+		Scene("Snapshot", () => { MainCamera(); Add<Snapshot>(Obj("SnapshotHybrid")); });
+		Scene("MyGames_Screen", () => Add<MyGames_Screen>(MainCamera()));
 	}
 
 	/// <summary>The coaches' camera (tag AvatarCamera) with one figure a coach on the Character layer.</summary>

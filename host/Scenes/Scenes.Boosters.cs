@@ -37,29 +37,32 @@ public static partial class Scenes
 				ball.AddComponent<MeshRenderer>(); ball.AddComponent<SphereCollider>();
 				Add<Games.CorrectCatch.Ball>(ball);
 			}
-			Obj("DemoCamera").AddComponent<Camera>();
+			Obj("DemoCamera").AddComponent<Camera>().transform.position = new Vector3(0, 1, -10); // where the main camera looks
 			Add<Games.CorrectCatch.TutorialCorrectCatch>(Obj("GameManager"), UiPrefabs);
-			Booster<Games.CorrectCatch.GameManager>("Correct Catch");
+			Booster<Games.CorrectCatch.GameManager>("Correct Catch", null, null, true);
 		});
 		Scene("Wet Neighbour", () =>
 		{
 			Obj("DemoCamera").AddComponent<Camera>();
 			Booster<GameManager>("Wet Neighbour", "Water Fight");
 		});
-		Scene("Treasure Hunter", () => Booster<Games.TreasureHunter.GameManager>("Treasure Hunter"));
-		Scene("TravelTalk", () => Booster<Games.TravelTalk.GameManager>("Travel Talk"));
+		// These two games have no Enable: they run from the scene's start, under the booster host's screens.
+		Scene("Treasure Hunter", () => Booster<Games.TreasureHunter.GameManager>("Treasure Hunter", null, null, true));
+		Scene("TravelTalk", () => Booster<Games.TravelTalk.GameManager>("Travel Talk", null, null, true));
 
 		// Nothing in the app loads the maze: it runs from this scene under its own name.
 		Scene("MazeGame", () => { MainCamera(); Add<Maze_Game.MazeGame>(Obj("Maze")); });
 	}
 
 	/// <summary>A booster scene: GameTutorial_Screen and the game (disabled until Play) on the Main Camera.
-	/// The database title is the one the boosters' feedback screen reads the scores under.</summary>
-	static T Booster<T>(string title, string databaseTitle = null, System.Action<T> setup = null) where T : Component
+	/// The database title is the one the boosters' feedback screen reads the scores under. A game whose Enable does not
+	/// enable it (or that has none) is left enabled from the start.</summary>
+	static T Booster<T>(string title, string databaseTitle = null, System.Action<T> setup = null, bool startEnabled = false) where T : Component
 	{
 		GameObject cam = MainCamera();
+		AvatarCamera(); // the coach of the tutorials
 		T game = Add<T>(cam, g => { UiPrefabs(g); setup?.Invoke(g); });
-		((Behaviour)(Component)game).enabled = false;
+		((Behaviour)(Component)game).enabled = startEnabled;
 		Add<GameTutorial_Screen>(cam, s => { s.gameTitle = title; s.gameTitleInHighscoreDatabase = databaseTitle ?? ""; s.gameScript = game; });
 		return game;
 	}

@@ -1,5 +1,5 @@
 // The scene table's part for the adult Insight: the launcher, the questionnaire, the assessments it loads in turn
-// (scene names from Insight_Launcher.levels), the report screens and the tilt game (see Scenes.cs).
+// (scene names from Insight_Launcher.levels) and the tilt game (see Scenes.cs).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,8 +39,6 @@ public static partial class Scenes
 		Assessment<Insight_StackMatch2.StackMatch2>("Insight_StackMatch2", "StackMatch");
 		Assessment<Insight_WordRecognition.Insight_WordRecognition>("Insight_WordRecognition", "WordRecognition");
 
-		Scene("InsightFeedbackReport_Screen", () => Add<NewInsightFeedback_Screen>(MainCamera()));
-		Scene("InsightFeedback_Screen", () => Add<InsightFeedback_Screen>(MainCamera()));
 		// A map day that offers the Insight (the map scenes hold such objects); here on its own under the script's name.
 		Scene("MapInsightPopUp", () =>
 		{

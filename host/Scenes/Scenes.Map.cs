@@ -42,6 +42,24 @@ public static partial class Scenes
 			Add<LevelEditor.LevelEditor>(cam, l => l.mapCamera = mapCamera.GetComponent<Camera>());
 		});
 
+		// The Insight report (the junior one is the same screen) and the older report with its bar graph. The report draws its
+		// journey lines under "Line Parent" and shows its backgrounds through GUITextures; the booster feedback sits beside it.
+		foreach (string report in new[] { "InsightFeedbackReport_Screen", "InsightFeedbackReport_ScreenJr" })
+			Scene(report, () =>
+			{
+				GameObject cam = MainCamera();
+				Add<NewInsightFeedback_Screen>(cam, f =>
+				{
+					f.glassBackground = Obj("Glass").AddComponent<GUITexture>();
+					f.feedbackBackground = Obj("Feedback Background").AddComponent<GUITexture>();
+					f.feedbackBackgroundAlt = Obj("Feedback Background Alt").AddComponent<GUITexture>();
+					f.lineHolder = Obj("Line Holder");
+					f.lineParent = Obj("Line Parent").transform;
+				});
+				Add<ZingBoostersFeedback>(cam);
+			});
+		Scene("InsightFeedback_Screen", () => Add<InsightFeedback_Screen>(MainCamera()));
+
 		// The course selectors, Insight steps that the launchers load by these names. Their questions are inspector data
 		// that did not come with the scripts: one placeholder question with three answers scored 1 to 3 stands in.
 		if (!StandIn.SceneNames.Contains("CourseSelector"))

@@ -20,7 +20,26 @@ public static partial class Scenes
 			Add<Games.BlockPairs.GameManager>(cam);
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.BlockPairs, "Block Pairs", 11, 11, 11));
 		});
-		RegisterSynapse();
+		Scene("Synapse", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			GameObject plane = Obj("Plane");
+			plane.AddComponent<MeshRenderer>();
+			Add<Games.Synapse.gridScript>(plane);
+			Add<Games.Synapse.controllerScript>(cam, c => c.quad = PuzzleBlock("Quad"));
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Synapse, "Synapse", 10, 10, 10));
+		});
+		Scene("PuzzleSlider", () =>
+		{
+			GameObject cam = PuzzleCamera();
+			cam.GetComponent<Camera>().cullingMask = 0;   // draws the menu; the board has its own camera
+			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.PuzzleSlider, "Puzzle Slider", 10, 10, 10));
+			GameObject board = Obj("GameManager", "GameController");
+			board.AddComponent<Camera>().orthographic = true;
+			board.transform.position = new Vector3(2f, 10f, 0.81f);
+			board.transform.eulerAngles = new Vector3(90f, 0f, 0f);   // looking down on the tiles
+			Add<Games.PuzzleSlider.GameManager>(board, m => m.levels = SliderLevels());
+		});
 		Scene("RalraNexJr", () =>
 		{
 			GameObject cam = PuzzleCamera();
@@ -56,20 +75,18 @@ public static partial class Scenes
 		});
 	}
 
-	static void RegisterSynapse()
-	{
-		Scene("Synapse", () =>
-		{
-			GameObject cam = PuzzleCamera();
-			GameObject plane = Obj("Plane");
-			plane.AddComponent<MeshRenderer>();
-			Add<Games.Synapse.gridScript>(plane);
-			Add<Games.Synapse.controllerScript>(cam, c => c.quad = PuzzleBlock("Quad"));
-			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Synapse, "Synapse", 10, 10, 10));
-		});
-	}
-
 	static TextAsset RalraNexLevels(int size) { return Resources.Load<TextAsset>("RalraNexJr/JSON/levels_grid_" + size + "x" + size); }
+
+	/// <summary>Ten levels a difficulty: easy on the 3x3 board, medium 4x4, hard 5x5; difficultyLevel is the shuffle's steps.</summary>
+	static List<Games.PuzzleSlider.GameManager.Level> SliderLevels()
+	{
+		var levels = new List<Games.PuzzleSlider.GameManager.Level>();
+		for (int d = 0; d < 3; d++)
+			for (int i = 1; i <= 10; i++)
+				levels.Add(new Games.PuzzleSlider.GameManager.Level { levelNumber = i, pic = new Texture2D(1, 1), board = (Games.PuzzleSlider.GameManager.Board)d,
+					difficulty = (Games.PuzzleSlider.GameManager.Level.Difficulty)d, difficultyLevel = 20 * d + 2 * i + 4 });
+		return levels;
+	}
 
 	static GameObject PuzzleCamera()
 	{

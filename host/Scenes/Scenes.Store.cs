@@ -11,7 +11,7 @@ public static partial class Scenes
 		// The store that MenuScreen and MyGames_Screen_New load (they set MCP.storeEntryIndex/storeItemName for it).
 		Scene("ZingStore_Screen", () =>
 		{
-			GameObject avatar = StoreAvatar();
+			GameObject avatar = SocialAvatar();
 			Add<NewZingStore_Screen>(MainCamera(), s =>
 			{
 				s.avatarPrefab = avatar;
@@ -21,7 +21,7 @@ public static partial class Scenes
 		});
 		Scene("MyGames_Screen_New", () =>
 		{
-			GameObject avatar = StoreAvatar();
+			GameObject avatar = SocialAvatar();
 			Add<MyGames_Screen_New>(MainCamera(), s =>
 			{
 				s.avatarPrefab = avatar;
@@ -78,21 +78,5 @@ public static partial class Scenes
 	static MyGames_Screen_New.MyGames MyGame(string name, string scene, int tier, int price)
 	{
 		return new MyGames_Screen_New.MyGames { gameName = name, sceneToLoad = scene, tier = tier, price = price, gameColor = Color.white, description = "" };
-	}
-
-	/// <summary>The avatar quad with its sprite sheet (the six colours it indexes) and background quad.</summary>
-	static GameObject StoreAvatar()
-	{
-		GameObject avatar = Obj("AvatarImage");
-		avatar.AddComponent<MeshRenderer>();
-		GameObject back = Obj("Background", null, avatar);
-		back.AddComponent<MeshRenderer>();
-		Add<StaticSpriteSheet>(avatar, s =>
-		{
-			s.backgroundQuad = back;
-			s.monsterColors = new List<StaticSpriteSheet.MonsterColor>();
-			for (int i = 0; i < 6; i++) s.monsterColors.Add(new StaticSpriteSheet.MonsterColor());
-		});
-		return avatar;
 	}
 }

@@ -29,7 +29,7 @@ static class Endpoints
 		["Profile/UpdateMapAchievements.php"] = UpdateMapAchievements,
 		["Insight/GetInsightStatus.php"] = (s, r) => Json.Write(Auth(s, r).insightStatus),
 		["Insight/SaveInsightResult.php"] = (s, r) => Add(Auth(s, r).insightResults, r, "testName", "version", "data"),
-		["InsightFeedback/GetInsightHistory.php"] = (s, r) => "{\"insightData\":[" + string.Join(",", Target(s, r).insightData) + "]}",
+		["InsightFeedback/GetInsightHistory.php"] = (s, r) => "{\"insightData\":[" + string.Join(",", Target(s, r).insightData.ConvertAll(e => e.GetRawText())) + "]}",
 		["InsightFeedback/GetFeedbackOnFeedback.php"] = (s, r) => Json.Write(new { status = Auth(s, r).feedbackOnFeedback.Exists(f => f["insightNumber"] == r["insightNumber"] && f["courseName"] == r["courseName"]) ? "found" : "none" }),
 		["InsightFeedback/SetFeedbackOnFeedback.php"] = (s, r) => Add(Auth(s, r).feedbackOnFeedback, r, "insightNumber", "courseName", "feedbackJSON"),
 		["Messages/GetMessages.php"] = (s, r) => Messages(s, Auth(s, r), m => !m.ambassador && !m.notification),

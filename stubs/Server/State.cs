@@ -25,7 +25,7 @@ class User
 	public List<Dictionary<string, string>> brainSkillScores = new List<Dictionary<string, string>>();
 	public List<Dictionary<string, string>> submissions = new List<Dictionary<string, string>>();
 	public List<Dictionary<string, string>> log = new List<Dictionary<string, string>>();
-	public List<string> insightData = new List<string>();
+	public List<System.Text.Json.JsonElement> insightData = new List<System.Text.Json.JsonElement>();
 	public string picture;
 }
 

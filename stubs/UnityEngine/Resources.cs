@@ -162,8 +162,9 @@ namespace UnityEngine
 				else if (word == "set" || word == "link")
 				{
 					string[] fv = value.Split(' ', 2);
-					System.Reflection.FieldInfo f = last.GetType().GetField(fv[0]);
-					links.Add(() => f.SetValue(last, word == "link" ? root.transform.Find(fv[1])
+					Component target = last;
+					System.Reflection.FieldInfo f = target.GetType().GetField(fv[0]);
+					links.Add(() => f.SetValue(target, word == "link" ? root.transform.Find(fv[1])
 						: Convert.ChangeType(fv[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture)));
 				}
 			}

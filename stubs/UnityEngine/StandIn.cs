@@ -458,7 +458,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>A drag through GUI points (y down), a frame a point: OnMouseDown on the object under the first, OnMouseOver on
-		/// the object under each point while the button is held, then OnMouseUp on the first object, as Unity sends them.</summary>
+		/// the object under each point and OnMouseDrag on the first while the button is held, then OnMouseUp on the first object,
+		/// as Unity sends them.</summary>
 		public static void Drag(params Vector2[] guiPoints)
 		{
 			GameObject down = null;
@@ -468,6 +469,7 @@ namespace UnityEngine
 				GameObject over = StandInPhysics.PickObject(StandInInput.MousePosition);
 				if (over) Message(over, "OnMouseOver", null);
 				if (i == 0 && over) { down = over; Message(down, "OnMouseDown", null); }
+				else if (down) Message(down, "OnMouseDrag", null);
 				Frame();
 			}
 			if (down) Message(down, "OnMouseUp", null);

@@ -63,6 +63,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SideMenuEntriesLoadTheirScreens()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
+			{
+				foreach (var (entry, scene) in new[] { ("ADMIN", "Admin_Screen"), ("ZINGUP REPORT", "InsightFeedbackReport_Screen"), ("ZING SESSIONS", "NewTodaysActivityScreen"),
+					("ZING STORE", "ZingStore_Screen"), ("HELP", "FAQ_Screen"), ("HOME", "Main_Screen_Blank") })
+				{
+					int since = StandIn.LogLines.Count;
+					play.Do("frames 2", "tap 990 30", "frames 2", "click " + entry, "frames 2");
+					Assert.True(StandIn.LogLines.Skip(since).Contains("[scene] loaded " + scene), entry + " -> " + scene + "\n" + play.Screen);
+					play.Do("scene Settings_Screen");
+				}
+			}
+		}
+
+		[Fact]
 		public void SettingsSoundTabIsSavedAndSent()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))

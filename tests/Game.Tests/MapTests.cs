@@ -131,5 +131,15 @@ namespace Game.Tests
 				Assert.Equal(MCP.ReadJSONMap().Count, LevelEditor.LevelEditor.map.Count);
 			}
 		}
+
+		[Fact]
+		public void ReportExplore()
+		{
+			using (Play play = Play.LoggedIn("mentor", "mentor123", "InsightFeedbackReport_Screen"))
+			{
+				play.Do("wait 3");
+				System.IO.File.WriteAllText("/tmp/map3-screen.txt", play.Screen);
+			}
+		}
 	}
 }

@@ -8,9 +8,9 @@ namespace Game.Tests
 	public class PuzzleTests
 	{
 		/// <summary>Taps the screen where the camera sees the object.</summary>
-		static void Tap(Play play, Component c)
+		static void Tap(Play play, Component c, Camera camera = null)
 		{
-			Vector3 p = Camera.main.WorldToScreenPoint(c.transform.position);
+			Vector3 p = (camera ?? Camera.main).WorldToScreenPoint(c.transform.position);
 			play.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0:0.#} {1:0.#}", p.x, UnityEngine.Screen.height - p.y));
 		}
 
@@ -233,6 +233,61 @@ namespace Game.Tests
 				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene");
 				play.Do("frames 2");
 				Assert.True(play.Shows("#1722 1"), play.Screen);
+			}
+		}
+
+		/// <summary>The shortest run of taps that puts the 3x3 board back in order (breadth first): each is the cell of the
+		/// tile to tap, the cells numbered row by row; a tile belongs at its own number, the empty cell at 8.</summary>
+		static System.Collections.Generic.List<int> SliderSolution(int[] board)
+		{
+			var from = new System.Collections.Generic.Dictionary<string, (string, int)> { [string.Concat(board)] = (null, -1) };
+			var queue = new System.Collections.Generic.Queue<int[]>(new[] { board });
+			while (queue.Count > 0)
+			{
+				int[] b = queue.Dequeue();
+				string key = string.Concat(b);
+				if (key == "012345678")
+				{
+					var taps = new System.Collections.Generic.List<int>();
+					for (; from[key].Item1 != null; key = from[key].Item1) taps.Insert(0, from[key].Item2);
+					return taps;
+				}
+				int e = System.Array.IndexOf(b, 8);
+				foreach (int t in new[] { e - 3, e + 3, e % 3 > 0 ? e - 1 : -1, e % 3 < 2 ? e + 1 : -1 })
+				{
+					if (t < 0 || t > 8) continue;
+					int[] n = (int[])b.Clone();
+					n[e] = n[t]; n[t] = 8;
+					if (from.TryAdd(string.Concat(n), (key, t))) queue.Enqueue(n);
+				}
+			}
+			return null;
+		}
+
+		[Fact]
+		public void PuzzleSliderLevelOneSolvedAfterAMoveThatIsRefused()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "PuzzleSlider"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				var manager = Object.FindObjectOfType<Games.PuzzleSlider.GameManager>();
+				play.Until(() => manager.internalState == Games.PuzzleSlider.GameManager.GameStates.playing);
+				Camera board = manager.GetComponent<Camera>();
+				var tiles = GameObject.FindGameObjectsWithTag("PT").Select(g => g.GetComponent<Games.PuzzleSlider.PuzzleTile>()).ToList();
+				System.Func<Vector3, int> cell = p => Mathf.RoundToInt(p.x - 1) + 3 * Mathf.RoundToInt(2 - p.z);
+				Tap(play, tiles.First(t => Vector3.Distance(t.transform.position, t.emptyTile.position) > 1.5f), board);
+				play.Do("wait 0.5");
+				Assert.Equal(0, Games.PuzzleSlider.PuzzleTile.moves);
+				var state = new int[9];
+				state[cell(tiles[0].emptyTile.position)] = 8;
+				foreach (var t in tiles) state[cell(t.transform.position)] = t.indexX + 3 * t.indexY;
+				foreach (int c in SliderSolution(state))
+				{
+					Tap(play, tiles.First(t => cell(t.transform.position) == c), board);
+					play.Do("wait 0.5");
+				}
+				play.Until(() => play.Shows("#1719"));
+				AssertSaved(play, "#1728 100", "demo", "PuzzleSlider", "Puzzle Slider", "Easy", 1, 100);
 			}
 		}
 	}
