@@ -519,13 +519,16 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		/// <summary>Drops every object, coroutine, Invoke and pending load (a fresh start for the next run in one process).</summary>
+		/// <summary>Drops every object, coroutine, Invoke and pending load, and starts game time and Random as a new player process
+		/// does (a fresh start for the next run in one process).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); awoken.Clear(); started.Clear(); coroutines.Clear(); invokes.Clear();
 			pendingDestroy.Clear(); pendingLoad = null; mouseDownTarget = mouseUpTarget = null; pendingPick = null;
 			QuitRequested = false; CurrentScene = "";
+			Time.Restart();
+			Random.seed = 0;
 		}
 	}
 }

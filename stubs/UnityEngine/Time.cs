@@ -15,6 +15,14 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 
+		internal static void Restart()
+		{
+			time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = 0f;
+			frameCount = 0;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+		}
+
 		internal static void Advance(float step)
 		{
 			frameCount++;

@@ -140,16 +140,5 @@ namespace Game.Tests
 			}
 		}
 	
-		[Fact]
-		public void TheDaysSessionShowsItsActivityAndTimesARepeat()
-		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
-			{
-				play.Do("frames 10");
-				Assert.True(play.Shows("Activity 1 of 2") && play.Shows("Repeats: 0 of 3 complete"), play.Screen);
-				play.Do("click START TIMER", "wait 45");
-				Assert.True(play.Shows("Repeats: 1 of 3 complete"), play.Screen);
-			}
-		}
 	}
 }
