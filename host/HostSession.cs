@@ -73,6 +73,11 @@ public class HostSession : IDisposable
 					points[i] = new Vector2(float.Parse(n[2 * i], CultureInfo.InvariantCulture), float.Parse(n[2 * i + 1], CultureInfo.InvariantCulture));
 				StandIn.Drag(points);
 				return null;
+			case "swipe":
+				float[] p = Array.ConvertAll(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), v => float.Parse(v, CultureInfo.InvariantCulture));
+				StandInInput.Swipe(new Vector2(p[0], Screen.height - p[1]), new Vector2(p[2], Screen.height - p[3]));
+				StandIn.Frames(3);
+				return null;
 			case "type": StandInGUI.Type(arg); StandIn.Frame(); return null;
 			case "key":
 				var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);

@@ -68,6 +68,7 @@ public static partial class Scenes
 		GameObject mapCamera = Obj("MapCamera", "MapCamera");
 		mapCamera.AddComponent<Camera>();
 		Add<Main_Screen>(mapCamera);
+		Add<PassivePopUpMessage>(mapCamera); // the new-day popups; they hand the menu back to Main_Screen beside them
 		Add<EndOfTrial>(mapCamera); // the trial check watches the main menu and stops the screen beside it
 		AvatarCamera();
 		Obj("World", "World");
@@ -75,6 +76,7 @@ public static partial class Scenes
 		GameObject capsule = Obj("AvatarCapsule", null, avatar);
 		Add<PlayerController>(avatar, p => { p.playerCam = Obj("PlayerCam", null, avatar); p.avCapsule = capsule.transform; p.anim = capsule.AddComponent<Animator>(); });
 		Obj("Player", "Player");
+		BoosterTriggers(); // the booster arcade machines (Scenes.Store.cs)
 	}
 
 	static void Splash(string next, bool junior)

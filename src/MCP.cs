@@ -589,7 +589,7 @@ public class MCP : MonoBehaviour
 		return date.ToString("dd MMMM yyyy");
 	}
 
-	/// <summary>0: last login today; 1: yesterday; 2: never logged in before; 3: an older day.</summary>
+	/// <summary>0: last login today; 1: yesterday; 2: never logged in before; 3: an older day. Any but 0 starts a new day.</summary>
 	public static void CheckConsecutiveDay()
 	{
 		DateTime last = userInfo.lastLogin.Date;
@@ -601,6 +601,7 @@ public class MCP : MonoBehaviour
 			consecutiveDay = 1;
 		else
 			consecutiveDay = 3;
+		isNewZingDay = consecutiveDay != 0;
 	}
 
 	public static void SetPlayerName(string name)

@@ -538,6 +538,7 @@ public class Messages_Screen : MenuScreen
 					MCP.zingAmbassadorSentMessages = new MCP.ZingMessages();
 					MCP.zingAmbassadorSentMessages.messages = new List<MCP.ZingMessage>();
 				}
+				MCP.zingAmbassadorSentMessages.messages.Add(zm);
 
 				MCP.userInfo.lastMessageSent = System.DateTime.Now;
 				

@@ -212,7 +212,8 @@ public class Settings_Screen : MenuScreen
 		
 		if (MCP.userInfo != null)
 		{
-			avatarSheetIndex = MCP.userInfo.myAvatar.sheetIndex;
+			if (MCP.userInfo.myAvatar != null)
+				avatarSheetIndex = MCP.userInfo.myAvatar.sheetIndex;
 			avatarList = MCP.userInfo.memberProfile.myInventory.avatars;
 			themeList = MCP.userInfo.memberProfile.myInventory.themes;
 			oldBackground = MCP.userInfo.background;

@@ -80,9 +80,8 @@ public class VideoResources_Screen : MenuScreen
             {
                 if(DoButton(new Rect(topPanel.width * 0.03f, lastY, topPanel.width * 0.685f, topPanel.width * 0.0325f), vidStuff.title, "MessageBoxWhite"))
                 {
-					// The row's url is appended to serverURL as given, so it must carry any
-					// separator it needs.
-					MCP.webURLToPlay = MCP.serverURL+vidStuff.url;
+					// The player fetches the file from the site's ScienceVideos folder.
+					MCP.webURLToPlay = vidStuff.url;
 					LoadMenu("WebVideoPlayer");
 
 					Debug.Log("Play vid.");
@@ -94,7 +93,7 @@ public class VideoResources_Screen : MenuScreen
             {
                 if(DoButton(new Rect(topPanel.width * 0.03f, lastY, topPanel.width * 0.685f, topPanel.width * 0.0325f), vidStuff.title, "MessageBoxBlue"))
                 {
-					MCP.webURLToPlay = MCP.serverURL+vidStuff.url;
+					MCP.webURLToPlay = vidStuff.url;
 					LoadMenu("WebVideoPlayer");
 
 					Debug.Log("Play vid.");

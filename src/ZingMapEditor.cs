@@ -154,6 +154,12 @@ public class ZingMapEditor : MenuScreen
 		
 	}
 	
+	// The editor's node dragging ends with the editor, so the maps loaded after it take clicks as maps.
+	void OnDestroy()
+	{
+		MapNode.isEditor = false;
+	}
+	
 	void Update ()   
 	{
 		

@@ -35,7 +35,7 @@ public static partial class Scenes
 			{
 				GameObject ball = Obj(name);
 				ball.AddComponent<MeshRenderer>(); ball.AddComponent<SphereCollider>();
-				Add<Games.CorrectCatch.Ball>(ball);
+				Add<Games.CorrectCatch.Ball>(ball, b => b.isWhite = name == "WhiteBall");
 			}
 			Obj("DemoCamera").AddComponent<Camera>().transform.position = new Vector3(0, 1, -10); // where the main camera looks
 			Add<Games.CorrectCatch.TutorialCorrectCatch>(Obj("GameManager"), UiPrefabs);

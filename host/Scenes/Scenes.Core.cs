@@ -1,4 +1,5 @@
 // The scene table's part for the core and menu screens (see Scenes.cs).
+using System.Linq;
 using UnityEngine;
 using static SceneKit;
 
@@ -7,7 +8,18 @@ public static partial class Scenes
 	static partial void RegisterCore()
 	{
 		// The camera carries the theme's background plane, which the settings' theme tab repaints.
-		Scene("Settings_Screen", () => { GameObject cam = MainCamera(); cam.AddComponent<BackgroundPlane>(); Add<Settings_Screen>(cam); });
+		// Its theme previews are inspector data, one a theme, in the order of the themes a user owns; the code names two themes.
+		Scene("Settings_Screen", () =>
+		{
+			GameObject cam = MainCamera();
+			cam.AddComponent<BackgroundPlane>();
+			GameObject avatar = SocialAvatar(); // the profile picture's sprite sheet, as on the social screens
+			Add<Settings_Screen>(cam, s =>
+			{
+				s.avatarPrefab = avatar;
+				s.themes.AddRange(new[] { "Default", "Clouds" }.Select(n => new Settings_Screen.Theme { themeName = n, backgroundTexture = new Texture2D(1, 1) { name = n } }));
+			});
+		});
 		Scene("Register_Screen", () => Add<Register_Screen>(MainCamera()));
 		Scene("AchievementGallery", () => Add<AchievementGallery>(MainCamera()));
 		Scene("TrialExpired", () => Add<TrialExpired>(MainCamera()));

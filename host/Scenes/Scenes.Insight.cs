@@ -18,9 +18,9 @@ public static partial class Scenes
 			Add<WhiteNoiseGenerator>(Obj("WhiteNoiseGenerator"));
 		});
 		Assessment<Insight_BalanceCheck.BalanceCheck>("Insight_BalanceCheck", "BalanceCheck", null,
-			b => b.avatar = Avatar());
-		Assessment<Insight_BalanceCheckSpin.BalanceCheckSpin>("Insight_BalanceCheckSpin", "AbilityProfile2");
-		Assessment<Insight_BalanceCheckStatic.BalanceCheckStatic>("Insight_BalanceCheckStatic", "BalanceCheckStatic");
+			b => b.avatar = Avatar(), 5);
+		Assessment<Insight_BalanceCheckSpin.BalanceCheckSpin>("Insight_BalanceCheckSpin", "AbilityProfile2", stages: 3);
+		Assessment<Insight_BalanceCheckStatic.BalanceCheckStatic>("Insight_BalanceCheckStatic", "BalanceCheckStatic", stages: 6);
 		Assessment<Insight_ClickTheDots.ClickTheDot>("Insight_ClickTheDots", "ClickTheDot");
 		Assessment<Insight_DividedAttention.Insight_DividedAttention>("Insight_DividedAttention", "DividedAttention");
 		Assessment<Insight_Emotion2.Emotion2_Insight>("Insight_Emotion2", "Emotion2", null, e => e.emotionPlayer = EmotionPlayer());
@@ -72,8 +72,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>An assessment scene: the test on the Main Camera (Init takes the camera from its own object), the
-	/// "DemoCamera" it shows its demo through, and one instructions screen for DrawInstructionsScreen.</summary>
-	static void Assessment<T>(string scene, string title, Action<GameObject> objects = null, Action<T> setup = null) where T : InsightBase
+	/// "DemoCamera" it shows its demo through, and for DrawInstructionsScreen one instructions screen for each of the
+	/// test's instruction stages.</summary>
+	static void Assessment<T>(string scene, string title, Action<GameObject> objects = null, Action<T> setup = null, int stages = 1) where T : InsightBase
 	{
 		Scene(scene, () =>
 		{
@@ -82,9 +83,10 @@ public static partial class Scenes
 			objects?.Invoke(cam);
 			Add<T>(cam, t =>
 			{
-				t.insights = new List<InsightBase.InsightAssesment> { new InsightBase.InsightAssesment {
-					insightName = title, levelToLoad = scene,
-					instructionScreen = new List<InsightBase.InstructionsScreen> { new InsightBase.InstructionsScreen { textLines = new string[0] } } } };
+				t.insights = new List<InsightBase.InsightAssesment>();
+				for (int i = 0; i < stages; i++)
+					t.insights.Add(new InsightBase.InsightAssesment { insightName = title, levelToLoad = scene,
+						instructionScreen = new List<InsightBase.InstructionsScreen> { new InsightBase.InstructionsScreen { textLines = new string[0] } } });
 				setup?.Invoke(t);
 			});
 		});

@@ -59,6 +59,10 @@ public static partial class Scenes
 				Add<ZingBoostersFeedback>(cam);
 			});
 		Scene("InsightFeedback_Screen", () => Add<InsightFeedback_Screen>(MainCamera()));
+		Scene("InsightHistory_Screen", () => Add<InsightHistory_Screen>(MainCamera()));
+
+		// The course tool: nothing in the app loads it. Its inspector course is a new one, as the tool makes it.
+		Scene("CourseCreator", () => Add<CourseCreator>(MainCamera(), c => c.NewCourse()));
 
 		// The course selectors, Insight steps that the launchers load by these names. Their questions are inspector data
 		// that did not come with the scripts: one placeholder question with three answers scored 1 to 3 stands in.

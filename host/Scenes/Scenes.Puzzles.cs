@@ -67,12 +67,99 @@ public static partial class Scenes
 			});
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.RalraNex, "RalraNex", 30, 30, 30));
 		});
+		Scene("HoneycombHex", HoneycombScene);
 		Scene("Sudoku-Unity", () =>
 		{
 			GameObject cam = PuzzleCamera();
 			Add<Games.Sudoku.GameManager>(cam, m => { m.Quad = PuzzleBlock("Quad"); m.JSONFile = Resources.Load<TextAsset>("Sudoku/SudokuLevels"); });
 			Add<GameBaseMenu>(cam, g => PuzzleLevels(g, GameBaseMenu.GameTitles.Sudoku, "Sudoku", 10, 10, 10));
 		});
+	}
+
+	/// <summary>Honeycomb Hex: hexagons of radius 5 in columns 1.5 radii apart (x = 7.5 col, y = 4.33 row, odd columns on odd
+	/// rows) on a floor, between two walls of boundary hexagons; the camera, the score canvases, the line indicators, one
+	/// inventory slot (the bomb, at the menu's price) and the prefabs of Resources/HoneycombHex.</summary>
+	static void HoneycombScene()
+	{
+		const float radius = 5f;
+		GameObject cam = PuzzleCamera();
+		Camera camera = cam.GetComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 70f;
+		cam.transform.position = new Vector3(38f, 50f, -10f);
+		Add<Games.HoneycombHex.TouchScript>(cam);
+		GameObject floor = Obj("World");
+		floor.AddComponent<BoxCollider2D>().size = new Vector2(200f, 10f);
+		floor.transform.position = new Vector3(38f, -5f - radius * Mathf.Sqrt(3f) / 2f, 0f);
+		Obj("TopBoundary").transform.position = new Vector3(38f, 24f * radius * Mathf.Sqrt(3f) / 2f, 0f);
+
+		GameObject world = Obj("WorldCanvas");
+		GameObject over = Obj("GameOverCanvas");
+		System.Func<string, GameObject, UnityEngine.UI.Text> text = (name, parent) => Obj(name, null, parent).AddComponent<UnityEngine.UI.Text>();
+		foreach (string name in new[] { "TotalScore", "TotalScoreShadow", "CurrentScore", "CurrentMultiplier" }) text(name, world);
+		UnityEngine.UI.Text overText = text("GameOverText", over), overScore = text("GameOverScore", over);
+
+		GameObject slot = Obj("BombSlot");
+		slot.transform.position = new Vector3(110f, 60f, 0f);
+		slot.AddComponent<SpriteRenderer>();
+		text("NumberOfItemsText", slot);
+		text("PriceText", slot);
+		Obj("ShaderQuad", null, slot).AddComponent<UnityEngine.UI.RawImage>();
+		UnityEngine.UI.Button plus = Obj("PlusButton", null, slot).AddComponent<UnityEngine.UI.Button>();
+		var inventorySlot = Add<Games.HoneycombHex.InventorySlot>(slot, s =>
+		{
+			s.type = Games.HoneycombHex.GameManager.SmartBombType.Dynamite;
+			s.unlocked = true; s.price = 8; s.maxItems = 9; s.disableDuration = 1f;
+		});
+		plus.onClick.AddListener(inventorySlot.Buy);
+
+		var indicators = new GameObject[5];
+		for (int i = 0; i < 5; i++) (indicators[i] = Obj("Indicator" + i)).AddComponent<SpriteRenderer>();
+		var manager = Add<Games.HoneycombHex.GameManager>(cam, m =>
+		{
+			m.levelsFile = Resources.Load<TextAsset>("CrystalCrushLevels");
+			m.colorOptions = new[] { Color.red, Color.green, Color.blue, Color.yellow, Color.magenta };
+			m.longestHexagonRadius = radius;
+			m.cColliderA = radius; m.cColliderThreshold = 0.98f;
+			m.cSnapTreshold = 1f; m.cVelocityTreshold = 5f; m.cMinMagnitude = 1f; m.cGravityMagnitude = 9.81f;
+			m.crystalPrefab = Resources.Load<GameObject>("HoneycombHex/Crystal");
+			m.localScorePrefab = Resources.Load<GameObject>("HoneycombHex/LocalScore");
+			m.scoreToBeAddedPrefab = Resources.Load<GameObject>("HoneycombHex/ScoreToBeAdded");
+			m.smartBombPrefab = Resources.Load<GameObject>("HoneycombHex/SmartBomb");
+			m.timerPrefab = Resources.Load<GameObject>("HoneycombHex/Timer");
+			m.indicators = indicators;
+			m.inventory = new[] { inventorySlot };
+			for (int i = 0; i < 5; i++) { m.hexSprites.Add(BlankSprite()); m.smartBombSprites.Add(BlankSprite()); }
+			m.worldCanvas = world.AddComponent<Canvas>();
+			m.gameOverCanvas = over.AddComponent<Canvas>();
+			m.gameOverText = overText; m.gameOverScoreText = overScore;
+		});
+		manager.leftTop = HoneycombWall(-1, radius);
+		manager.rightTop = HoneycombWall(11, radius);
+		Add<GameBaseMenu>(cam, g => g.thisGame = GameBaseMenu.GameTitles.HoneycombHex);
+	}
+
+	static Sprite BlankSprite() { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f)); }
+
+	/// <summary>A wall of 14 boundary hexagons in a column (rows -3 to 23), each linked to the one below it and the lowest to
+	/// the top one, as a new line moves the top one to the bottom; returns the top one.</summary>
+	static GameObject HoneycombWall(int column, float radius)
+	{
+		float s = radius * Mathf.Sqrt(3f) / 2f;
+		var points = new Vector2[6];
+		for (int i = 0; i < 6; i++) points[i] = new Vector2(Mathf.Cos(i * Mathf.PI / 3f), Mathf.Sin(i * Mathf.PI / 3f)) * radius * 0.98f;
+		var wall = new Games.HoneycombHex.Crystal[14];
+		for (int i = 0; i < 14; i++)
+		{
+			GameObject hex = Obj("Boundary", "Player");
+			hex.transform.position = new Vector3(column * 1.5f * radius, (2 * i - 3) * s, 0f);
+			Obj("SpriteChild", null, hex).AddComponent<SpriteRenderer>();
+			hex.AddComponent<Rigidbody2D>().isKinematic = true;
+			hex.AddComponent<PolygonCollider2D>().points = points;
+			wall[i] = Add<Games.HoneycombHex.Crystal>(hex, c => c.boundaryType = 1);
+		}
+		for (int i = 0; i < 14; i++) wall[i].neighbours[1] = wall[(i + 13) % 14];
+		return wall[13].gameObject;
 	}
 
 	static TextAsset RalraNexLevels(int size) { return Resources.Load<TextAsset>("RalraNexJr/JSON/levels_grid_" + size + "x" + size); }

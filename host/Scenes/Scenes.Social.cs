@@ -36,8 +36,9 @@ public static partial class Scenes
 
 		// Resource libraries.
 		Scene("TeamResources_Screen", () => Add<MyZingTeamResources_Screen>(MainCamera()));
-		Scene("VideoLibrary_Screen", () => Add<VideoResources_Screen>(MainCamera()));
-		Scene("WebVideoPlayer", () => Add<WebVideoPlayer>(MainCamera()));
+		// The video list: the file the server stand-in serves under ScienceVideos/.
+		Scene("VideoLibrary_Screen", () => Add<VideoResources_Screen>(MainCamera(), s =>
+			s.videoURLS.Add(new VideoResources_Screen.VideoURL { title = "Science_3.ogv", url = "Science_3.ogv" })));
 		Scene("DocumentLibrary_Screen", () => Add<DocumentResources_Screen>(MainCamera()));
 		Scene("PresentationLibrary_Screen", () => Add<PresentationResources_Screen>(MainCamera()));
 
@@ -49,7 +50,7 @@ public static partial class Scenes
 		Scene("MentorTest_Screen", () => Add<MentorTest_Screen>(MainCamera()));
 		Scene("Training_MTP", () => Add<Training_MTP>(MainCamera()));
 		Scene("ClientMessages_Screen", () => Add<ClientMessages_Screen>(MainCamera()));
-		Scene("FriendProfile_Screen", () => Add<FriendProfile_Screen>(MainCamera()));
+		Scene("FriendProfile_Screen", () => { GameObject avatar = SocialAvatar(); Add<FriendProfile_Screen>(MainCamera(), s => s.avatarPrefab = avatar); });
 		Scene("Forum_Screen", () => Add<Forum_Screen>(MainCamera()));
 		Scene("MLM_Simulation", () => { MainCamera(); Add<MLM_Simulation>(Obj("Simulation")); });
 	}

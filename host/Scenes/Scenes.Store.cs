@@ -60,6 +60,8 @@ public static partial class Scenes
 				s.timerBtnBG = Obj("TimerButtonBackground").AddComponent<GUITexture>();
 			});
 		});
+		// The day's booster (the commitment view's "Zing Booster" button; ZingBoosterTrigger in a debug build).
+		Scene("ZingBoosterAvailable_Screen", () => Add<ZingBoosterAvailable_Screen>(MainCamera()));
 		Scene("Reminders_Screen", () => Add<Reminders_Screen>(MainCamera()));
 		Scene("HighScores_Screen", () => Add<HighScores_Screen>(MainCamera()));
 
@@ -71,6 +73,15 @@ public static partial class Scenes
 		}));
 		Scene("Glossary_Screen", () => Add<Glossary_Screen>(Obj("Glossary"), s => s.jsonFile = Resources.Load("Help/Glossary") as TextAsset));
 		Scene("ContactZing_Screen", () => Add<ContactZing_Screen>(Obj("Contact")));
+	}
+
+	/// <summary>The main menu's booster arcade machines: a ZingBoosterTrigger for each day up to the user's, 6 units apart
+	/// along x (day = x / 6 - 1, as the trigger reads it).</summary>
+	static void BoosterTriggers()
+	{
+		if (MCP.userInfo == null) return;
+		for (int day = 0; day <= MCP.userInfo.currentZingDay; day++)
+			Add<ZingBoosterTrigger>(Obj("BoosterDay" + day)).transform.position = new Vector3((day + 1) * 6, 0, 0);
 	}
 
 	static TextAsset StoreEntries() { return Resources.Load("StoreEntries") as TextAsset; }

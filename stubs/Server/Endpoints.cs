@@ -574,12 +574,13 @@ static class Endpoints
 		User mentor = s.FindGuid(u.sguid);
 		Dictionary<string, object> info = UserInfo(u, "success");
 		Dictionary<string, string> profile = new Dictionary<string, string>(u.memberProfile) { ["firstName"] = u.firstName, ["lastName"] = u.lastName };
+		foreach (string field in ProfileFields) profile.TryAdd(field, string.Empty); // the account row has every column
 		info["memberProfile"] = profile;
 		return new Dictionary<string, object> { ["phone"] = u.phone, ["email"] = u.email, ["dob"] = u.dob, ["sguid"] = u.sguid,
 			["isJunior"] = u.isJunior, ["isVerified"] = u.isVerified, ["isEnabled"] = u.isEnabled,
 			["mentorName"] = mentor == null ? string.Empty : mentor.firstName + " " + mentor.lastName,
-			["isDisclaimerAgreed"] = u.disclaimerAgreed ? "1" : "0", ["firstNameParent"] = u.firstNameParent, ["lastNameParent"] = u.lastNameParent,
-			["disclaimerDate"] = D(u.disclaimerDate), ["userInfo"] = info };
+			["isDisclaimerAgreed"] = u.disclaimerAgreed ? "1" : "0", ["firstNameParent"] = u.firstNameParent ?? string.Empty,
+			["lastNameParent"] = u.lastNameParent ?? string.Empty, ["disclaimerDate"] = D(u.disclaimerDate), ["userInfo"] = info };
 	}
 
 	/// <summary>An admin's edit of an account: stored, and logged under the admin's id.</summary>

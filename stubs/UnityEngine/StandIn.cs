@@ -247,6 +247,21 @@ namespace UnityEngine
 			return copy;
 		}
 
+		// As Unity's serializer does: a clone gets its own copy of a list or array (references into the copied hierarchy
+		// pointed at the copies), and a serialized list left null becomes an empty one.
+		static object OwnCopy(FieldInfo f, object value, Dictionary<Object, Object> map)
+		{
+			Type t = f.FieldType;
+			bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+			if (value == null)
+				return list && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) ? Activator.CreateInstance(t) : null;
+			if (!(value is Array) && !list) return value;
+			IList copy = value is Array a ? (IList)a.Clone() : (IList)Activator.CreateInstance(t, value);
+			for (int i = 0; i < copy.Count; i++)
+				if (copy[i] is Object o && !ReferenceEquals(o, null) && map.TryGetValue(o, out Object mapped)) copy[i] = mapped;
+			return copy;
+		}
+
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Component); t = t.BaseType)
@@ -254,7 +269,7 @@ namespace UnityEngine
 				{
 					object value = f.GetValue(from);
 					if (value is Object o && !ReferenceEquals(o, null) && map.TryGetValue(o, out Object mapped)) value = mapped;
-					f.SetValue(to, value);
+					f.SetValue(to, OwnCopy(f, value, map));
 				}
 		}
 
@@ -404,7 +419,7 @@ namespace UnityEngine
 				var todo = behaviours.Where(c => IsRunning(c) && !started.Contains(c)).ToList();
 				if (todo.Count == 0) return;
 				foreach (Component c in todo)
-					if (started.Add(c) && IsRunning(c)) CallMethod(c, "Start", null, true);
+					if (IsRunning(c) && started.Add(c)) CallMethod(c, "Start", null, true); // a behaviour disabled by an earlier Start starts when enabled
 			}
 		}
 
@@ -463,6 +478,7 @@ namespace UnityEngine
 		public static void Drag(params Vector2[] guiPoints)
 		{
 			GameObject down = null;
+			StandInInput.Hold(true);
 			for (int i = 0; i < guiPoints.Length; i++)
 			{
 				StandInInput.MousePosition = new Vector2(guiPoints[i].x, Screen.height - guiPoints[i].y);
@@ -473,6 +489,7 @@ namespace UnityEngine
 				Frame();
 			}
 			if (down) Message(down, "OnMouseUp", null);
+			StandInInput.Hold(false);
 			Frame();
 		}
 

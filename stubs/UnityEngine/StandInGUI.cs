@@ -15,6 +15,7 @@ namespace UnityEngine
 			public string Tooltip;
 			public Rect Rect; // screen coordinates, y down, after groups, scroll views and GUI.matrix
 			public bool Enabled;
+			public Color Color; // GUI.color when drawn (a tint a user sees, such as a symbol's colour)
 			internal Rect Clip;
 			internal int Occurrence; // how many controls of the same kind and text came before it in its frame
 		}
@@ -82,6 +83,7 @@ namespace UnityEngine
 				sb.Append(c.Kind).Append(" \"").Append(c.Text).Append("\" ");
 				sb.Append(string.Format(CultureInfo.InvariantCulture, "({0:0}, {1:0}, {2:0}, {3:0})", c.Rect.x, c.Rect.y, c.Rect.width, c.Rect.height));
 				if (!c.Enabled) sb.Append(" disabled");
+				if (c.Kind == "DrawTexture" && c.Color != Color.white) sb.Append(" tinted ").Append(c.Color.ToString());
 				sb.Append('\n');
 			}
 			return sb.ToString();
@@ -170,6 +172,7 @@ namespace UnityEngine
 		internal static Control Add(string kind, string text, string tooltip, Rect local)
 		{
 			Control c = new Control { Kind = kind, Text = text ?? "", Tooltip = tooltip ?? "", Rect = ToScreen(local), Enabled = GUI.enabled, Clip = ClipRect };
+			c.Color = GUI.color;
 			string k = c.Kind + "\n" + c.Text;
 			int n;
 			seen.TryGetValue(k, out n);

@@ -26,6 +26,11 @@ namespace UnityEngine
 		// A mouse button goes down at screenPoint (y up) in the next frame and up in the one after; button 0 also makes a Began then Ended touch.
 		public static void Press(int button, Vector2 screenPoint) { queuedPresses.Add(new KeyValuePair<int, Vector2>(button, screenPoint)); }
 
+		// A swipe (y up): button 0 and a touch go down at from in the next frame, the touch moves to to in the one after
+		// (phase Moved), then it ends there.
+		public static void Swipe(Vector2 from, Vector2 to) { Press(0, from); swipeTo = to; }
+		static Vector2? swipeTo;
+
 		// A key goes down in the next frame and up in the one after; a key that types adds its character to Input.inputString.
 		public static void KeyDown(KeyCode key)
 		{
@@ -35,6 +40,13 @@ namespace UnityEngine
 			else if (key == KeyCode.Space) queuedString += " ";
 			else if (key == KeyCode.Return || key == KeyCode.KeypadEnter) queuedString += "\r";
 			else if (key == KeyCode.Backspace) queuedString += "\b";
+		}
+
+		// A drag: mouse button 0 held from the next frame on, or let go (with an ended touch where the mouse is) in the next.
+		internal static void Hold(bool held)
+		{
+			if (held) heldButtons.Add(0);
+			else { releaseButtons.Add(0); touchPoint = MousePosition; }
 		}
 
 		// Holds until set again.
@@ -48,14 +60,24 @@ namespace UnityEngine
 		{
 			downButtons.Clear(); upButtons.Clear(); downKeys.Clear(); upKeys.Clear();
 			List<Touch> frameTouches = new List<Touch>();
+			bool moved = false;
 			foreach (int b in releaseButtons)
 			{
+				if (b == 0 && swipeTo.HasValue)
+				{
+					touchPoint = MousePosition = swipeTo.Value;
+					swipeTo = null;
+					moved = true;
+					frameTouches.Add(new Touch { position = touchPoint, deltaTime = Time.deltaTime, tapCount = 1, phase = TouchPhase.Moved });
+					continue;
+				}
 				heldButtons.Remove(b);
 				upButtons.Add(b);
 				if (b == 0) frameTouches.Add(new Touch { position = touchPoint, deltaTime = Time.deltaTime, tapCount = 1, phase = TouchPhase.Ended });
 			}
 			foreach (KeyCode k in releaseKeys) { heldKeys.Remove(k); upKeys.Add(k); }
 			releaseButtons.Clear(); releaseKeys.Clear();
+			if (moved) releaseButtons.Add(0);
 
 			foreach (KeyValuePair<int, Vector2> p in queuedPresses)
 			{

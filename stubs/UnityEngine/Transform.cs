@@ -14,7 +14,8 @@ namespace UnityEngine
 		Vector3 localScl = Vector3.one;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; hasChanged = true; } }
+		// A rotation is kept normalized, as Unity keeps it (a script may assign a raw, unnormalized quaternion).
+		public Quaternion localRotation { get { return localRot; } set { float n = Mathf.Sqrt(Quaternion.Dot(value, value)); localRot = n > 0f && Mathf.Abs(n - 1f) > 1e-4f ? new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n) : value; hasChanged = true; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; hasChanged = true; } }
 		public bool hasChanged { get; set; }
 

@@ -89,5 +89,108 @@ namespace Game.Tests
 				Assert.True(int.Parse(System.Text.RegularExpressions.Regex.Match(dump.Replace("\\u0022", "\"").Replace("\\", ""), @"""totalAnswers"":(\d+)").Groups[1].Value) >= 2, dump);
 			}
 		}
+
+		/// <summary>The number a game's "SCORE: N" label shows.</summary>
+		static int ScoreLabel() { return int.Parse(StandInGUI.Drawn.Last(c => c.Text.StartsWith("SCORE: ")).Text.Substring(7)); }
+
+		/// <summary>Taps an object where the given camera shows it.</summary>
+		static void TapAt(Play play, Camera cam, Vector3 world)
+		{
+			Vector3 p = cam.WorldToScreenPoint(world);
+			play.Do("tap " + (int)p.x + " " + (int)(UnityEngine.Screen.height - p.y));
+		}
+
+		/// <summary>Two balls that a tap on one cannot both hit (the two may fly in one lane).</summary>
+		static bool Apart(Component a, Component b) { return Vector3.Distance(a.transform.position, b.transform.position) > 1.2f; }
+
+		[Fact]
+		public void CorrectCatchScoresWhiteCatchesInCombosAndARedCatchCostsAThousand()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "CorrectCatch"))
+			{
+				HelpAndTutorial(play, "CorrectCatch", () => play.Shows("Correct Catch uses touch to play. <color=#F20063>Tap here</color> to start the tutorial."));
+				play.Do("click Play", "wait 4.1"); // the count down
+				Camera demoCam = GameObject.Find("DemoCamera").GetComponent<Camera>();
+				var white = GameObject.Find("WhiteBall").GetComponent<Games.CorrectCatch.Ball>();
+				var red = GameObject.Find("RedBall").GetComponent<Games.CorrectCatch.Ball>();
+				// Six white catches in a row: 100, 100, then x2 (200, 200, 200), then x3 (300); less 10 for the white that the
+				// preview let pass (a missed white costs 10 as soon as the score allows it).
+				for (int i = 0; i < 6; i++)
+				{
+					play.Until(() => white.isLive && !white.hasBeenClicked && Apart(white, red), 10f);
+					TapAt(play, demoCam, white.transform.position);
+					play.Do("frames 1"); // the finger lifted
+				}
+				Assert.Equal(1090, ScoreLabel());
+				play.Until(() => red.isLive && !red.hasBeenClicked && Apart(white, red), 10f);
+				TapAt(play, demoCam, red.transform.position);
+				Assert.Equal(90, ScoreLabel());
+				string dump = ScoreSent(play, "demo", "Correct Catch", "Correct Catch");
+				Assert.Contains("redBallsCaught", dump);
+			}
+		}
+
+		[Fact]
+		public void WetNeighbourScoresFiguresHitAndAGrandmaHitCostsAThousand()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "Wet Neighbour"))
+			{
+				HelpAndTutorial(play, "Wet Neighbour", () => play.Shows("Water Fight uses touch to play, \n\n Tap Here to see the tutorial."));
+				play.Do("click Play");
+				play.Until(() => play.Shows("SCORE: 0"), 10f);
+				int hits = 0, before = -1, after = -1;
+				// Every man and woman is squirted; one grandma is too, once the score passes 1000.
+				while (!StandInGUI.Drawn.Any(c => c.Text.StartsWith("Final Score: ")))
+				{
+					TargetController live = Object.FindObjectsOfType<TargetController>().FirstOrDefault(t => t.gameObject.activeInHierarchy && !t.clicked
+						&& t.gameState == TargetController.GameState.hitTarget && (t.targetState != TargetController.TargetState.grandma || (before < 0 && ScoreLabel() >= 1000)));
+					if (live == null) { play.Do("frames 1"); continue; }
+					bool grandma = live.targetState == TargetController.TargetState.grandma;
+					int score = ScoreLabel();
+					TapAt(play, Camera.main, live.transform.position);
+					if (grandma) { before = score; after = ScoreLabel(); }
+					else if (++hits == 1) Assert.Equal(100, ScoreLabel());
+				}
+				Assert.True(before >= 1000, "a grandma hit");
+				Assert.Equal(before - 1000, after);
+				string dump = ScoreSent(play, "demo", "Water Fight", "Wet Neighbour");
+				Assert.Contains("numNeg", dump);
+			}
+		}
+
+		/// <summary>Dance Fever's rising arrows (images of an arrow sprite), the highest first.</summary>
+		static Image[] Arrows()
+		{
+			return Object.FindObjectsOfType<Image>().Where(i => i.sprite != null && i.sprite.name.StartsWith("danceFever_arrow_"))
+				.OrderByDescending(i => i.transform.localPosition.y).ToArray();
+		}
+
+		static readonly System.Collections.Generic.Dictionary<string, string> swipes = new System.Collections.Generic.Dictionary<string, string>
+			{ ["left"] = "swipe 512 400 312 400", ["right"] = "swipe 512 400 712 400", ["up"] = "swipe 512 400 512 200", ["down"] = "swipe 512 400 512 600" };
+
+		[Fact]
+		public void DanceFeverScoresASwipeOnTheTemplateAndASwipeTheWrongWayMisses()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "DanceFever"))
+			{
+				HelpAndTutorial(play, "DanceFever", () => play.Shows("Dance Fever uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"));
+				play.Do("click Play", "frames 1");
+				Text score = Object.FindObjectsOfType<Text>().First(t => t.text == "Score: 0");
+				// The swipe is judged two frames on (down, then moved), when the arrow has risen two steps (0.01 of the height a
+				// frame) into the middle of the "Excellent" band (0.3075 to 0.3275 of the height): 100 x 0.33 x speed 3, raised to 1.
+				float h = UnityEngine.Screen.height;
+				play.Until(() => Arrows().Length > 0 && Arrows()[0].transform.localPosition.y >= h * 0.2925f, 10f);
+				string direction = Arrows()[0].sprite.name.Substring("danceFever_arrow_".Length);
+				play.Do(swipes[direction]);
+				Assert.Equal("Score: 100", score.text);
+				play.Until(() => Arrows().Length > 0 && Arrows()[0].transform.localPosition.y >= h * 0.2925f, 10f);
+				direction = Arrows()[0].sprite.name.Substring("danceFever_arrow_".Length);
+				play.Do(swipes[swipes.Keys.First(d => d != direction)]);
+				Assert.Equal("Score: 100", score.text);
+				Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Miss");
+				string dump = ScoreSent(play, "demo", "Dance Fever", "Dance Fever");
+				Assert.Contains("avgResponceTime", dump);
+			}
+		}
 	}
 }

@@ -79,13 +79,47 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewDayShowsItsPopupsAndSendsThem()
+		{
+			// streak: last login yesterday with a streak of 1, Zing day 58 (two days before an Insight).
+			using (var play = Play.AtLogin().LogIn("streak", "streak123"))
+			{
+				play.Until(() => play.Shows("Upcoming Insight!") && play.Shows("Welcome Back!"), 60f);
+				play.Until(() => ServerStandIn.Dump("streak").Contains("Upcoming Insight!") && ServerStandIn.Dump("streak").Contains("Welcome Back!"));
+				play.Do("click Continue", "frames 2", "click Continue", "frames 2");
+				Assert.False(play.Shows("Upcoming Insight!") || play.Shows("Welcome Back!"), play.Screen);
+			}
+		}
+
+		[Fact]
 		public void SettingsSoundTabIsSavedAndSent()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
 			{
-				play.Do("frames 3", "click " + MCP.Text(TextId.Sound), "frames 2", "click  ", "frames 3");
-				Assert.Equal(0, PlayerPrefs.GetInt("SoundEnabled"));
+				bool was = MenuScreen.sndManager.GetSoundEnabled();
+				play.Do("frames 3", "click " + MCP.Text(TextId.Sound), "frames 2", "tap 85 258", "frames 3"); // the sound effects' tick box
+				Assert.Equal(was ? 0 : 1, PlayerPrefs.GetInt("SoundEnabled"));
 				play.Until(() => !MCP.isTransmitting);
+			}
+		}
+
+		[Fact]
+		public void SettingsCoachMusicAndThemeTabsAreSavedAndSent()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
+			{
+				// A second theme, as a map chest gives it.
+				MCP.userInfo.memberProfile.myInventory.themes.Add(new MCP.MyTheme { name = "Clouds", themeIndex = "7" });
+				int coach = (PlayerPrefs.GetInt("CoachNumber") + 1) % 3;
+				play.Do("scene Settings_Screen", "frames 3", "tap 746 532", "frames 2"); // the coach's next ethnicity
+				Assert.Equal(coach, PlayerPrefs.GetInt("CoachNumber"));
+				Assert.StartsWith(new[] { "cauc_", "afric_", "asian_" }[coach], PlayerPrefs.GetString("CoachName"));
+				bool was = MenuScreen.sndManager.GetBackgroundMusicEnabled();
+				play.Do("click " + MCP.Text(TextId.Music), "frames 2", "tap 85 228", "frames 2"); // background music's tick box
+				Assert.Equal(was ? 0 : 1, PlayerPrefs.GetInt("BackgroundMusicEnabled"));
+				play.Do("click " + MCP.Text(TextId.Theme), "frames 2", "click arrow2_right", "frames 2");
+				play.Until(() => !MCP.isTransmitting && ServerStandIn.Profile("mentor")["themeIndex"] == "7");
+				Assert.Contains("Clouds", ServerStandIn.Dump("mentor"));
 			}
 		}
 
@@ -94,9 +128,14 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
 			{
-				play.Do("frames 3", "click " + MCP.Text(TextId.Reminders), "frames 2");
-				play.Do("frames 1", "click " + MCP.Text(TextId.SaveReminders), "frames 2");
+				int before = ELANNotification.Scheduled.Count;
+				// Monday's tick box, the first reminder's tick box, its hour up by one, then save.
+				play.Do("frames 3", "click " + MCP.Text(TextId.Reminders), "frames 2", "tap 218 339", "tap 92 428", "tap 192 519", "frames 1");
+				play.Do("click " + MCP.Text(TextId.SaveReminders), "frames 2");
 				Assert.True(MCP.GetPlayerPrefBool("Reminder Notification"));
+				ELANNotification reminder = ELANNotification.Scheduled.Skip(before).Single();
+				Assert.Equal(System.DayOfWeek.Monday, reminder.fireDate.DayOfWeek);
+				Assert.Equal(1, reminder.fireDate.Hour);
 			}
 		}
 
@@ -108,6 +147,22 @@ namespace Game.Tests
 				play.Do("frames 2", "click Email address", "type friend@mail.example", "click Register");
 				play.Until(() => StandIn.LogLines.Any(l => l.StartsWith("SendClientReferralEmail(): Success")));
 				Assert.Contains("friend@mail.example", ServerStandIn.Dump("mentor"));
+			}
+		}
+
+		[Fact]
+		public void AchievementGalleryShowsAFriendsAchievements()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Register_Screen"))
+			{
+				// As FriendProfile_Screen fills it: the full list, marked with what the friend achieved.
+				MCP.displayedAchievements = MCP.GetAchievements();
+				MCP.displayedAchievements[0].achieved = true;
+				MCP.displayedAchievements[0].rank = 1;
+				MCP.ownProfile = false;
+				play.Do("scene AchievementGallery", "frames 3");
+				Assert.True(play.Shows(MCP.displayedAchievements[0].icon.name), play.Screen);
+				Assert.False(play.Shows(MCP.displayedAchievements[1].icon.name), play.Screen);
 			}
 		}
 
@@ -132,14 +187,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnHourWithoutATouchLogsOutToTheSplash()
+		{
+			using (var play = Play.AtLogin().LogIn("mentor", "mentor123"))
+			{
+				play.Do("scene Register_Screen", "wait 3601", "frames 2"); // a light screen: an hour of frames
+				Assert.True(play.Shows("You have been logged out for being idle."), play.Screen);
+				play.Do("click Continue", "frames 3");
+				Assert.Equal("Splash_Screen", StandIn.CurrentScene);
+				Assert.False(MCP.loginSuccess);
+			}
+		}
+
+		[Fact]
 		public void WebVideoPlayerDownloadsAndPlaysTheVideo()
 		{
-			using (var play = Play.LoggedIn("demo", "demo123", "Main_Screen_Blank"))
+			using (var play = Play.LoggedIn("demo", "demo123", "VideoLibrary_Screen"))
 			{
-				play.Until(() => GameObject.FindGameObjectsWithTag("MainCamera").Length == 1); // the splash's camera has faded out
-				MCP.webURLToPlay = "Science_3.ogv";
-				play.Do("scene WebVideoPlayer");
+				play.Until(() => GameObject.FindGameObjectsWithTag("MainCamera").Length == 1).Do("frames 2"); // the splash's camera has faded out
+				play.Do("click Science_3.ogv");
 				play.Until(() => StandIn.LogLines.Contains("Video playback completed."));
+				play.Until(() => StandIn.CurrentScene == "VideoLibrary_Screen"); // back where the video was chosen
 			}
 		}
 	}

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 using Launcher = Insight_Launcher_Jr.Insight_Launcher_Jr;
@@ -68,8 +70,23 @@ namespace Game.Tests
 		[Fact]
 		public void BalanceCheckJrHoldsThePosesAndSendsTheTilt()
 		{
-			using (Play play = Start("Insight_BalanceCheck_Jr", "BalanceCheckJr"))
-				PlayThrough(play, "BalanceCheckJr", 400f, "frames 30", "tap 881 708");
+			StandInInput.Acceleration = new Vector3(0.1f, -0.2f, -0.9f);
+			try
+			{
+				using (Play play = Start("Insight_BalanceCheck_Jr", "BalanceCheckJr"))
+				{
+					PlayThrough(play, "BalanceCheckJr", 400f, "frames 30", "tap 881 708");
+					JsonElement log = Stored("BalanceCheckJr").GetProperty("insightData");
+					Assert.Equal(5, log.GetArrayLength());
+					Assert.All(log.EnumerateArray(), e =>
+					{
+						Assert.Equal(-0.2, e.GetProperty("X").GetDouble(), 3); // the device's y axis
+						Assert.Equal(0.1, e.GetProperty("Y").GetDouble(), 3);
+						Assert.Equal(-0.9, e.GetProperty("Z").GetDouble(), 3);
+					});
+				}
+			}
+			finally { StandInInput.Acceleration = Vector3.zero; }
 		}
 
 		[Fact]
@@ -111,6 +128,155 @@ namespace Game.Tests
 				play.Until(() => play.Shows("cake1"));
 				play.Do("tap 500 400", "frames 1");
 				if (round < 3) play.Do("click #4505");
+			}
+		}
+
+		/// <summary>The data of the junior's last stored result of a test, as the server stand-in holds it.</summary>
+		static JsonElement Stored(string test)
+		{
+			JsonElement results = JsonDocument.Parse(ServerStandIn.Dump("junior")).RootElement.GetProperty("user").GetProperty("insightResults");
+			JsonElement last = results.EnumerateArray().Last(r => r.GetProperty("testName").GetString() == test);
+			return JsonDocument.Parse(last.GetProperty("data").GetString()).RootElement;
+		}
+
+		static List<StandInGUI.Control> Buttons() { return StandInGUI.Drawn.Where(c => c.Kind == "Button" && c.Text.Length > 0).ToList(); }
+
+		[Fact]
+		public void Emotion2JrStoresEachFaceWithTheWrongWordCountedWrong()
+		{
+			using (Play play = Start("Insight_Emotion2_Jr", "Emotion2Jr"))
+			{
+				int faces = 0; // the face's own word is drawn first, wherever its button stands
+				play.Until(() =>
+				{
+					if (Buttons().Count == 4) { play.Do("click " + Buttons()[faces == 0 ? 1 : 0].Text, "frames 1"); faces++; }
+					return Launcher.allowLoad;
+				}, 200);
+				JsonElement log = Stored("Emotion2Jr").GetProperty("insightData");
+				Assert.Equal(7, faces);
+				Assert.Equal(7, log.GetArrayLength());
+				Assert.False(log[0].GetProperty("correct").GetBoolean());
+				Assert.All(log.EnumerateArray().Skip(1), e => Assert.True(e.GetProperty("correct").GetBoolean()));
+				Assert.Equal(1, Launcher.currentAssessment);
+			}
+		}
+
+		[Fact]
+		public void TimingTestJrSwingsAndStoresWhenEachTapCameAgainstTheBallReachingTheHole()
+		{
+			using (Play play = Start("Insight_Timing_Jr", "TimingTestJr"))
+			{
+				// A tap swings the club (the shot starts when the one-second swing ends); the tap two seconds later
+				// comes one second into the shot.
+				play.Until(() => { play.Do("tap 512 384", "wait 2"); return Launcher.allowLoad; }, 300);
+				JsonElement shots = Stored("TimingTestJr").GetProperty("clickInfo");
+				Assert.Equal(13, shots.GetArrayLength());
+				Assert.All(shots.EnumerateArray(), s => Assert.Equal(1.0,
+					double.Parse(s.GetProperty("shotDuration").GetString()) + double.Parse(s.GetProperty("timeRemaining").GetString()), 1));
+			}
+		}
+
+		[Fact]
+		public void JuggleFactor1JrCountsTheTapsWhileTheTargetsFlash()
+		{
+			using (Play play = Start("Insight_JuggleFactor_Jr", "JuggleFactor1Jr"))
+			{
+				foreach (int taps in new[] { 3, 12 })
+				{
+					if (taps == 12) play.Until(() => play.Shows("#2121: 1 of 1")).Do("tap 256 614");
+					play.Until(() => play.Shows("0")); // the count, drawn while the targets flash
+					for (int i = 0; i < taps; i++) play.Do("tap 300 200", "frames 2");
+				}
+				play.Until(() => Launcher.allowLoad, 60);
+				JsonElement stages = Stored("JuggleFactor1Jr").GetProperty("levelData");
+				Assert.Equal(2, stages.GetArrayLength());
+				for (int i = 0; i < 2; i++)
+				{
+					int flashes = stages[i].GetProperty("correctAnswer").GetInt32(), answer = stages[i].GetProperty("usersAnswer").GetInt32();
+					Assert.Equal(i == 0 ? 3 : 12, answer);
+					Assert.InRange(flashes, 10, 15);
+					Assert.Equal(Math.Abs(flashes - answer), stages[i].GetProperty("scoreDifference").GetInt32());
+				}
+			}
+		}
+
+		[Fact]
+		public void JuggleFactor2JrTapsTheEggsInTheFlashedOrderThenFailsTheNextStageTwice()
+		{
+			using (Play play = Start("Insight_JuggleFactor2_Jr", "JuggleFactor2Jr"))
+			{
+				for (int stage = 0; stage < 2; stage++)
+				{
+					if (stage == 1) play.Until(() => play.Shows("#2121: 1 of 1")).Do("tap 256 614");
+					for (int eggs = 2; eggs <= (stage == 0 ? 7 : 3); eggs++)
+					{
+						int n = stage == 0 ? eggs : 2; // the failed round is played again with as many eggs
+						// The last egg's number shows when the sequence has flashed; the answers are open when it is hidden again.
+						Func<bool> lastShown = () => { GameObject last = GameObject.Find("Target" + (n - 1)); return last != null && last.transform.Find("Num").GetComponent<Renderer>().enabled; };
+						play.Until(lastShown, 60);
+						play.Until(() => !lastShown(), 10);
+						for (int i = 0; i < n; i++) play.Do("touch Target" + (stage == 0 ? i : n - 1 - i));
+					}
+				}
+				play.Until(() => Launcher.allowLoad, 60);
+				JsonElement stages = Stored("JuggleFactor2Jr").GetProperty("levelData");
+				Assert.Equal(7, stages[0].GetProperty("highestCorrectSequence").GetInt32());
+				Assert.Equal(27, stages[0].GetProperty("correctAnswers").GetInt32());
+				Assert.Equal(0, stages[0].GetProperty("incorrectAnswers").GetInt32());
+				Assert.Equal(0, stages[1].GetProperty("correctAnswers").GetInt32());
+				Assert.Equal(4, stages[1].GetProperty("incorrectAnswers").GetInt32());
+			}
+		}
+
+		/// <summary>Plays the word test: in the first stage the similar word is picked for the first word heard and the
+		/// heard word for the others; in the others the five heard words are picked, then Finish.</summary>
+		static void PlayWords(Play play)
+		{
+			string[][] rows = ((TextAsset)Resources.Load("JrAssets/WordRecognition")).text.Split('\n')
+				.Select(l => l.Trim().Split('\t')).Where(r => r.Length == 3).ToArray();
+			var picked = new HashSet<string>();
+			play.Until(() =>
+			{
+				bool answering = StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Text == "") && !play.Shows("#2121: 1 of 1");
+				var word = StandInGUI.Drawn.FirstOrDefault(c => c.Kind == "Label" && !picked.Contains(c.Text)
+					&& rows.Any(r => r[picked.Count == 0 ? 1 : 0] == c.Text));
+				var finish = StandInGUI.Drawn.FirstOrDefault(c => c.Text == "Finish");
+				if (play.Shows("#2121: 1 of 1")) play.Do("tap 256 614");
+				else if (answering && finish != null) play.Do("tap " + (int)finish.Rect.center.x + " " + (int)finish.Rect.center.y);
+				else if (answering && word != null) { picked.Add(word.Text); play.Do("tap " + (int)word.Rect.center.x + " " + (int)word.Rect.center.y); }
+				play.Do("frames 2");
+				return Launcher.allowLoad;
+			}, 300);
+		}
+
+		[Fact]
+		public void WordRecognitionJrStoresTheHeardWordsPickedAndTheSimilarOne()
+		{
+			using (Play play = Start("Insight_WordRecognition_Jr", "WordRecognitionJr"))
+			{
+				PlayWords(play);
+				JsonElement result = Stored("WordRecognitionJr");
+				Assert.Equal(4, result.GetProperty("stage1Correct").GetInt32());
+				Assert.Equal(1, result.GetProperty("stage1Similar").GetInt32());
+				Assert.Equal(5, result.GetProperty("stage2Correct").GetInt32());
+				Assert.Equal(5, result.GetProperty("stage3Correct").GetInt32());
+				Assert.Equal(14, result.GetProperty("overallCorrect").GetInt32());
+			}
+		}
+
+		[Fact]
+		public void TheLauncherEndsItsRunOnTheJuniorReportAfterTheLastTest()
+		{
+			using (Play play = Play.LoggedIn("junior", "junior123", "Insight_Launcher_Jr", junior: true))
+			{
+				play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
+				string[] levels = UnityEngine.Object.FindObjectOfType<Launcher>().levels;
+				Launcher.currentAssessment = levels.Length - 1; // the earlier tests are done
+				Launcher.allowLoad = true;
+				play.Until(() => StandIn.CurrentScene == "Insight_WordRecognition_Jr").Do("frames 2", "tap 256 614");
+				PlayWords(play);
+				play.Until(() => StandIn.CurrentScene == "InsightFeedbackReport_ScreenJr", 60);
+				Assert.Equal(levels.Length, Launcher.currentAssessment);
 			}
 		}
 

@@ -26,6 +26,13 @@ namespace Game.Tests
 			return play;
 		}
 
+		/// <summary>Presses the blinking START of the next instructions screen.</summary>
+		static void Next(Play play)
+		{
+			play.Until(() => play.Shows("#2015"), 60);
+			play.Do("click #2015");
+		}
+
 		/// <summary>Waits for the assessment to hand over: the upload done, the next assessment asked for.</summary>
 		static void HandsOver(Play play, int before)
 		{
@@ -112,6 +119,201 @@ namespace Game.Tests
 			}
 		}
 	
+		[Fact]
+		public void AudioSweeperStoresThreeStagesOfAnsweredSweepPairsWithAWrongPairCountedWrong()
+		{
+			using (Play play = Started("Insight_AudioSweeper"))
+			{
+				System.Predicate<string> isPattern = l => l.StartsWith("Sweep pattern: ");
+				int seen = StandIn.LogLines.FindLastIndex(isPattern), answered = 0;
+				play.Until(() =>
+				{
+					if (play.Shows("#2015")) { play.Do("click #2015"); seen = StandIn.LogLines.FindLastIndex(isPattern); }
+					int at = StandIn.LogLines.FindIndex(seen, isPattern);
+					if (at >= 0 && !play.Shows("#2021: 1 of 1"))
+					{
+						string pattern = StandIn.LogLines[at].Substring(StandIn.LogLines[at].Length - 2);
+						seen = at + 1;
+						play.Do("wait 1");
+						foreach (char sweep in pattern) // 0: down (the left arrow), 1: up; the first pair answered the wrong way round
+							play.Do((sweep == '0') == (answered > 0) ? "tap 128 384" : "tap 896 384");
+						answered++;
+					}
+					return ServerStandIn.Dump("demo").Contains("AuditoryProcessing");
+				}, 400);
+				HandsOver(play, 0);
+				JsonElement stages = Stored("demo", "AuditoryProcessing").GetProperty("stageData");
+				Assert.Equal(3, stages.GetArrayLength());
+				Assert.Equal(1, stages[0].GetProperty("incorrectAnswers").GetInt32());
+				Assert.False(stages[0].GetProperty("clickInfo")[0].GetProperty("correct").GetBoolean());
+				Assert.All(stages.EnumerateArray(), s => Assert.Equal(20, s.GetProperty("numberOfTestsCompleted").GetInt32()));
+				Assert.Equal(0, stages[2].GetProperty("incorrectAnswers").GetInt32());
+			}
+		}
+
+		[Fact]
+		public void BalanceCheckStoresTheMeanTiltOfEachOfItsFiveStands()
+		{
+			using (Play play = Play.LoggedIn("demo", "demo123", "Insight_BalanceCheck"))
+			{
+				for (int stage = 0; stage < 5; stage++)
+				{
+					StandInInput.Acceleration = new Vector3(0.1f * stage, -0.5f, -0.8f);
+					Next(play);
+					play.Until(() => play.Shows("#3511"), 40).Do("click #3511");
+				}
+				play.Do("frames 1", "click #3511");
+				HandsOver(play, 0);
+				StandInInput.Acceleration = Vector3.zero;
+				JsonElement log = Stored("demo", "BalanceCheck").GetProperty("insightData");
+				Assert.Equal(5, log.GetArrayLength());
+				for (int stage = 0; stage < 5; stage++)
+				{
+					Assert.Equal(-0.5, log[stage].GetProperty("X").GetDouble(), 3);
+					Assert.Equal(0.1 * stage, log[stage].GetProperty("Y").GetDouble(), 3);
+					Assert.Equal(stage + 1, log[stage].GetProperty("testNumber").GetInt32());
+				}
+			}
+		}
+
+		[Fact]
+		public void SpinScoresAnEasyFirstRoundThenAnUnpleasantSecond()
+		{
+			using (Play play = Started("Insight_BalanceCheckSpin"))
+			{
+				play.Until(() => play.Shows("#3704")).Do("click #3704");
+				Next(play);
+				play.Until(() => play.Shows("#3706")).Do("click #3706");
+				HandsOver(play, 0);
+				Assert.Equal("4", Stored("demo", "AbilityProfile2").GetProperty("score").GetString());
+			}
+		}
+
+		[Fact]
+		public void BalanceCheckStaticStoresEachSkippedStandWithTheAdjustedTime()
+		{
+			using (Play play = Started("Insight_BalanceCheckStatic"))
+			{
+				string shown = null;
+				for (int trial = 0; trial < 4; trial++)
+				{
+					if (trial > 0) Next(play);
+					play.Until(() => play.Shows("#6102")).Do("wait 2", "click #6102", "frames 1");
+					if (trial == 0)
+					{
+						play.Do("click +", "frames 4", "click +", "frames 1");
+						shown = StandInGUI.Drawn.Single(c => c.Text.EndsWith(" Seconds")).Text;
+					}
+					play.Do("click #6101");
+				}
+				HandsOver(play, 0);
+				JsonElement log = Stored("demo", "BalanceCheckStatic").GetProperty("insightData");
+				Assert.Equal(4, log.GetArrayLength());
+				Assert.Equal(shown, log[0].GetProperty("time").GetString().PadLeft(4, '0') + " Seconds");
+				Assert.Equal("2.2", log[0].GetProperty("time").GetString());
+			}
+		}
+
+		[Fact]
+		public void ClickTheDotStoresEachTrialsTapsWithOneTapAwayFromItsDotCountedWrong()
+		{
+			using (Play play = Started("Insight_ClickTheDots"))
+			{
+				var dots = new System.Collections.Generic.List<Vector2>();
+				bool missed = false;
+				play.Until(() =>
+				{
+					var dot = StandInGUI.Drawn.FirstOrDefault(c => c.Kind == "DrawTexture" && c.Text == "shape_circle_filled");
+					bool finding = StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Text == "");
+					if (play.Shows("#2705")) play.Do("wait 1", "click #2705"); // the trial's results, looked at: on to the next
+					else if (finding && dots.Count > 0)
+					{
+						// The dots in the order they were shown; one tap goes to the screen corner farthest from them all.
+						var corners = new[] { new Vector2(5, 5), new Vector2(1019, 5), new Vector2(5, 763), new Vector2(1019, 763) };
+						Vector2 corner = corners.OrderBy(k => dots.Min(d => Vector2.Distance(k, d))).Last();
+						Vector2 near = dots.OrderBy(d => Vector2.Distance(corner, d)).First();
+						foreach (Vector2 d in dots)
+						{
+							Vector2 at = !missed && d == near ? corner : d;
+							play.Do("tap " + (int)at.x + " " + (int)at.y, "frames 1"); // a finger lifted before the next goes down
+						}
+						missed = true;
+						dots.Clear();
+					}
+					else if (play.Shows("#2021: 1 of 1")) dots.Clear(); // the instructions' demo
+					else if (!finding && dot != null && (dots.Count == 0 || dots.Last() != dot.Rect.center)) dots.Add(dot.Rect.center);
+					return ServerStandIn.Dump("demo").Contains("ClickTheDot");
+				}, 300);
+				HandsOver(play, 0);
+				JsonElement trials = Stored("demo", "ClickTheDot").GetProperty("resultsData");
+				Assert.Equal(9, trials.GetArrayLength());
+				var clicks = trials.EnumerateArray().SelectMany(t => t.GetProperty("clickInfo").EnumerateArray()).ToList();
+				Assert.Equal(trials.EnumerateArray().Sum(t => t.GetProperty("numberOfTargets").GetInt32()), clicks.Count);
+				Assert.Single(clicks, c => !c.GetProperty("correct").GetBoolean());
+			}
+		}
+
+		[Fact]
+		public void DividedAttentionStoresThreeRulesAnsweredWithOneWrongAnswer()
+		{
+			using (Play play = Started("Insight_DividedAttention"))
+			{
+				System.Collections.Generic.List<StandInGUI.Control> pair = null;
+				int answered = 0;
+				play.Until(() =>
+				{
+					if (play.Shows("#2015")) play.Do("click #2015");
+					var symbols = StandInGUI.Drawn.Where(c => c.Kind == "DrawTexture" && c.Text.StartsWith("shape_")).ToList();
+					if (play.Shows("#2021: 1 of 1")) pair = null;
+					else if (symbols.Count == 2) pair = symbols;
+					else if (pair != null && StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Text == ""))
+					{
+						bool colour = pair[0].Color == pair[1].Color, shape = pair[0].Text == pair[1].Text;
+						string rule = StandInGUI.Drawn.First(c => c.Text.StartsWith("<b>Do the")).Text;
+						bool yes = rule.Contains("DIFFER") ? colour && !shape : rule.Contains("SHAPES") ? shape : colour;
+						Rect button = StandInGUI.Drawn.First(c => c.Kind == "DrawTexture" && c.Text == (yes == (answered > 0) ? "tick" : "cross")).Rect;
+						play.Do("tap " + (int)button.center.x + " " + (int)button.center.y);
+						answered++;
+						pair = null;
+					}
+					return ServerStandIn.Dump("demo").Contains("DividedAttention");
+				}, 200);
+				HandsOver(play, 0);
+				JsonElement levels = Stored("demo", "DividedAttention").GetProperty("levelData");
+				Assert.Equal(3, levels.GetArrayLength());
+				Assert.Equal(new[] { 1, 0, 0 }, levels.EnumerateArray().Select(l => l.GetProperty("incorrectAnswers").GetInt32()));
+				Assert.Equal(answered - 1, levels.EnumerateArray().Sum(l => l.GetProperty("correctAnswers").GetInt32()));
+			}
+		}
+
+		[Fact]
+		public void PatternTestStoresTwentyPicksOfTheSymbolSeenWithOneWrongPick()
+		{
+			using (Play play = Started("Insight_PatternTest"))
+			{
+				var seen = new System.Collections.Generic.HashSet<string>();
+				int picked = 0;
+				play.Until(() =>
+				{
+					if (play.Shows("#2015")) play.Do("click #2015");
+					var symbols = StandInGUI.Drawn.Where(c => c.Kind == "DrawTexture" && c.Text.StartsWith("Symbol")).ToList();
+					if (!play.Shows("Which image did you see?")) symbols.ForEach(c => seen.Add(c.Text));
+					else if (symbols.Count == 2)
+					{
+						var pick = symbols.First(c => seen.Contains(c.Text) == (picked > 0)).Rect.center; // the first pick the unseen one
+						play.Do("tap " + (int)pick.x + " " + (int)pick.y, "frames 1");
+						picked++;
+					}
+					return ServerStandIn.Dump("demo").Contains("PatternTest");
+				}, 300);
+				HandsOver(play, 0);
+				JsonElement result = Stored("demo", "PatternTest");
+				Assert.Equal(20, result.GetProperty("clickData").GetArrayLength());
+				Assert.Equal(1, result.GetProperty("incorrectAnswers").GetInt32());
+				Assert.Equal(0, result.GetProperty("clickData")[0].GetProperty("correct").GetInt32());
+			}
+		}
+
 		[Theory]
 		[InlineData(true, false, "Start Insight", "Insight_Launcher")]
 		[InlineData(false, true, "Start Insight", "Insight_Launcher")]

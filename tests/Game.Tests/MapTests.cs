@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
@@ -132,14 +133,118 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The report of the mentor's two stored insights: the history lists them, the newer opens on its journey
+		/// (a line a component), then its results, then the personal-best dials of its stored scores.</summary>
 		[Fact]
-		public void ReportExplore()
+		public void ReportShowsTheStoredInsightsInItsTabs()
 		{
-			using (Play play = Play.LoggedIn("mentor", "mentor123", "InsightFeedbackReport_Screen"))
+			using (Play play = Report("InsightFeedbackReport_Screen", "tap 300 236"))
 			{
-				play.Do("wait 3");
-				System.IO.File.WriteAllText("/tmp/map3-screen.txt", play.Screen);
+				Assert.Equal(13, GameObject.Find("Line Parent").transform.childCount);
+				Assert.True(play.Shows("Compliance"), play.Screen);
+				play.Do("click Insight Results", "wait 1");
+				Assert.True(play.Shows("Working Memory"), play.Screen);
+				play.Do("click Personal Bests", "wait 4");
+				Assert.True(play.Shows("280ms") && play.Shows("65%"), play.Screen);
 			}
+		}
+
+		[Fact]
+		public void PotentialRatingIsSentAsFeedbackOnFeedback()
+		{
+			using (Play play = Report("InsightFeedbackReport_Screen", "tap 300 236", "frames 1", "click My Potential"))
+			{
+				play.Until(() => !MCP.isTransmitting && play.Shows("This feedback describes me"));
+				play.Do("click Agree", "click Submit");
+				play.Until(() => !MCP.isTransmitting);
+				JsonElement sent = JsonDocument.Parse(ServerStandIn.Dump("mentor")).RootElement.GetProperty("user").GetProperty("feedbackOnFeedback")[0];
+				Assert.Equal("2", sent.GetProperty("insightNumber").GetString());
+				Assert.Contains("\"feedbackChoice\":1", sent.GetProperty("feedbackJSON").GetString());
+				Assert.False(play.Shows("Submit"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void HistoryScreenLeadsToTheOlderReportAndItsGraph()
+		{
+			using (Play play = Report("InsightHistory_Screen", "click #703"))
+			{
+				play.Until(() => play.Shows("2nd Insight")).Do("tap 200 236", "wait 12");
+				Assert.True(play.Shows("Insight Report #2"), play.Screen);
+				Assert.Contains(StandInGUI.Drawn, c => c.Text == "insightchart_start" && c.Rect.width > 0);
+			}
+		}
+
+		/// <summary>The course tool saves a new course under a typed name (a throw-away file, deleted after), lists and loads
+		/// it, takes a value typed for an area and saves the file again.</summary>
+		[Fact]
+		public void CourseCreatorLoadsEditsAndSavesACourseFile()
+		{
+			string file = null;
+			try
+			{
+				using (Play play = new Play("CourseCreator").Do("frames 1"))
+				{
+					file = Path.Combine(Application.dataPath, "maptest_v0.1.scc.txt");
+					if (play.Shows("Create a new course"))
+						play.Do("click Create a new course");
+					play.Do("tap 200 55", "type maptest", "click Save");
+					Assert.True(File.Exists(file), play.Screen);
+					play.Do("scene CourseCreator", "click maptest_v0.1.scc.txt", "frames 1", "click Component 1", "tap 700 260", "type 7", "click Save", "frames 1", "click Save");
+					Assert.Contains("\"Emotional_Intelligence\":7", File.ReadAllText(file));
+				}
+			}
+			finally { if (file != null) File.Delete(file); }
+		}
+
+		/// <summary>In the map editor (File > Open first: its nodes are the ones it saves) a day dragged moves with the
+		/// pointer and the lines are redrawn; File > Save writes the days where they stand (a throw-away file, deleted
+		/// after); File > New clears the map.</summary>
+		[Fact]
+		public void MapEditorDragsADaySavesTheMapAndStartsANewOne()
+		{
+			string file = null;
+			try
+			{
+				using (Play play = new Play("ZingMapEditor"))
+				{
+					file = Path.Combine(Application.dataPath, "Resources", "Map", "maptest.json");
+					play.Do("frames 2", "click File", "click Open", "frames 1", "click CourseMap.json", "frames 1");
+					GameObject day = GameObject.FindGameObjectsWithTag("Node").First(n => n.GetComponentInChildren<MapNode>().dayIndex == 1);
+					GameObject.Find("MapCamera").transform.position = day.transform.position - new Vector3(0, 0, 10);
+					play.Do("drag 512 384 562 384 612 384");
+					Assert.True(day.transform.position.x > 360 && Logged("Recalc called"), play.Screen);
+					play.Do("click File", "click Save", "frames 1", "tap 512 350", "type maptest", "click Save");
+					JsonElement saved = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+					Assert.Equal(MCP.ReadJSONMap().Count, saved.GetArrayLength());
+					Assert.Equal(day.transform.localPosition.x, saved[1].GetProperty("x").GetSingle());
+					play.Do("click File", "click New", "frames 1", "click OK", "frames 1");
+					Assert.Empty(GameObject.FindGameObjectsWithTag("Node"));
+					Assert.Empty(LevelEditor.LevelEditor.map);
+				}
+			}
+			finally { if (file != null) File.Delete(file); }
+		}
+
+		/// <summary>The course map after the map editor in one run: a day touched opens its popup as on a fresh start.</summary>
+		[Fact]
+		public void MapAfterTheMapEditorTakesTouchesAsAMap()
+		{
+			using (Play play = Play.LoggedIn("demo", "demo123", "ZingMapEditor"))
+			{
+				MCP.userInfo.memberProfile.mapAchievements.mapDays.Add(new MCP.MapDay { dayIndex = "5", completed = "1", collected = "0" });
+				play.Do("frames 2", "scene MyZing_Screen", "wait 2.5");
+				ScrollTo(play, 4);
+				play.Do("touch Day 4 SubNode");
+				Assert.True(play.Shows("#306") && !Logged("[exception]"), play.Screen);
+			}
+		}
+
+		/// <summary>A report scene of the mentor, who has two insights stored, once its history is read, then the commands.</summary>
+		static Play Report(string scene, params string[] commands)
+		{
+			Play play = Play.LoggedIn("mentor", "mentor123", scene).Do("frames 1");
+			return play.Until(() => !MCP.isTransmitting && (play.Shows("2nd Insight") || play.Shows("#703"))).Do(commands).Do("frames 2");
 		}
 	}
 }

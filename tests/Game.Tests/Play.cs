@@ -24,7 +24,12 @@ namespace Game.Tests
 			StandIn.Output = null;
 		}
 
-		public Play(string scene) { session.Start(scene, RestartStatics); }
+		/// <summary>A run of the player; on a fresh device (the default) with no PlayerPrefs a former test saved.</summary>
+		public Play(string scene, bool freshDevice = true)
+		{
+			if (freshDevice) PlayerPrefs.DeleteAll();
+			session.Start(scene, RestartStatics);
+		}
 
 		static List<KeyValuePair<FieldInfo, object>> initialStatics;
 
@@ -83,9 +88,9 @@ namespace Game.Tests
 
 		/// <summary>Starts the app at the splash and logs in on the login screen as a user does (user name field, then
 		/// the password field tapped, then the login button "#3").</summary>
-		public static Play AtLogin()
+		public static Play AtLogin(bool freshDevice = true)
 		{
-			var play = new Play("Splash_Screen");
+			var play = new Play("Splash_Screen", freshDevice);
 			return play.Until(() => StandIn.CurrentScene == "Login_Screen_New" && MCP.cortexVersion != null).Do("frames 2");
 		}
 		public Play LogIn(string user, string password)

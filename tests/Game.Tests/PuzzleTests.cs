@@ -236,6 +236,50 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Drags through the given hexagons of the row (numbered by column), one frame each.</summary>
+		static void DragHexes(System.Collections.Generic.List<Games.HoneycombHex.Crystal> row, params int[] columns)
+		{
+			StandIn.Drag(columns.Select(i => Camera.main.WorldToScreenPoint(row[i].transform.position)).Select(p => new Vector2(p.x, UnityEngine.Screen.height - p.y)).ToArray());
+		}
+
+		[Fact]
+		public void HoneycombHexClearedInThreeChainsScoresTwoHundredFifty()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "HoneycombHex"))
+			{
+				play.Do("frames 2", "click PLAY");
+				var manager = Object.FindObjectOfType<Games.HoneycombHex.GameManager>();
+				play.Until(() => manager.gameReady);
+				var row = manager.activeCrystals.OrderBy(c => c.transform.position.x).ToList();
+				Assert.Equal(11, row.Count);
+				DragHexes(row, 10, 9, 8, 7);   // a chain of 4: 100
+				DragHexes(row, 6, 5, 4, 3);    // 100
+				DragHexes(row, 2, 1, 0);       // 3: 50, and the board is clear
+				play.Until(() => manager.gameOver);
+				Assert.Equal("Final score: 250", GameObject.Find("GameOverScore").GetComponent<UnityEngine.UI.Text>().text);
+				play.Until(() => !MCP.isTransmitting);
+				string dump = ServerStandIn.Dump("demo");
+				Assert.Contains("\"game\":\"Honeycomb Hex\"", dump);
+				Assert.True(dump.Contains("\"score\":250"), dump);
+			}
+		}
+
+		[Fact]
+		public void HoneycombHexBombsCostZingBitsAndAreRefusedWhenTheUserCannotPay()
+		{
+			using (var play = Play.LoggedIn("newtrial", "trial456", "HoneycombHex"))   // 50 zingBits; a bomb costs 8
+			{
+				play.Do("frames 2", "click PLAY");
+				var manager = Object.FindObjectOfType<Games.HoneycombHex.GameManager>();
+				play.Until(() => manager.gameReady);
+				for (int i = 0; i < 7; i++) play.Do("click PlusButton", "wait 1.1");
+				play.Until(() => !MCP.isTransmitting);
+				Assert.Equal(6, manager.inventory[0].items.Count);
+				Assert.Equal("6", GameObject.Find("NumberOfItemsText").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Contains("\"zingBits\":\"2\"", ServerStandIn.Dump("newtrial"));
+			}
+		}
+
 		/// <summary>The shortest run of taps that puts the 3x3 board back in order (breadth first): each is the cell of the
 		/// tile to tap, the cells numbered row by row; a tile belongs at its own number, the empty cell at 8.</summary>
 		static System.Collections.Generic.List<int> SliderSolution(int[] board)

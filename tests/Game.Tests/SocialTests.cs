@@ -122,14 +122,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void MyProfileEditIsSaved()
+		public void MyProfileEditAndPhotoAreSaved()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "MentorProfileViewer_Screen"))
 			{
 				play.Do("frames 5", "click Edit", "frames 1");
 				Fill(play, 0, "0123 456");
-				play.Do("click Stop Editing", "click Save");
-				play.Until(() => Dump("mentor").Contains("0123 456"));
+				play.Do("click Take Photo", "frames 2", "click Snap", "click Stop Editing", "click Save");
+				play.Until(() => Dump("mentor").Contains("0123 456") && Dump("mentor").Contains("\"picture\":\"iVBOR"));
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ForumPostIsPublished()
+		public void ForumPostIsPublishedCommentedAndDeleted()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "AmbForum_Screen"))
 			{
@@ -153,7 +153,14 @@ namespace Game.Tests
 				Fill(play, 0, "Subject one");
 				Fill(play, 1, "Body one");
 				play.Do("click #TextIndex.SUBMIT_REPLY");
-				play.Until(() => play.Shows("Subject one"));
+				play.Until(() => play.Shows("Subject one") && play.Shows("#TextIndex.FORUM_DATE"));
+				TapOn(play, "Subject one");
+				play.Do("frames 1", "click #TextIndex.REPLY", "frames 1");
+				Fill(play, 0, "Comment one");
+				play.Do("click #TextIndex.SUBMIT_REPLY");
+				play.Until(() => play.Shows("mentor: Comment one"));
+				play.Do("click #TextIndex.DELETE");
+				play.Until(() => play.Shows("#TextIndex.NEW_MESSAGE") && !play.Shows("Subject one"));
 			}
 		}
 
@@ -181,6 +188,142 @@ namespace Game.Tests
 			}
 		}
 
+		const string OldTrial = "7d2f3a10-0004-4c1e-9a11-000000000004";
+
+		[Fact]
+		public void TeamMessagesAreReadRepliedToAndDeleted()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "TeamSheet_Screen"))
+			{
+				As(play, OldTrial, "Messages/PostAmbassadorPrivateMessage.php", "to", "mentor", "from", "oldtrial", "subject", "Question one", "message", "Body one", "type", "0");
+				play.Do("frames 2", "click Messages");
+				play.Until(() => play.Shows("Question one"));
+				TapOn(play, "Question one");
+				play.Do("frames 1");
+				Assert.True(play.Shows("Body one"), play.Screen);
+				play.Do("click #1214", "frames 1");
+				Fill(play, 0, "Answer one");
+				Fill(play, 1, "Reply body");
+				play.Do("click #1209");
+				play.Until(() => Dump("oldtrial").Contains("Reply body"));
+				play.Do("click Dismiss", "click #1213");
+				play.Until(() => Dump("mentor").Contains("\"deleted\":true"));
+				play.Do("click Dismiss", "click #1217", "frames 1");
+				Assert.True(play.Shows("Answer one"), play.Screen);
+				play.Do("click #1218", "frames 1");
+				Assert.True(play.Shows("Question one"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void AChallengeInTheChatOpensTheGameAtItsLevel()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingSocial_Screen"))
+			{
+				As(play, OldTrial, "Friends/AddFriend.php", "friend", "mentor");
+				// The text GameBaseMenu.ChallengePlayer sends: user, text 1713, time, text 1714, difficulty, level, text 1715, game.
+				As(play, OldTrial, "Messages/PostPrivateMessage.php", "to", "mentor", "from", "oldtrial", "subject", "#1711", "type", "4",
+					"message", "oldtrial t1 t2 t3 t4 t5 t6 t7 t8 00:01:05:250 t9 t10 Easy 1 t11 Block Pairs!");
+				play.Do("scene ZingSocial_Screen", "frames 2", "click Messages");
+				play.Until(() => play.Shows("oldtrial"));
+				play.Do("click oldtrial");
+				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.EndsWith("and 250 milliseconds t9 t10 Easy 1 t11 Block Pairs!")));
+				TapOn(play, StandInGUI.Drawn.First(c => c.Text.EndsWith("Block Pairs!")).Text);
+				play.Until(() => StandIn.CurrentScene == "BP-Unity" && MCP.gameChallengeInfo == null);
+			}
+		}
+
+		[Fact]
+		public void MyProfileShowsTheEditedAddOnAndOpensTheAchievements()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen_Blank"))
+			{
+				// A map reward's add-on, as ZingMap gives it.
+				MCP.userInfo.memberProfile.myInventory.profileAddons.Add(new MCP.MyProfileAddons { addonIndex = "1", name = "Favourite Food", bought = "1" });
+				play.Do("scene ClientProfile_Screen", "frames 2");
+				Assert.True(play.Shows("Morgan Coach"), play.Screen);
+				play.Do("click #402", "frames 1");
+				TapOn(play, " "); // the check box that shows the favourite food
+				play.Do("frames 1");
+				Fill(play, 2, "Pasta");
+				play.Do("click #412");
+				play.Until(() => Dump("mentor").Contains("Pasta"));
+				play.Do("frames 1");
+				Assert.True(play.Shows("Pasta"), play.Screen);
+				play.Do("click #401", "frames 2");
+				Assert.Equal("AchievementGallery", StandIn.CurrentScene);
+			}
+		}
+
+		[Fact]
+		public void SalesResourcesOpenTheSalesPortal()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "SalesResources_Screen"))
+			{
+				play.Do("frames 2", "click Videos", "frames 1", "click Download");
+				Assert.Contains("[OpenURL] http://www.salesportal.example/", StandIn.LogLines);
+			}
+		}
+
+		[Fact]
+		public void FriendProfileShowsTheSelectedFriend()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen_Blank"))
+			{
+				GameObject.Find("MCP").GetComponent<MCP>().StartCoroutine(MCP.GetFriendInfo("oldtrial"));
+				play.Until(() => MCP.selectedFriend != null);
+				int from = StandIn.LogLines.Count;
+				play.Do("scene FriendProfile_Screen", "frames 10");
+				Assert.True(play.Shows("Olly Trial's Profile"), play.Screen);
+				Assert.DoesNotContain(StandIn.LogLines.Skip(from), l => l.Contains("[exception]"));
+			}
+		}
+
+		[Fact]
+		public void VideoLibraryPlaysAVideoFromTheServer()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "VideoLibrary_Screen"))
+			{
+				play.Do("frames 2", "click Science_3.ogv");
+				play.Until(() => StandIn.LogLines.Contains("Video playback completed."));
+				Assert.Contains(StandIn.LogLines, l => l.Contains("Video URL = Science_3.ogv"));
+			}
+		}
+
+		[Fact]
+		public void AdminEditsAClientAndShowsItsLogAndRecalculatesAnInsight()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Admin_Screen"))
+			{
+				play.Until(() => play.Shows("Morgan Coach"));
+				TapOn(play, "Olly Trial");
+				play.Until(() => play.Shows("Save") && StandInGUI.Drawn.Any(c => c.Text == "Olly"));
+				Fill(play, 0, "Olivia");
+				play.Do("click Save");
+				play.Until(() => Dump("oldtrial").Contains("\"firstName\":\"Olivia\""));
+				// The tabs are drawn again once the saved account and its log are fetched.
+				play.Until(() => play.Shows("Log") && StandInGUI.Click("Log") && play.Do("frames 1").Shows("account edited"));
+				play.Do("click Client List", "frames 1");
+				TapOn(play, "mentor"); // the user name column
+				play.Until(() => play.Shows("Save"));
+				play.Do("click Insight");
+				play.Until(() => play.Shows("Recalc"));
+				play.Do("click Recalc");
+				play.Until(() => StandIn.LogLines.Any(l => l.StartsWith("ProcessFirstInsightReport(): ")));
+			}
+		}
+
+		[Fact]
+		public void AdminGeneratesVoucherCodes()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Admin_Screen"))
+			{
+				play.Until(() => play.Shows("Voucher Codes"));
+				play.Do("click Voucher Codes", "frames 1", "click Generate");
+				play.Until(() => StandInGUI.Drawn.Any(c => System.Text.RegularExpressions.Regex.IsMatch(c.Text, "^[0-9A-F]{10}$")));
+			}
+		}
+
 		[Theory]
 		[InlineData("MentorZone_Screen")]
 		[InlineData("MentorTest_Screen")]
@@ -188,9 +331,7 @@ namespace Game.Tests
 		[InlineData("ClientMessages_Screen")]
 		[InlineData("Forum_Screen")]
 		[InlineData("MLM_Simulation")]
-		[InlineData("ClientProfile_Screen")]
 		[InlineData("MentorTraining_Screen")]
-		[InlineData("SalesResources_Screen")]
 		public void ScreenRunsFromItsScene(string scene)
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", scene))

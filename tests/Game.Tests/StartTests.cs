@@ -81,7 +81,7 @@ namespace Game.Tests
 				play.Do("tap 285 505").LogIn("mentor", "mentor123");
 			}
 			PlayerPrefsReload();
-			using (Play play = Play.AtLogin())
+			using (Play play = Play.AtLogin(freshDevice: false))
 			{
 				Assert.True(play.Shows("mentor") || StandInGUI.Drawn.Any(c => c.Text == "mentor"), play.Screen);
 			}

@@ -140,5 +140,93 @@ namespace Game.Tests
 			}
 		}
 	
+		[Fact]
+		public void TheDaysSessionShowsItsActivityAndTimesARepeat()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
+			{
+				play.Do("frames 10");
+				Assert.True(play.Shows("Activity 1 of 2") && play.Shows("Repeats: 0 of 3 complete"), play.Screen);
+				play.Do("click START TIMER", "wait 45");
+				Assert.True(play.Shows("Repeats: 0 of 3 complete") && play.Shows("START TIMER"), play.Screen);
+				play.Do("click START TIMER", "wait 20");
+				Assert.True(play.Shows("Repeats: 1 of 3 complete"), play.Screen);
+			}
+		}
+
+		/// <summary>Steps through a repeat by the timer strip's next button (the stopwatch shows the strip).</summary>
+		static void Activity(Play play, string rating)
+		{
+			play.Do("frames 40", "tap 1000 470", "frames 5");
+			for (int i = 0; i < 6; i++) play.Do("click timer_next", "frames 2");
+			Assert.True(play.Shows("Repeats: 3 of 3 complete"), play.Screen);
+			play.Do("click RATE", "frames 3", "type " + rating);
+			play.Do(TapTick(rating == "easy" ? 1 : 3), "click Next Activity", "frames 2", "click OK", "frames 2");
+		}
+
+		static string TapTick(int box)
+		{
+			Rect r = StandInGUI.Drawn.Where(c => c.Text == "tickbox_bg").ElementAt(box).Rect;
+			return "tap " + (int)r.center.x + " " + (int)r.center.y;
+		}
+
+		[Fact]
+		public void TheDaysSessionEndsWithRatingsSentAndTheWeekShown()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
+			{
+				Activity(play, "easy");
+				Assert.True(play.Shows("Activity 2 of 2"), play.Screen);
+				Activity(play, "hard");
+				play.Until(() => !MCP.isTransmitting).Do("frames 2");
+				Assert.True(play.Shows("Weekly Commitment") && play.Shows("Zing Booster"), play.Screen);
+				Assert.True(play.Shows("determination_brain_tick"), play.Screen);
+				JsonData day = User("mentor")["commitment"][0];
+				Assert.Equal("1 3 easy hard", (string)day["act1Rat"] + " " + (string)day["act2Rat"] + " " + (string)day["act1RatTxt"] + " " + (string)day["act2RatTxt"]);
+				Assert.Equal("1020", (string)User("mentor")["zingBits"]);
+				play.Do("click Zing Booster").Until(() => StandIn.CurrentScene == "ZingBoosterAvailable_Screen");
+			}
+		}
+
+		[Fact]
+		public void TheDaysBoosterLoadsItsGame()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingBoosterAvailable_Screen"))
+			{
+				play.Do("frames 2");
+				Assert.True(play.Shows("Booster: Water Fight") && play.Shows("Don't soak Grandma!"), play.Screen);
+				play.Do("click Play Now").Until(() => StandIn.CurrentScene == "Wet Neighbour");
+			}
+		}
+
+		[Fact]
+		public void BoosterFeedbackShowsTheRecentAndBestScores()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			{
+				var mcp = GameObject.Find("MCP").GetComponent<MCP>();
+				foreach (int score in new[] { 700, 350 })
+				{
+					mcp.StartCoroutine(MCP.PostScores("mentor", score, 60f, "Dance Fever", 1, "Easy", "", "2026-12-0" + score / 100 + " 10:00:00"));
+					play.Until(() => !MCP.isTransmitting);
+				}
+				play.Do("scene InsightFeedbackReport_Screen", "frames 1");
+				play.Until(() => !MCP.isTransmitting && play.Shows("2nd Insight")).Do("tap 300 236", "frames 2", "click Zing Boosters", "wait 2");
+				play.Do("click Mental\nProcessing", "frames 1");
+				Assert.True(play.Shows("Dance Fever") && play.Shows("350") && play.Shows("700 - 7th Dec 2026"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void TheBoosterMachineOfTodayLoadsItsGame()
+		{
+			// newtrial: day 2 (Dance Fever), tutorial step "0", the only steps at which PlayerController walks to the machine.
+			using (var play = Play.LoggedIn("newtrial", "trial456", "Main_Screen"))
+			{
+				play.Do("frames 5", "touch BoosterDay2");
+				play.Until(() => play.Shows("Dance Fever!\n\nTime to boost....")).Do("click OK");
+				play.Until(() => StandIn.CurrentScene == "DanceFever");
+			}
+		}
 	}
 }

@@ -1584,7 +1584,6 @@ namespace Games.HoneycombHex
 				StopLineMoveSoundLooping();
 				StartCameraShake(0.5f, 3f);
 				PlayExplosionSound();
-				GameObject.FindGameObjectWithTag("MainCamera").BroadcastMessage("LevelComplete", Mathf.FloorToInt((float)realTotalScore), SendMessageOptions.DontRequireReceiver);
 				
 				gameOver = true;
 
@@ -1618,6 +1617,7 @@ namespace Games.HoneycombHex
 				StartSlowMotion(false);
 				gameOverCanvas.gameObject.SetActive(true);
 				realTotalScore += scoreBaseToMultiply * scoreMultiplier;
+				GameObject.FindGameObjectWithTag("MainCamera").BroadcastMessage("LevelComplete", Mathf.FloorToInt((float)realTotalScore), SendMessageOptions.DontRequireReceiver);
 
 				if (scoreEnabled)
 					gameOverScoreText.text = "Final score: " + realTotalScore.ToString();
