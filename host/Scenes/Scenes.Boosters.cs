@@ -1,6 +1,8 @@
 // The scene table's part for the booster and other games (see Scenes.cs).
+using System.Collections.Generic;
 using UnityEngine;
 using static SceneKit;
+using SS = Games.ShapeSeeker.GameManager;
 
 public static partial class Scenes
 {
@@ -48,10 +50,41 @@ public static partial class Scenes
 		});
 		// These two games have no Enable: they run from the scene's start, under the booster host's screens.
 		Scene("Treasure Hunter", () => Booster<Games.TreasureHunter.GameManager>("Treasure Hunter", null, null, true));
-		Scene("TravelTalk", () => Booster<Games.TravelTalk.GameManager>("Travel Talk", null, null, true));
+		Scene("TravelTalk", () =>
+		{
+			GameObject car = Obj("Car", null, Inactive(Obj("Prefabs")));
+			Add<Car>(car);
+			Booster<Games.TravelTalk.GameManager>("Travel Talk", null, g =>
+			{
+				g.menuBackground = Obj("MenuBackground"); g.menuTitle = Obj("MenuTitle"); g.carPrefab = car;
+				GameObject[] answers = new GameObject[4];
+				for (int i = 0; i < 4; i++) { answers[i] = Obj("Answer" + (i + 1)); answers[i].AddComponent<RectTransform>(); }
+				g.answer1 = answers[0]; g.answer2 = answers[1]; g.answer3 = answers[2]; g.answer4 = answers[3];
+			}, true);
+		});
 
 		// Nothing in the app loads the maze: it runs from this scene under its own name.
 		Scene("MazeGame", () => { MainCamera(); Add<Maze_Game.MazeGame>(Obj("Maze")); });
+		// Nor Shape Seeker: one level of five trials, a blue circle facing up or down among yellow distractors.
+		Scene("ShapeSeeker", () =>
+		{
+			GameObject quad = Obj("ShapeQuad", null, Inactive(Obj("Prefabs")));
+			quad.AddComponent<SpriteRenderer>(); quad.AddComponent<CircleCollider2D>(); quad.AddComponent<Rigidbody2D>();
+			Add<Games.ShapeSeeker.Element>(quad);
+			Add<SS>(MainCamera(), g =>
+			{
+				g.shapeQuad = quad; g.backgroundPlane = Obj("Background");
+				g.buttonRect = new Rect(20, 20, 150, 80); g.elementDiameter = 8; g.movSpeed = 10; g.rotSpeed = 90;
+				var shapes = new List<SS.ElementType>
+				{
+					new SS.ElementType { shape = SS.CircleShape.blueCircle, rotDir = SS.ElementType.RotDirs.dirUpDown, moving = SS.ElementType.Moving.movingNo, minCopies = 1, maxCopies = 1 },
+					new SS.ElementType { shape = SS.CircleShape.yellowCircle, rotDir = SS.ElementType.RotDirs.dirUpDown, moving = SS.ElementType.Moving.movingNo, minCopies = 3, maxCopies = 3 },
+				};
+				var trial = new SS.Trial { correctShape = SS.CircleShape.blueCircle, elementTypes = shapes };
+				var level = new SS.Level { number = 1, numberOfTrials = 5, trials = new List<SS.Trial> { trial } };
+				g.blocks.Add(new SS.Block { visible = true, levels = new List<SS.Level> { level } });
+			});
+		});
 	}
 
 	/// <summary>A booster scene: GameTutorial_Screen and the game (disabled until Play) on the Main Camera.

@@ -26,13 +26,22 @@ public static partial class Scenes
 		Assessment<Insight_Emotion2.Emotion2_Insight>("Insight_Emotion2", "Emotion2", null, e => e.emotionPlayer = EmotionPlayer());
 		Assessment<Insight_GolfTiming.Insight_GolfTiming>("Insight_GolfTiming", "TimingTest", cam =>
 		{
+			cam.GetComponent<Camera>().orthographic = true; // the course is laid out on the camera's viewport
 			Add<Insight.Rotate>(Billboard("BallBillboard"));
 			Billboard("HoleBillboard");
 			Obj("FogCamera").AddComponent<Camera>();
 			Billboard("FogEmitter").AddComponent<ParticleSystem>();
 			Billboard("VerticalWallBillboard");
 		});
-		Assessment<Insight_JuggleFactor.Insight_JuggleFactor>("Insight_JuggleFactor", "JuggleFactor1");
+		Assessment<Insight_JuggleFactor.Insight_JuggleFactor>("Insight_JuggleFactor", "JuggleFactor1", null, j =>
+		{
+			GameObject target = Part("Target", Inactive(Obj("Prefabs")));
+			target.tag = "Target";
+			target.AddComponent<Rigidbody>();
+			target.AddComponent<SphereCollider>();
+			Add<Insight_JuggleFactor.CheckClick>(target);
+			j.targetPrefab = target.transform;
+		}, 2);
 		Assessment<Insight_PatternTest.PatternsTest>("Insight_PatternTest", "PatternTest");
 		Assessment<Insight_React1.TestReact1>("Insight_React1", "React1");
 		Assessment<Insight_React2.TestReact2>("Insight_React2", "React2");

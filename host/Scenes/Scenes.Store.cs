@@ -31,7 +31,7 @@ public static partial class Scenes
 				{
 					MyGame("Brain Blocks", "BrainBlocksScene", 0, 0), MyGame("Sudoku", "Sudoku-Unity", 0, 40),
 					MyGame("Synapse", "Synapse", 1, 150), MyGame("BlockPairs", "BP-Unity", 1, 150),
-					MyGame("RalraNex", "MainZingRalraNex", 2, 300),
+					MyGame("RalraNex", "MainZingRalraNex", 2, 300), MyGame("Honeycomb Hex", "HoneycombHex", 1, 1500),
 				};
 				s.cortexGames = new List<MyGames_Screen_New.CortexGames> { new MyGames_Screen_New.CortexGames { gameName = "Brain Blocks", sceneToLoad = "BrainBlocksScene" } };
 			});

@@ -65,10 +65,11 @@ namespace UnityEngine
 			{
 				if (b == 0 && swipeTo.HasValue)
 				{
+					Vector2 from = touchPoint;
 					touchPoint = MousePosition = swipeTo.Value;
 					swipeTo = null;
 					moved = true;
-					frameTouches.Add(new Touch { position = touchPoint, deltaTime = Time.deltaTime, tapCount = 1, phase = TouchPhase.Moved });
+					frameTouches.Add(new Touch { position = touchPoint, deltaPosition = touchPoint - from, deltaTime = Time.deltaTime, tapCount = 1, phase = TouchPhase.Moved });
 					continue;
 				}
 				heldButtons.Remove(b);

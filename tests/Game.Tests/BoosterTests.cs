@@ -192,5 +192,58 @@ namespace Game.Tests
 				Assert.Contains("avgResponceTime", dump);
 			}
 		}
+
+		[Fact]
+		public void ShapeSeekerPlaysItsLevelAndFourOfFiveRightEarnTwoStars()
+		{
+			using (var play = new Play("ShapeSeeker"))
+			{
+				var game = Camera.main.GetComponent<Games.ShapeSeeker.GameManager>();
+				for (int trial = 0; trial < 5; trial++)
+				{
+					play.Until(() => game.currentState == Games.ShapeSeeker.GameManager.GameState.playing && play.Shows("UP"), 5f);
+					bool up = game.generatedElements.First(e => e.shape == Games.ShapeSeeker.GameManager.CircleShape.blueCircle).facingDirection == Games.ShapeSeeker.GameManager.Direction.up;
+					play.Do("click " + ((up == (trial > 0)) ? "UP" : "DOWN"), "frames 1"); // the first answer wrong
+					Assert.True(play.Shows(trial > 0 ? "correct" : "incorrect"), play.Screen);
+				}
+				play.Until(() => play.Shows("2 stars"), 5f);
+				Assert.True(play.Shows("Correct: 4/5"), play.Screen);
+				Assert.Equal(2, game.totalStars);
+			}
+		}
+
+		[Fact]
+		public void TreasureHunterDigsDownOnTheTargetMinerUntilItsMinuteRunsOutAndSendsNothing()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "Treasure Hunter"))
+			{
+				play.Do("click Play", "frames 2");
+				for (int depth = 1; depth <= 4; depth++)
+				{
+					play.Until(() => Object.FindObjectsOfType<MinerController>().Any(m => m.targetActive), 5f);
+					Vector3 at = Camera.main.WorldToScreenPoint(Object.FindObjectsOfType<MinerController>().First(m => m.targetActive).transform.position);
+					play.Do(System.FormattableString.Invariant($"tap {at.x} {UnityEngine.Screen.height - at.y}"));
+					play.Until(() => Camera.main.transform.position.y == -10f * depth, 5f);
+				}
+				Assert.True(play.Shows("350m"), play.Screen); // past depth 3 the gauge's labels scroll
+				play.Until(() => play.Shows("TIME: -0"), 70f);
+				Assert.DoesNotContain("Treasure Hunter", ServerStandIn.Dump("demo"));
+			}
+		}
+
+		[Fact]
+		public void TravelTalkChangesLaneUntilACarReachesThePlayerAndSendsNothing()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "TravelTalk"))
+			{
+				play.Do("click Play", "frames 2"); // the booster host's Play, then the game's own menu
+				play.Do("click Play", "frames 2");
+				Assert.False(play.Shows("Play"), play.Screen);
+				play.Do("key RightArrow");
+				play.Until(() => Camera.main.transform.position.x == 4f, 5f);
+				play.Until(() => play.Shows("Play"), 120f); // a car in the player's lane ends the round: back to the menu
+				Assert.DoesNotContain("Travel Talk", ServerStandIn.Dump("demo"));
+			}
+		}
 	}
 }

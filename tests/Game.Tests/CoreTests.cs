@@ -167,6 +167,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AboutScreenDrawsItsTabsAndVersion()
+		{
+			// Nothing in the app loads About_Screen (see README): its scene of its own name.
+			using (var play = Play.LoggedIn("mentor", "mentor123", "About_Screen"))
+			{
+				play.Do("frames 3");
+				Assert.True(play.Shows(MCP.Text(1903)) && play.Shows(MCP.Text(1905) + " 1.0.0.6.3"), play.Screen);
+			}
+		}
+
+		[Fact]
 		public void AnOldTrialMeetsTrialExpired()
 		{
 			using (var play = Play.LoggedIn("oldtrial", "trial123", "Main_Screen_Blank"))

@@ -314,6 +314,87 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TimingTestStoresThirteenShotsWithTheEarlyFirstTapCountedAMiss()
+		{
+			using (Play play = Started("Insight_GolfTiming"))
+			{
+				Transform ball = GameObject.Find("BallBillboard").transform;
+				for (int shot = 0; shot < 13; shot++)
+				{
+					// The ball waits at the tee on the left; a tap on the screen shoots it (the fog comes in before shot 4).
+					play.Until(() => Camera.main.WorldToScreenPoint(ball.position).x < 102, 30);
+					float tee = ball.position.x;
+					play.Until(() => { play.Do("tap 512 384", "frames 1"); return ball.position.x > tee; }, 10);
+					if (shot > 0) // watched until it stops at the hole; the first is tapped far too early
+						play.Until(() => { Vector3 was = ball.position; play.Do("frames 1"); return ball.position == was; }, 10);
+					play.Do("tap 512 384");
+				}
+				HandsOver(play, 0);
+				JsonElement shots = Stored("demo", "TimingTest").GetProperty("clickInfo");
+				Assert.Equal(13, shots.GetArrayLength());
+				Assert.True(double.Parse(shots[0].GetProperty("timeRemaining").GetString()) <= -0.3);
+				Assert.All(shots.EnumerateArray().Skip(1), s => Assert.InRange(double.Parse(s.GetProperty("timeRemaining").GetString()), 0, 0.1));
+				Assert.Equal(3, shots.EnumerateArray().Count(s => s.GetProperty("practiceShot").GetBoolean()));
+			}
+		}
+
+		[Fact]
+		public void JuggleFactor1StoresTheFlashesCountedWithAWrongCountInTheSecondStage()
+		{
+			using (Play play = Started("Insight_JuggleFactor"))
+			{
+				for (int stage = 0; stage < 2; stage++)
+				{
+					if (stage == 1) Next(play);
+					int flashes = 0;
+					bool wasRed = false;
+					// The red flashes are counted as they show, until the keypad asks for their number.
+					play.Until(() =>
+					{
+						bool red = Object.FindObjectsOfType<Insight_JuggleFactor.CheckClick>().Any(t =>
+							t.GetComponent<Renderer>().enabled && t.GetComponent<Renderer>().sharedMaterial?.name == "red");
+						if (red && !wasRed) flashes++;
+						wasRed = red;
+						return StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Text == "10");
+					}, 60);
+					play.Do("click " + (stage == 0 ? flashes : flashes == 15 ? 14 : flashes + 1));
+				}
+				HandsOver(play, 0);
+				JsonElement stages = Stored("demo", "JuggleFactor1").GetProperty("levelData");
+				Assert.Equal(2, stages.GetArrayLength());
+				Assert.Equal(stages[0].GetProperty("correctAnswer").GetInt32(), stages[0].GetProperty("usersAnswer").GetInt32());
+				Assert.Equal(1, stages[1].GetProperty("scoreDifference").GetInt32());
+			}
+		}
+
+		[Fact]
+		public void StackMatchStoresEachStageLostOutOfTimeOrMoves()
+		{
+			using (Play play = Started("Insight_StackMatch2"))
+			{
+				play.Until(() =>
+				{
+					if (play.Shows("#2015")) play.Do("click #2015");
+					// A symbol on top of a stack in the lower (playing) half is moved to the next stack, and back again.
+					var symbol = StandInGUI.Drawn.Where(c => c.Kind == "DrawTexture" && c.Text.StartsWith("shape_") && c.Rect.y >= 384).OrderBy(c => c.Rect.y).FirstOrDefault();
+					if (symbol != null && StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Rect.width == 1024))
+					{
+						int x = (int)symbol.Rect.center.x, y = (int)symbol.Rect.center.y;
+						play.Do("tap " + x + " " + y, "frames 1", "tap " + (x < 896 ? x + 128 : x - 128) + " " + y, "frames 1");
+					}
+					else play.Do("frames 1");
+					return ServerStandIn.Dump("demo").Contains("StackMatch");
+				}, 300);
+				HandsOver(play, 0);
+				JsonElement stages = Stored("demo", "StackMatch").GetProperty("stageResults");
+				Assert.Equal(new[] { 2, 3, 4, 5 }, stages.EnumerateArray().Select(r => r.GetProperty("swapsGoal").GetInt32()));
+				Assert.All(stages.EnumerateArray(), r => Assert.False(r.GetProperty("didComplete").GetBoolean()));
+				Assert.All(stages.EnumerateArray(), r => Assert.True(double.Parse(r.GetProperty("timeToComplete").GetString()) >= 29.9
+					|| r.GetProperty("swapsTaken").GetInt32() > 2 * r.GetProperty("swapsGoal").GetInt32())); // out of time or of moves
+			}
+		}
+
 		[Theory]
 		[InlineData(true, false, "Start Insight", "Insight_Launcher")]
 		[InlineData(false, true, "Start Insight", "Insight_Launcher")]

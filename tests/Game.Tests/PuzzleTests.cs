@@ -236,6 +236,29 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void MyGamesSellsHoneycombHexThroughTheStoreAndOpensItsMenu()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))   // 1000 zingBits; the game costs 1500
+			{
+				play.Do("frames 2", "swipe 900 430 800 430", "click HONEYCOMB HEX", "frames 2");   // scrolled to group 2
+				Assert.True(play.Shows("You do not have enough ZingBits to purchase the item."), play.Screen);
+				play.Do("click OK", "frames 1");
+				MCP.userInfo.zingBits = "1500";
+				play.Do("click HONEYCOMB HEX");
+				play.Until(() => StandIn.CurrentScene == "ZingStore_Screen");
+				play.Do("frames 2");
+				Assert.True(play.Shows("#508 1500 #509Honeycomb Hex'?"), play.Screen);
+				play.Do("click OK");
+				play.Until(() => ServerStandIn.Dump("mentor").Contains("Honeycomb Hex") && !MCP.isTransmitting);
+				Assert.Contains("\"zingBits\":\"0\"", ServerStandIn.Dump("mentor"));
+				play.Do("scene MyGames_Screen_New", "frames 2", "swipe 900 430 800 430", "click HONEYCOMB HEX");
+				play.Until(() => StandIn.CurrentScene == "HoneycombHex");
+				play.Do("frames 2");
+				Assert.True(play.Shows("Honeycomb Hex") && play.Shows("PLAY"), play.Screen);
+			}
+		}
+
 		/// <summary>Drags through the given hexagons of the row (numbered by column), one frame each.</summary>
 		static void DragHexes(System.Collections.Generic.List<Games.HoneycombHex.Crystal> row, params int[] columns)
 		{
