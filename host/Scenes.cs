@@ -74,6 +74,7 @@ public static partial class Scenes
 		Obj("World", "World");
 		GameObject avatar = Obj("PlayerController", "PlayerController");
 		GameObject capsule = Obj("AvatarCapsule", null, avatar);
+		if (MCP.userInfo != null) avatar.transform.position = new Vector3(MCP.userInfo.currentZingDay * World.tilesPerZingDayX, 0, 0); // at yesterday's machine
 		Add<PlayerController>(avatar, p => { p.playerCam = Obj("PlayerCam", null, avatar); p.avCapsule = capsule.transform; p.anim = capsule.AddComponent<Animator>(); });
 		Obj("Player", "Player");
 		BoosterTriggers(); // the booster arcade machines (Scenes.Store.cs)

@@ -17,10 +17,6 @@ public class LastSceneStore : MonoBehaviour
         if(go != gameObject) Destroy(gameObject);
 
         DontDestroyOnLoad(gameObject);
-
-        // Created empty here, so data is never null in Update and the copy from the report screen
-        // is never taken.
-        data = new InsightFeedback_Screen.CurrentInsightHistory();
     }
 
     void Update()
@@ -42,7 +38,7 @@ public class LastSceneStore : MonoBehaviour
             Destroy(gameObject);
         }
 
-        if (Application.loadedLevelName == "InsightFeedbackReport_Screen" || Application.loadedLevelName == "InsightFeedbackReport_Screen")
+        if (Application.loadedLevelName == "InsightFeedbackReport_Screen" || Application.loadedLevelName == "InsightFeedbackReport_ScreenJr")
         {
             if (data == null && GameObject.FindGameObjectWithTag("MainCamera").GetComponent<InsightFeedback_Screen>().currentInsightData != null)
             {

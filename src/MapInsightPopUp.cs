@@ -30,9 +30,6 @@ public class MapInsightPopUp : MenuScreen {
                              MCP.Text(119),
                              PopUpType.suggestInsight) ) { // yes, no, cancel
                     triggered = false;
-                    if ( !popUpCanceled ) {
-                        LoadMenu(MCP.isJunior ? "Insight_Launcher_Jr" : "Insight_Launcher" );
-                    }
                 }
             }
             else if ( MCP.insightStatus.ForceInsight ) {

@@ -468,12 +468,12 @@ public class Messages_Screen : MenuScreen
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, topPanelRect.height * 0.03f, topPanelRect.width * 0.45f, elementHeight), MCP.Text(1205) + "  ", "MainLabelLeft");
 				// The recipient label is placed after the measured width of the "to" caption plus
 				// two spaces, so it follows the caption length in any language.
-				GUI.Label(new Rect(topPanelRect.width * 0.10f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, elementHeight), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from, "MainLabelLeft");
+				GUI.Label(new Rect(topPanelRect.width * 0.10f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, elementHeight), selectedMessage.from, "MainLabelLeft");
 			}
 			else
 			{
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, topPanelRect.height * 0.03f, GUI.skin.GetStyle("MainLabelLeft").CalcSize(new GUIContent (MCP.Text(1205))).x, elementHeight), MCP.Text(1205) + "  ", "MainLabelLeft");
-				GUI.Label(new Rect(topPanelRect.width * 0.10f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from, "MainLabelLeft");
+				GUI.Label(new Rect(topPanelRect.width * 0.10f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), selectedMessage.from, "MainLabelLeft");
 			}
 			
 			if (MCP.isJunior)
@@ -519,9 +519,7 @@ public class Messages_Screen : MenuScreen
 
 				MCP.ZingMessage zm = new MCP.ZingMessage();
 				zm.from = MCP.userInfo.username;
-				// The recipient is read from the inbox at selectedMessageIndex, so this relies on
-				// the reply being opened from an inbox message.
-				zm.username = MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from;
+				zm.username = selectedMessage.from;
 				zm.id = selectedMessage.id;
 				zm.date = selectedMessage.date;
 				zm.subject = messageSubject;
@@ -569,21 +567,21 @@ public class Messages_Screen : MenuScreen
 			}
 			
 			// mark ambassador message as tripped
-			if (MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped != "1")
+			if (selectedMessage.hasTripped != "1")
 			{
-				MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped = "1";
-				StartCoroutine(MCP.MarkAmbassadorMessageAsTripped(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].id));
+				selectedMessage.hasTripped = "1";
+				StartCoroutine(MCP.MarkAmbassadorMessageAsTripped(selectedMessage.id));
 			}
 
 			if (MCP.isJunior)
 			{
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, topPanelRect.height * 0.03f, topPanelRect.width * 0.45f, elementHeight), MCP.Text(1204), "MainLabelLeft");
-				GUI.Label(new Rect(topPanelRect.width * 0.075f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from, "MainLabelLeft");
+				GUI.Label(new Rect(topPanelRect.width * 0.075f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1205) + "  ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), selectedMessage.from, "MainLabelLeft");
 			}
 			else
 			{
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, topPanelRect.height * 0.03f, topPanelRect.width * 0.45f, elementHeight), MCP.Text(1204), "MainLabelLeft");
-				GUI.Label(new Rect(topPanelRect.width * 0.075f + GUI.skin.GetStyle("MainLabelLeft").CalcSize(new GUIContent (MCP.Text(1205) + " ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from, "MainLabelLeft");
+				GUI.Label(new Rect(topPanelRect.width * 0.075f + GUI.skin.GetStyle("MainLabelLeft").CalcSize(new GUIContent (MCP.Text(1205) + " ")).x, topPanelRect.height * 0.03f, topPanelRect.width - GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1204) + " ")).x, elementHeight), selectedMessage.from, "MainLabelLeft");
 			}
 			
 			if (MCP.isJunior)
@@ -594,7 +592,7 @@ public class Messages_Screen : MenuScreen
 			{
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, elementHeight * 1f, GUI.skin.GetStyle("MainLabelLeft").CalcSize(new GUIContent (MCP.Text(1206))).x, elementHeight), MCP.Text(1206), "MainLabelLeft");
 			}
-			GUI.Label(new Rect(topPanelRect.width * 0.05f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1206))).x + (topPanelRect.width * 0.015f), elementHeight * 1f, topPanelRect.width * 0.9f - GUI.skin.GetStyle("Label").CalcSize(new GUIContent ("Subject:")).x - (topPanelRect.width * 0.015f), elementHeight), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].subject, "MainInputUpperLeft");
+			GUI.Label(new Rect(topPanelRect.width * 0.05f + GUI.skin.GetStyle("Label").CalcSize(new GUIContent (MCP.Text(1206))).x + (topPanelRect.width * 0.015f), elementHeight * 1f, topPanelRect.width * 0.9f - GUI.skin.GetStyle("Label").CalcSize(new GUIContent ("Subject:")).x - (topPanelRect.width * 0.015f), elementHeight), selectedMessage.subject, "MainInputUpperLeft");
 			
 			if (MCP.isJunior)
 			{
@@ -604,12 +602,12 @@ public class Messages_Screen : MenuScreen
 			{
 				GUI.Label(new Rect(topPanelRect.width * 0.05f, elementHeight * 2f, topPanelRect.width * 0.9f, elementHeight), MCP.Text(1207), "MainLabelLeft");
 			}
-			GUI.Label(new Rect(topPanelRect.width * 0.05f, elementHeight * 2.8f, topPanelRect.width * 0.9f, elementHeight * 4.5f), MCP.zingAmbassadorMessages.messages[selectedMessageIndex].message, "MainInputUpperLeft");
+			GUI.Label(new Rect(topPanelRect.width * 0.05f, elementHeight * 2.8f, topPanelRect.width * 0.9f, elementHeight * 4.5f), selectedMessage.message, "MainInputUpperLeft");
 			
 			// hasTripped is stored as a string and parsed here. "0" offers accept or decline
 			// buttons for type 3 (friend request) and type 4 (challenge). "1" offers reply and
 			// delete buttons.
-			if (int.Parse(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].type) == 3 && int.Parse(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped) == 0)
+			if (int.Parse(selectedMessage.type) == 3 && int.Parse(selectedMessage.hasTripped) == 0)
 			{
 				// Friend Request
 				if (DoButton(new Rect(elementHeight * 0.8f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1211), "MainButton", true))
@@ -617,29 +615,28 @@ public class Messages_Screen : MenuScreen
 					// Clearing the guard lets the inbox view start MCP.AcceptFriend once more when
 					// the friends list next reports it needs updating.
 					hasTripped = false;
-					StartCoroutine(MCP.GetFriendInfo(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].from));
-					StartCoroutine(MCP.DeleteAmbassadorMessage(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].id));
+					StartCoroutine(MCP.GetFriendInfo(selectedMessage.from));
+					StartCoroutine(MCP.DeleteAmbassadorMessage(selectedMessage.id));
 					// The entry is removed locally at once, without waiting for the delete
-					// coroutine. selectedMessageIndex then refers to a different message or is out
-					// of range, so Back must leave this view before the next frame reads it again.
-					MCP.zingAmbassadorMessages.messages.RemoveAt(selectedMessageIndex);
+					// coroutine.
+					MCP.zingAmbassadorMessages.messages.Remove(selectedMessage);
 					Back();
 				}
 				if (DoButton(new Rect(topPanelRect.width * 0.35f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1212), "MainButtonMagenta", true))
 				{
 					// Declining only flips the local flag. The view then falls through to the
 					// reply and delete buttons on the next frame.
-					MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped = "1";
+					selectedMessage.hasTripped = "1";
 				}
 			}
-			else if (int.Parse(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].type) == 4 && int.Parse(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped) == 0)
+			else if (int.Parse(selectedMessage.type) == 4 && int.Parse(selectedMessage.hasTripped) == 0)
 			{
 				// Challenge Request
 				if (DoButton(new Rect(elementHeight * 0.8f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1211), "MainButton", true))
 				{
 					// '!' is the terminator for the notification so we strip it off
 					hasTripped = false;
-					string notificationString = MCP.zingAmbassadorMessages.messages[selectedMessageIndex].message;
+					string notificationString = selectedMessage.message;
 					// The challenge text is treated as space-separated words ending in '!'. Only
 					// trailing '!' characters are removed before splitting, so doubled spaces
 					// produce empty parts and shift every index below.
@@ -675,10 +672,10 @@ public class Messages_Screen : MenuScreen
 				{
 					// Declining only flips the local flag. The view then falls through to the
 					// reply and delete buttons on the next frame.
-					MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped = "1";
+					selectedMessage.hasTripped = "1";
 				}
 			}
-			else if (int.Parse(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].hasTripped) == 1)
+			else if (int.Parse(selectedMessage.hasTripped) == 1)
 			{
 				if (DoButton(new Rect(elementHeight * 0.8f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1214), "MainButton", true))
 				{
@@ -692,7 +689,7 @@ public class Messages_Screen : MenuScreen
 				{
 					if (MCP.zingAmbassadorDeletedMessages != null && MCP.zingAmbassadorDeletedMessages.messages != null)
 					{
-						MCP.zingAmbassadorDeletedMessages.messages.Add(MCP.zingAmbassadorMessages.messages[selectedMessageIndex]);
+						MCP.zingAmbassadorDeletedMessages.messages.Add(selectedMessage);
 					}
 					else
 					{
@@ -700,11 +697,10 @@ public class Messages_Screen : MenuScreen
 						MCP.zingAmbassadorDeletedMessages.messages = new List<MCP.ZingMessage>();
 					}
 					
-					StartCoroutine(MCP.DeleteAmbassadorMessage(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].id));
+					StartCoroutine(MCP.DeleteAmbassadorMessage(selectedMessage.id));
 					// The entry is removed locally at once, without waiting for the delete
-					// coroutine. selectedMessageIndex then refers to a different message or is out
-					// of range, so Back must leave this view before the next frame reads it again.
-					MCP.zingAmbassadorMessages.messages.RemoveAt(selectedMessageIndex);
+					// coroutine.
+					MCP.zingAmbassadorMessages.messages.Remove(selectedMessage);
 					messageDeleted = true;
 					Back();
 				}
@@ -719,11 +715,10 @@ public class Messages_Screen : MenuScreen
 				
 				if (DoButton(new Rect(topPanelRect.width * 0.35f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1213), "MainButtonMagenta", true))
 				{
-					StartCoroutine(MCP.DeleteAmbassadorMessage(MCP.zingAmbassadorMessages.messages[selectedMessageIndex].id));
+					StartCoroutine(MCP.DeleteAmbassadorMessage(selectedMessage.id));
 					// The entry is removed locally at once, without waiting for the delete
-					// coroutine. selectedMessageIndex then refers to a different message or is out
-					// of range, so Back must leave this view before the next frame reads it again.
-					MCP.zingAmbassadorMessages.messages.RemoveAt(selectedMessageIndex);
+					// coroutine.
+					MCP.zingAmbassadorMessages.messages.Remove(selectedMessage);
 					messageDeleted = true;
 					Back();
 				}

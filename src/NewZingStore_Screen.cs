@@ -270,6 +270,9 @@ public class NewZingStore_Screen : MenuScreen {
             if(selectedEntry.item_type == Item_Type.Theme || selectedEntry.item_type == Item_Type.Game || selectedEntry.item_type == Item_Type.Misc) {
                 pendingItem.index = selectedEntry.entry_items[storeItemIndex].indexer;
             }
+            if(demoOrTrial) {
+                demoOrTrialPopupTripped = false;
+            }
 
             switch(selectedEntry.item_type) {
                 case Item_Type.Avatar:
@@ -488,7 +491,7 @@ public class NewZingStore_Screen : MenuScreen {
             }
         }
 
-        if(!purchasePopUpTripped) {
+        if(!purchasePopUpTripped && !demoOrTrial) {
             string message = Text(507);
 
             if(pendingItem.type >= 0) {
@@ -710,7 +713,7 @@ public class NewZingStore_Screen : MenuScreen {
                         }
 
                         // For a logged-in user, the lock is checked first, then the balance. In
-                        // demo or trial mode, the demo popup is raised on top of the confirmation.
+                        // demo or trial mode, the demo popup is raised in place of the confirmation.
                         // For a guest, demo or trial mode is checked before the balance, so a
                         // guest in that mode never reaches the confirmation.
                         if(userInfo != null) {

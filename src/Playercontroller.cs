@@ -29,6 +29,7 @@ public class PlayerController : MenuScreen
 	void Start()
 	{
 		Init();
+		currentDay = (MCP.userInfo.currentZingDay + 1) * World.tilesPerZingDayX;
 		if(camGo == null)
 		{
 			camGo = GameObject.FindGameObjectWithTag("Player");

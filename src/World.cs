@@ -3,6 +3,7 @@
 /// </summary>
 public static class World
 {
-    // Map units along x from one course day to the next; the avatar stands at x = day.
-    public const int tilesPerZingDayX = 1;
+    // Map units along x from one course day to the next: the booster machines stand 6 apart, day d's at x = (d + 1) * 6
+    // (ZingBoosterTrigger), and the avatar walks to today's.
+    public const int tilesPerZingDayX = 6;
 }

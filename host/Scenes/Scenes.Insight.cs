@@ -46,9 +46,13 @@ public static partial class Scenes
 		Assessment<Insight_React1.TestReact1>("Insight_React1", "React1");
 		Assessment<Insight_React2.TestReact2>("Insight_React2", "React2");
 		Assessment<Insight_StackMatch2.StackMatch2>("Insight_StackMatch2", "StackMatch");
-		Assessment<Insight_WordRecognition.Insight_WordRecognition>("Insight_WordRecognition", "WordRecognition");
+		Assessment<Insight_WordRecognition.Insight_WordRecognition>("Insight_WordRecognition", "WordRecognition", null, w =>
+		{
+			w.drawWaveform = Waveform("drawWaveform");
+			w.waveformSource = w.drawWaveform.GetComponent<AudioSource>();
+		}, 3);
 
-		// A map day that offers the Insight (the map scenes hold such objects); here on its own under the script's name.
+		// A map day that offers the Insight; no map the code builds holds one: here on its own under the script's name.
 		Scene("MapInsightPopUp", () =>
 		{
 			MainCamera();

@@ -66,12 +66,10 @@ public static partial class Scenes
 
 		// The course selectors, Insight steps that the launchers load by these names. Their questions are inspector data
 		// that did not come with the scripts: one placeholder question with three answers scored 1 to 3 stands in.
-		if (!StandIn.SceneNames.Contains("CourseSelector"))
-			Scene("CourseSelector", () => Add<CourseSelector>(MainCamera(), c => c.questions.Add(new CourseSelector.Question { text = "1",
-				answers = new[] { 1, 2, 3 }.Select(n => new CourseSelector.Answer { text = n.ToString(), score = n }).ToArray() })));
-		if (!StandIn.SceneNames.Contains("CourseSelectorJr"))
-			Scene("CourseSelectorJr", () => Add<CourseSelectorJr>(MainCamera(), c => c.questions.Add(new CourseSelectorJr.Question { text = "1",
-				answers = new[] { 1, 2, 3 }.Select(n => new CourseSelectorJr.Answer { text = n.ToString(), score = n }).ToArray() })));
+		Scene("CourseSelector", () => Add<CourseSelector>(MainCamera(), c => c.questions.Add(new CourseSelector.Question { text = "1",
+			answers = new[] { 1, 2, 3 }.Select(n => new CourseSelector.Answer { text = n.ToString(), score = n }).ToArray() })));
+		Scene("CourseSelectorJr", () => Add<CourseSelectorJr>(MainCamera(), c => c.questions.Add(new CourseSelectorJr.Question { text = "1",
+			answers = new[] { 1, 2, 3 }.Select(n => new CourseSelectorJr.Answer { text = n.ToString(), score = n }).ToArray() })));
 	}
 
 	/// <summary>The map's camera, orthographic, a little below the map's middle line so that a day's popup fits under it.</summary>

@@ -17,19 +17,30 @@ namespace Game.Tests
 			play.Do("scene " + scene, "frames 2");
 		}
 
-		/// <summary>After the game: the end screen shows the score, the server holds it and the brain-skill JSON, Close leaves.</summary>
+		/// <summary>The day's booster, opened as the app leads: the day's session's Zing Booster screen, then Play Now.</summary>
+		static Play DaysBooster(string user, string password, string scene)
+		{
+			var play = Play.LoggedIn(user, password, "ZingBoosterAvailable_Screen");
+			play.Do("frames 2", "click Play Now").Until(() => StandIn.CurrentScene == scene);
+			play.Do("frames 2");
+			return play;
+		}
+
+		/// <summary>After the game: the end screen shows the score, the server holds it under the database title and the
+		/// brain-skill record (its JSON returned) under the game's title, Close leaves.</summary>
 		static string ScoreSent(Play play, string user, string dbTitle, string title)
 		{
 			play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("Final Score: ")), 120f);
-			var tutorial = Camera.main.GetComponent<GameTutorial_Screen>();
-			int score = (int)Mathf.Round(tutorial.score);
+			string score = ((int)Mathf.Round(Camera.main.GetComponent<GameTutorial_Screen>().score)).ToString();
 			Assert.True(play.Shows("Final Score: " + score), play.Screen);
 			play.Until(() => ServerStandIn.Dump(user).Contains("\"data\""), 10f);
-			string dump = ServerStandIn.Dump(user);
-			Assert.Contains("\"game\": \"" + dbTitle + "\"", dump.Replace("\":\"", "\": \""));
+			LitJson.JsonData held = LitJson.JsonMapper.ToObject(ServerStandIn.Dump(user));
+			Assert.Contains(held["scores"].Cast<LitJson.JsonData>(), s => s["game"].ToString() == dbTitle && s["score"].ToString() == score);
+			LitJson.JsonData skill = held["user"]["brainSkillScores"].Cast<LitJson.JsonData>().Single(b => b["game"].ToString() == title);
+			Assert.Equal(score, skill["score"].ToString());
 			play.Do("click Close");
 			play.Until(() => StandIn.CurrentScene == "Main_Screen_Blank", 10f);
-			return dump;
+			return skill["data"].ToString();
 		}
 
 		static bool UiButtonReady(string name) { var b = GameObject.Find(name); return b != null && b.GetComponent<Button>().interactable; }
@@ -86,7 +97,7 @@ namespace Game.Tests
 				TapTube(play, game, new[] { "RED", "BLUE" }.First(c => c != LowestWord()));
 				Assert.True(play.Shows("Score: 25"), play.Screen);
 				string dump = ScoreSent(play, "demo", "Paint Splat", "Stroop Firing");
-				Assert.True(int.Parse(System.Text.RegularExpressions.Regex.Match(dump.Replace("\\u0022", "\"").Replace("\\", ""), @"""totalAnswers"":(\d+)").Groups[1].Value) >= 2, dump);
+				Assert.True((int)LitJson.JsonMapper.ToObject(dump)["totalAnswers"] >= 2, dump);
 			}
 		}
 
@@ -106,7 +117,7 @@ namespace Game.Tests
 		[Fact]
 		public void CorrectCatchScoresWhiteCatchesInCombosAndARedCatchCostsAThousand()
 		{
-			using (var play = Play.LoggedIn("demo", "demo123", "CorrectCatch"))
+			using (var play = DaysBooster("streak", "streak123", "CorrectCatch")) // day 58
 			{
 				HelpAndTutorial(play, "CorrectCatch", () => play.Shows("Correct Catch uses touch to play. <color=#F20063>Tap here</color> to start the tutorial."));
 				play.Do("click Play", "wait 4.1"); // the count down
@@ -125,7 +136,7 @@ namespace Game.Tests
 				play.Until(() => red.isLive && !red.hasBeenClicked && Apart(white, red), 10f);
 				TapAt(play, demoCam, red.transform.position);
 				Assert.Equal(90, ScoreLabel());
-				string dump = ScoreSent(play, "demo", "Correct Catch", "Correct Catch");
+				string dump = ScoreSent(play, "streak", "Correct Catch", "Correct Catch");
 				Assert.Contains("redBallsCaught", dump);
 			}
 		}
@@ -133,7 +144,7 @@ namespace Game.Tests
 		[Fact]
 		public void WetNeighbourScoresFiguresHitAndAGrandmaHitCostsAThousand()
 		{
-			using (var play = Play.LoggedIn("demo", "demo123", "Wet Neighbour"))
+			using (var play = DaysBooster("demo", "demo123", "Wet Neighbour")) // day 10
 			{
 				HelpAndTutorial(play, "Wet Neighbour", () => play.Shows("Water Fight uses touch to play, \n\n Tap Here to see the tutorial."));
 				play.Do("click Play");
@@ -171,7 +182,7 @@ namespace Game.Tests
 		[Fact]
 		public void DanceFeverScoresASwipeOnTheTemplateAndASwipeTheWrongWayMisses()
 		{
-			using (var play = Play.LoggedIn("demo", "demo123", "DanceFever"))
+			using (var play = DaysBooster("newtrial", "trial456", "DanceFever")) // day 2
 			{
 				HelpAndTutorial(play, "DanceFever", () => play.Shows("Dance Fever uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"));
 				play.Do("click Play", "frames 1");
@@ -188,8 +199,24 @@ namespace Game.Tests
 				play.Do(swipes[swipes.Keys.First(d => d != direction)]);
 				Assert.Equal("Score: 100", score.text);
 				Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Miss");
-				string dump = ScoreSent(play, "demo", "Dance Fever", "Dance Fever");
+				string dump = ScoreSent(play, "newtrial", "Dance Fever", "Dance Fever");
 				Assert.Contains("avgResponceTime", dump);
+			}
+		}
+
+		[Fact]
+		public void TheMapAvatarWalksFromYesterdaysMachineToTodays()
+		{
+			// newtrial: day 2, tutorial step "0" (the avatar walks only then); today's machine is BoosterDay2.
+			using (var play = Play.LoggedIn("newtrial", "trial456", "Main_Screen"))
+			{
+				var avatar = Object.FindObjectOfType<PlayerController>();
+				float machine = GameObject.Find("BoosterDay2").transform.position.x;
+				play.Do("frames 5");
+				Assert.True(avatar.transform.position.x < machine - 5 && !avatar.atZingDay, "walking: x " + avatar.transform.position.x);
+				play.Until(() => avatar.atZingDay, 10f);
+				Assert.InRange(avatar.transform.position.x, machine, machine + 0.03f); // a frame's step at most
+				Assert.False(Main_Screen.journeyVisible);
 			}
 		}
 
@@ -217,15 +244,20 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("demo", "demo123", "Treasure Hunter"))
 			{
+				Assert.True(play.Shows("Instructions:"), play.Screen); // the booster host's help; the game has no tutorial
 				play.Do("click Play", "frames 2");
-				for (int depth = 1; depth <= 4; depth++)
+				// Four target miners dig four levels down; then a miner beside the target costs a level.
+				foreach (int depth in new[] { 1, 2, 3, 4, 3 })
 				{
 					play.Until(() => Object.FindObjectsOfType<MinerController>().Any(m => m.targetActive), 5f);
-					Vector3 at = Camera.main.WorldToScreenPoint(Object.FindObjectsOfType<MinerController>().First(m => m.targetActive).transform.position);
+					Transform target = Object.FindObjectsOfType<MinerController>().First(m => m.targetActive).transform;
+					Transform miner = depth == 3 && Camera.main.transform.position.y == -40f ? Object.FindObjectsOfType<MinerController>()
+						.Where(m => !m.targetActive && Mathf.Abs(m.transform.position.y - target.position.y) < 1f).First().transform : target;
+					Vector3 at = Camera.main.WorldToScreenPoint(miner.position);
 					play.Do(System.FormattableString.Invariant($"tap {at.x} {UnityEngine.Screen.height - at.y}"));
 					play.Until(() => Camera.main.transform.position.y == -10f * depth, 5f);
+					if (depth == 4) Assert.True(play.Shows("350m"), play.Screen); // past depth 3 the gauge's labels scroll
 				}
-				Assert.True(play.Shows("350m"), play.Screen); // past depth 3 the gauge's labels scroll
 				play.Until(() => play.Shows("TIME: -0"), 70f);
 				Assert.DoesNotContain("Treasure Hunter", ServerStandIn.Dump("demo"));
 			}
@@ -236,6 +268,7 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("demo", "demo123", "TravelTalk"))
 			{
+				Assert.True(play.Shows("Instructions:"), play.Screen); // the booster host's help; the game has no tutorial
 				play.Do("click Play", "frames 2"); // the booster host's Play, then the game's own menu
 				play.Do("click Play", "frames 2");
 				Assert.False(play.Shows("Play"), play.Screen);

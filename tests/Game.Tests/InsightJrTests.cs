@@ -8,25 +8,35 @@ using Launcher = Insight_Launcher_Jr.Insight_Launcher_Jr;
 
 namespace Game.Tests
 {
-	/// <summary>The junior Insight: each assessment played by the junior seed user from its instructions to its upload,
-	/// and the launcher handing on to the next scene.</summary>
+	/// <summary>The junior Insight: each assessment loaded by the launcher, played by the junior seed user from its
+	/// instructions to its upload, and the launcher loading the next scene.</summary>
 	[Collection("app")]
 	public class InsightJrTests
 	{
-		/// <summary>Logs the junior in, opens the assessment and leaves its instructions by their start button.</summary>
+		/// <summary>The scene the launcher loads when the running assessment is done.</summary>
+		static string next;
+
+		static bool NextLoaded() { return StandIn.CurrentScene == next; }
+
+		/// <summary>Logs the junior in and starts the launcher; once it shows the questions, the launcher is moved on to the
+		/// assessment (the earlier steps done), whose instructions are left by their start button.</summary>
 		static Play Start(string scene, string insightName)
 		{
-			Play play = Play.LoggedIn("junior", "junior123", scene, junior: true);
-			play.Do("frames 2");
-			Assert.True(play.Shows(insightName), play.Screen);
+			Play play = Play.LoggedIn("junior", "junior123", "Insight_Launcher_Jr", junior: true);
+			play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
+			string[] levels = UnityEngine.Object.FindObjectOfType<Launcher>().levels;
+			Launcher.currentAssessment = Array.IndexOf(levels, scene);
+			next = Launcher.currentAssessment + 1 < levels.Length ? levels[Launcher.currentAssessment + 1] : "InsightFeedbackReport_ScreenJr";
+			Launcher.allowLoad = true;
+			play.Until(() => StandIn.CurrentScene == scene).Until(() => play.Shows(insightName), 5f);
 			play.Do("tap 256 614");
 			return play;
 		}
 
-		/// <summary>The result was stored under the test's name and the test asked the launcher for the next scene.</summary>
-		static void Sent(Play play, string testName, int assessmentBefore)
+		/// <summary>The launcher loaded the next scene, and the result was stored under the test's name.</summary>
+		static void Sent(Play play, string testName)
 		{
-			play.Until(() => Launcher.currentAssessment == assessmentBefore + 1 && Launcher.allowLoad, 60f);
+			play.Until(NextLoaded, 60f);
 			Assert.Contains("\"testName\":\"" + testName + "\"", ServerStandIn.Dump("junior"));
 		}
 
@@ -34,9 +44,8 @@ namespace Game.Tests
 		/// button, a button that moves on ("#..." text) is clicked, else the next of the given commands is run.</summary>
 		static void PlayThrough(Play play, string testName, float seconds, params string[] taps)
 		{
-			int assessmentBefore = Launcher.currentAssessment;
 			float end = Time.time + seconds;
-			for (int i = 0; !(Launcher.currentAssessment == assessmentBefore + 1 && Launcher.allowLoad); i++)
+			for (int i = 0; !NextLoaded(); i++)
 			{
 				Assert.True(Time.time < end, "timed out\n" + play.Screen);
 				var next = StandInGUI.Drawn.FirstOrDefault(c => c.Kind == "Button" && c.Enabled && c.Text.StartsWith("#"));
@@ -115,9 +124,8 @@ namespace Game.Tests
 		{
 			using (Play play = Start("Insight_React2_Jr", "React2Jr"))
 			{
-				int before = Launcher.currentAssessment;
 				TapTheCakes(play);
-				Sent(play, "React2Jr", before);
+				Sent(play, "React2Jr");
 			}
 		}
 
@@ -150,14 +158,13 @@ namespace Game.Tests
 				play.Until(() =>
 				{
 					if (Buttons().Count == 4) { play.Do("click " + Buttons()[faces == 0 ? 1 : 0].Text, "frames 1"); faces++; }
-					return Launcher.allowLoad;
+					return NextLoaded();
 				}, 200);
 				JsonElement log = Stored("Emotion2Jr").GetProperty("insightData");
 				Assert.Equal(7, faces);
 				Assert.Equal(7, log.GetArrayLength());
 				Assert.False(log[0].GetProperty("correct").GetBoolean());
 				Assert.All(log.EnumerateArray().Skip(1), e => Assert.True(e.GetProperty("correct").GetBoolean()));
-				Assert.Equal(1, Launcher.currentAssessment);
 			}
 		}
 
@@ -168,7 +175,7 @@ namespace Game.Tests
 			{
 				// A tap swings the club (the shot starts when the one-second swing ends); the tap two seconds later
 				// comes one second into the shot.
-				play.Until(() => { play.Do("tap 512 384", "wait 2"); return Launcher.allowLoad; }, 300);
+				play.Until(() => { play.Do("tap 512 384", "wait 2"); return NextLoaded(); }, 300);
 				JsonElement shots = Stored("TimingTestJr").GetProperty("clickInfo");
 				Assert.Equal(13, shots.GetArrayLength());
 				Assert.All(shots.EnumerateArray(), s => Assert.Equal(1.0,
@@ -187,7 +194,7 @@ namespace Game.Tests
 					play.Until(() => play.Shows("0")); // the count, drawn while the targets flash
 					for (int i = 0; i < taps; i++) play.Do("tap 300 200", "frames 2");
 				}
-				play.Until(() => Launcher.allowLoad, 60);
+				play.Until(NextLoaded, 60);
 				JsonElement stages = Stored("JuggleFactor1Jr").GetProperty("levelData");
 				Assert.Equal(2, stages.GetArrayLength());
 				for (int i = 0; i < 2; i++)
@@ -218,7 +225,7 @@ namespace Game.Tests
 						for (int i = 0; i < n; i++) play.Do("touch Target" + (stage == 0 ? i : n - 1 - i));
 					}
 				}
-				play.Until(() => Launcher.allowLoad, 60);
+				play.Until(NextLoaded, 60);
 				JsonElement stages = Stored("JuggleFactor2Jr").GetProperty("levelData");
 				Assert.Equal(7, stages[0].GetProperty("highestCorrectSequence").GetInt32());
 				Assert.Equal(27, stages[0].GetProperty("correctAnswers").GetInt32());
@@ -245,15 +252,16 @@ namespace Game.Tests
 				else if (answering && finish != null) play.Do("tap " + (int)finish.Rect.center.x + " " + (int)finish.Rect.center.y);
 				else if (answering && word != null) { picked.Add(word.Text); play.Do("tap " + (int)word.Rect.center.x + " " + (int)word.Rect.center.y); }
 				play.Do("frames 2");
-				return Launcher.allowLoad;
+				return NextLoaded();
 			}, 300);
 		}
 
 		[Fact]
-		public void WordRecognitionJrStoresTheHeardWordsPickedAndTheSimilarOne()
+		public void WordRecognitionJrStoresTheHeardWordsPickedAndTheSimilarOneThenTheLauncherEndsOnTheJuniorReport()
 		{
 			using (Play play = Start("Insight_WordRecognition_Jr", "WordRecognitionJr"))
 			{
+				Assert.Equal("InsightFeedbackReport_ScreenJr", next); // the last test
 				PlayWords(play);
 				JsonElement result = Stored("WordRecognitionJr");
 				Assert.Equal(4, result.GetProperty("stage1Correct").GetInt32());
@@ -265,33 +273,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLauncherEndsItsRunOnTheJuniorReportAfterTheLastTest()
+		public void TheMapsInsightDayTakesTheJuniorThroughTheQuestionsAndTheCoursesToTheFirstTest()
 		{
-			using (Play play = Play.LoggedIn("junior", "junior123", "Insight_Launcher_Jr", junior: true))
+			using (Play play = Play.LoggedIn("junior", "junior123", "Main_Screen_Blank", junior: true))
 			{
-				play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
-				string[] levels = UnityEngine.Object.FindObjectOfType<Launcher>().levels;
-				Launcher.currentAssessment = levels.Length - 1; // the earlier tests are done
-				Launcher.allowLoad = true;
-				play.Until(() => StandIn.CurrentScene == "Insight_WordRecognition_Jr").Do("frames 2", "tap 256 614");
-				PlayWords(play);
-				play.Until(() => StandIn.CurrentScene == "InsightFeedbackReport_ScreenJr", 60);
-				Assert.Equal(levels.Length, Launcher.currentAssessment);
-			}
-		}
-
-		[Fact]
-		public void TheLauncherStartsWithTheQuestionsAndLoadsTheNextSceneWhenATestIsDone()
-		{
-			using (Play play = Play.LoggedIn("junior", "junior123", "Insight_Launcher_Jr", junior: true))
-			{
-				play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
-				Assert.Equal(0, Launcher.currentAssessment);
-				play.Do("scene Insight_React2_Jr", "frames 2", "tap 256 614");
-				TapTheCakes(play);
-				play.Until(() => StandIn.CurrentScene == "CourseSelectorJr", 60f);
-				Assert.Equal(1, Launcher.currentAssessment);
-				Assert.Contains("\"testName\":\"React2Jr\"", ServerStandIn.Dump("junior"));
+				play.Do("scene MyZing_Screen", "wait 2.5", "click #349");
+				play.Until(() => play.Shows(" Continue "));
+				Assert.Equal("InsightQuestionaire", StandIn.CurrentScene);
+				play.Do("click Continue", "frames 1", "type 9", "click Continue", "frames 1", "click Male", "click Continue", "frames 1",
+					"click Continue", "frames 1", "type chess", "click Continue", "frames 1");
+				play.Until(() => play.Shows(" Begin tests ") && !Launcher.isTransmitting);
+				Assert.Contains("\"testName\":\"BetaQuestions\"", ServerStandIn.Dump("junior"));
+				play.Do("click Begin tests");
+				play.Until(() => StandIn.CurrentScene == "CourseSelectorJr").Do("frames 2", "click 2", "click Submit");
+				play.Until(() => StandIn.CurrentScene == "Insight_AudioSweeper_Jr", 60f);
+				Assert.Contains("\"testName\":\"CourseSelector\"", ServerStandIn.Dump("junior"));
+				Assert.Equal(2, Launcher.currentAssessment);
 			}
 		}
 	}

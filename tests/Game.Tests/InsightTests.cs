@@ -16,10 +16,27 @@ namespace Game.Tests
 			return JsonDocument.Parse(last.GetProperty("data").GetString()).RootElement;
 		}
 
-		/// <summary>Loads an assessment for the demo user, shows its instructions and presses the blinking START.</summary>
+		/// <summary>The scene the launcher loads when the running assessment is done.</summary>
+		static string next;
+
+		/// <summary>Logs the demo user in and starts the launcher; once it shows the questionnaire, the launcher is moved on
+		/// to the assessment (the steps before it done) and loads it.</summary>
+		static Play Launched(string scene)
+		{
+			Play play = Play.LoggedIn("demo", "demo123", "Insight_Launcher");
+			play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
+			string[] levels = Object.FindObjectOfType<Insight_Launcher.Insight_Launcher>().levels;
+			int at = System.Array.IndexOf(levels, scene);
+			next = at + 1 < levels.Length ? levels[at + 1] : "InsightFeedbackReport_Screen";
+			Insight_Launcher.Insight_Launcher.currentAssessment = at;
+			Insight_Launcher.Insight_Launcher.allowLoad = true;
+			return play.Until(() => StandIn.CurrentScene == scene);
+		}
+
+		/// <summary>Loads an assessment for the demo user through the launcher, shows its instructions and presses the blinking START.</summary>
 		static Play Started(string scene)
 		{
-			Play play = Play.LoggedIn("demo", "demo123", scene);
+			Play play = Launched(scene);
 			play.Until(() => play.Shows("#2015"));
 			Assert.True(play.Shows("#2021: 1 of 1"), play.Screen);
 			play.Do("click #2015");
@@ -33,11 +50,10 @@ namespace Game.Tests
 			play.Do("click #2015");
 		}
 
-		/// <summary>Waits for the assessment to hand over: the upload done, the next assessment asked for.</summary>
-		static void HandsOver(Play play, int before)
+		/// <summary>Waits for the assessment to hand over: the upload done, the launcher loading the next scene.</summary>
+		static void HandsOver(Play play)
 		{
-			play.Until(() => Insight_Launcher.Insight_Launcher.currentAssessment == before + 1, 60);
-			Assert.True(Insight_Launcher.Insight_Launcher.allowLoad);
+			play.Until(() => StandIn.CurrentScene == next, 60);
 		}
 
 		[Fact]
@@ -71,7 +87,7 @@ namespace Game.Tests
 					play.Do("wait 7.5", "tap 512 384", "frames 1");
 					if (stage < 3) play.Do("click #3102", "frames 1");
 				}
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement log = Stored("demo", "React2").GetProperty("insightData");
 				Assert.Equal(3, log.GetArrayLength());
 				Assert.Equal(1, log[0].GetProperty("clickedEarly").GetInt32());
@@ -91,7 +107,7 @@ namespace Game.Tests
 					play.Do("frames 10", "click #3003", "frames 1");
 					if (stage < 3) play.Do("click #3002", "frames 1");
 				}
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement log = Stored("demo", "React1").GetProperty("insightData");
 				Assert.Equal(3, log.GetArrayLength());
 				Assert.Equal(1, log[0].GetProperty("clickedEarly").GetInt32());
@@ -111,7 +127,7 @@ namespace Game.Tests
 					if (words.Count == 4) { play.Do("click " + words[faces == 0 ? 1 : 0].Text, "frames 1"); faces++; }
 					return ServerStandIn.Dump("demo").Contains("Emotion2");
 				}, 120);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement log = Stored("demo", "Emotion2").GetProperty("insightData");
 				Assert.Equal(faces, log.GetArrayLength());
 				Assert.False(log[0].GetProperty("correct").GetBoolean());
@@ -141,7 +157,7 @@ namespace Game.Tests
 					}
 					return ServerStandIn.Dump("demo").Contains("AuditoryProcessing");
 				}, 400);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement stages = Stored("demo", "AuditoryProcessing").GetProperty("stageData");
 				Assert.Equal(3, stages.GetArrayLength());
 				Assert.Equal(1, stages[0].GetProperty("incorrectAnswers").GetInt32());
@@ -154,7 +170,7 @@ namespace Game.Tests
 		[Fact]
 		public void BalanceCheckStoresTheMeanTiltOfEachOfItsFiveStands()
 		{
-			using (Play play = Play.LoggedIn("demo", "demo123", "Insight_BalanceCheck"))
+			using (Play play = Launched("Insight_BalanceCheck"))
 			{
 				for (int stage = 0; stage < 5; stage++)
 				{
@@ -163,7 +179,7 @@ namespace Game.Tests
 					play.Until(() => play.Shows("#3511"), 40).Do("click #3511");
 				}
 				play.Do("frames 1", "click #3511");
-				HandsOver(play, 0);
+				HandsOver(play);
 				StandInInput.Acceleration = Vector3.zero;
 				JsonElement log = Stored("demo", "BalanceCheck").GetProperty("insightData");
 				Assert.Equal(5, log.GetArrayLength());
@@ -184,7 +200,7 @@ namespace Game.Tests
 				play.Until(() => play.Shows("#3704")).Do("click #3704");
 				Next(play);
 				play.Until(() => play.Shows("#3706")).Do("click #3706");
-				HandsOver(play, 0);
+				HandsOver(play);
 				Assert.Equal("4", Stored("demo", "AbilityProfile2").GetProperty("score").GetString());
 			}
 		}
@@ -206,7 +222,7 @@ namespace Game.Tests
 					}
 					play.Do("click #6101");
 				}
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement log = Stored("demo", "BalanceCheckStatic").GetProperty("insightData");
 				Assert.Equal(4, log.GetArrayLength());
 				Assert.Equal(shown, log[0].GetProperty("time").GetString().PadLeft(4, '0') + " Seconds");
@@ -244,7 +260,7 @@ namespace Game.Tests
 					else if (!finding && dot != null && (dots.Count == 0 || dots.Last() != dot.Rect.center)) dots.Add(dot.Rect.center);
 					return ServerStandIn.Dump("demo").Contains("ClickTheDot");
 				}, 300);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement trials = Stored("demo", "ClickTheDot").GetProperty("resultsData");
 				Assert.Equal(9, trials.GetArrayLength());
 				var clicks = trials.EnumerateArray().SelectMany(t => t.GetProperty("clickInfo").EnumerateArray()).ToList();
@@ -278,7 +294,7 @@ namespace Game.Tests
 					}
 					return ServerStandIn.Dump("demo").Contains("DividedAttention");
 				}, 200);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement levels = Stored("demo", "DividedAttention").GetProperty("levelData");
 				Assert.Equal(3, levels.GetArrayLength());
 				Assert.Equal(new[] { 1, 0, 0 }, levels.EnumerateArray().Select(l => l.GetProperty("incorrectAnswers").GetInt32()));
@@ -306,7 +322,7 @@ namespace Game.Tests
 					}
 					return ServerStandIn.Dump("demo").Contains("PatternTest");
 				}, 300);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement result = Stored("demo", "PatternTest");
 				Assert.Equal(20, result.GetProperty("clickData").GetArrayLength());
 				Assert.Equal(1, result.GetProperty("incorrectAnswers").GetInt32());
@@ -330,7 +346,7 @@ namespace Game.Tests
 						play.Until(() => { Vector3 was = ball.position; play.Do("frames 1"); return ball.position == was; }, 10);
 					play.Do("tap 512 384");
 				}
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement shots = Stored("demo", "TimingTest").GetProperty("clickInfo");
 				Assert.Equal(13, shots.GetArrayLength());
 				Assert.True(double.Parse(shots[0].GetProperty("timeRemaining").GetString()) <= -0.3);
@@ -360,7 +376,7 @@ namespace Game.Tests
 					}, 60);
 					play.Do("click " + (stage == 0 ? flashes : flashes == 15 ? 14 : flashes + 1));
 				}
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement stages = Stored("demo", "JuggleFactor1").GetProperty("levelData");
 				Assert.Equal(2, stages.GetArrayLength());
 				Assert.Equal(stages[0].GetProperty("correctAnswer").GetInt32(), stages[0].GetProperty("usersAnswer").GetInt32());
@@ -368,30 +384,102 @@ namespace Game.Tests
 			}
 		}
 
+		static readonly string[] Tiles = { "tileable_square", "shape_hexagon", "shape_square", "shape_star" };
+
+		/// <summary>The eight stacks of three as drawn, the bottom slot first ('0' empty, '1' filler, '2'-'4' the symbols): the
+		/// playing stacks in the lower half of the screen, the ones to match in the upper.</summary>
+		static string Stacks(bool playing)
+		{
+			char[] slots = new string('0', 24).ToCharArray();
+			foreach (var c in StandInGUI.Drawn.Where(c => c.Kind == "DrawTexture" && c.Rect.width == 128 && Tiles.Contains(c.Text) && (c.Rect.y >= 384) == playing))
+				slots[(int)c.Rect.x / 128 * 3 + 2 - (int)(c.Rect.y % 384) / 128] = (char)('1' + System.Array.IndexOf(Tiles, c.Text));
+			return new string(slots);
+		}
+
+		/// <summary>The fewest moves (from stack, to stack) that turn the stacks into the goal: a symbol on top moves onto
+		/// the lowest empty slot of another stack.</summary>
+		static System.Collections.Generic.List<(int, int)> Solve(string from, string goal)
+		{
+			var seen = new System.Collections.Generic.HashSet<string> { from };
+			var queue = new System.Collections.Generic.Queue<(string, System.Collections.Generic.List<(int, int)>)>();
+			queue.Enqueue((from, new System.Collections.Generic.List<(int, int)>()));
+			while (queue.Count > 0)
+			{
+				var (state, moves) = queue.Dequeue();
+				if (state == goal) return moves;
+				for (int a = 0; a < 8; a++)
+				{
+					int top = state.Substring(a * 3, 3).LastIndexOfAny(new[] { '1', '2', '3', '4' });
+					if (top < 0 || state[a * 3 + top] == '1') continue;
+					for (int b = 0; b < 8; b++)
+					{
+						int free = b == a ? -1 : state.Substring(b * 3, 3).IndexOf('0');
+						if (free < 0) continue;
+						char[] next = state.ToCharArray();
+						next[b * 3 + free] = next[a * 3 + top];
+						next[a * 3 + top] = '0';
+						if (seen.Add(new string(next))) queue.Enqueue((new string(next), new System.Collections.Generic.List<(int, int)>(moves) { (a, b) }));
+					}
+				}
+			}
+			return null;
+		}
+
 		[Fact]
-		public void StackMatchStoresEachStageLostOutOfTimeOrMoves()
+		public void StackMatchStoresThreeStagesMatchedAndTheLastRunOutOfTime()
 		{
 			using (Play play = Started("Insight_StackMatch2"))
 			{
+				int solved = 0;
 				play.Until(() =>
 				{
 					if (play.Shows("#2015")) play.Do("click #2015");
-					// A symbol on top of a stack in the lower (playing) half is moved to the next stack, and back again.
-					var symbol = StandInGUI.Drawn.Where(c => c.Kind == "DrawTexture" && c.Text.StartsWith("shape_") && c.Rect.y >= 384).OrderBy(c => c.Rect.y).FirstOrDefault();
-					if (symbol != null && StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Rect.width == 1024))
+					else if (solved < 3 && StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Rect.width == 1024))
 					{
-						int x = (int)symbol.Rect.center.x, y = (int)symbol.Rect.center.y;
-						play.Do("tap " + x + " " + y, "frames 1", "tap " + (x < 896 ? x + 128 : x - 128) + " " + y, "frames 1");
+						foreach (var (a, b) in Solve(Stacks(true), Stacks(false)))
+							play.Do("tap " + (a * 128 + 64) + " 576", "tap " + (b * 128 + 64) + " 576", "frames 1");
+						solved++;
 					}
-					else play.Do("frames 1");
+					play.Do("frames 1");
 					return ServerStandIn.Dump("demo").Contains("StackMatch");
 				}, 300);
-				HandsOver(play, 0);
+				HandsOver(play);
 				JsonElement stages = Stored("demo", "StackMatch").GetProperty("stageResults");
 				Assert.Equal(new[] { 2, 3, 4, 5 }, stages.EnumerateArray().Select(r => r.GetProperty("swapsGoal").GetInt32()));
-				Assert.All(stages.EnumerateArray(), r => Assert.False(r.GetProperty("didComplete").GetBoolean()));
-				Assert.All(stages.EnumerateArray(), r => Assert.True(double.Parse(r.GetProperty("timeToComplete").GetString()) >= 29.9
-					|| r.GetProperty("swapsTaken").GetInt32() > 2 * r.GetProperty("swapsGoal").GetInt32())); // out of time or of moves
+				Assert.Equal(new[] { true, true, true, false }, stages.EnumerateArray().Select(r => r.GetProperty("didComplete").GetBoolean()));
+				Assert.All(stages.EnumerateArray().Take(3), r => Assert.InRange(r.GetProperty("swapsTaken").GetInt32(), 1, r.GetProperty("swapsGoal").GetInt32()));
+				Assert.True(double.Parse(stages[3].GetProperty("timeToComplete").GetString()) >= 29.9);
+			}
+		}
+
+		[Fact]
+		public void WordRecognitionStoresTheHeardWordsPickedWithTheSimilarOneFirstAndTheReportFollows()
+		{
+			using (Play play = Started("Insight_WordRecognition"))
+			{
+				string[][] rows = ((TextAsset)Resources.Load("Insight_Assets/Text/WordRecognition")).text.Split('\n')
+					.Select(l => l.Trim().Split('\t')).Where(r => r.Length == 3).ToArray();
+				var picked = new System.Collections.Generic.HashSet<string>();
+				play.Until(() =>
+				{
+					// The first word heard is answered with its similar word, every other with the word itself.
+					bool answering = StandInGUI.Drawn.Any(c => c.Kind == "Button" && c.Text == "" && c.Rect.width == 1024) && !play.Shows("#2021: 1 of 1");
+					var word = StandInGUI.Drawn.FirstOrDefault(c => c.Kind == "Label" && !picked.Contains(c.Text)
+						&& rows.Any(r => r[picked.Count == 0 ? 1 : 0] == c.Text));
+					if (play.Shows("#2015")) play.Do("click #2015");
+					else if (answering && play.Shows("Finish")) play.Do("click Finish");
+					else if (answering && word != null) { picked.Add(word.Text); play.Do("tap " + (int)word.Rect.center.x + " " + (int)word.Rect.center.y); }
+					play.Do("frames 2");
+					return ServerStandIn.Dump("demo").Contains("WordRecognition");
+				}, 400);
+				Assert.Equal("InsightFeedbackReport_Screen", next); // the last test: the launcher leads to the report
+				HandsOver(play);
+				JsonElement result = Stored("demo", "WordRecognition");
+				Assert.Equal(9, result.GetProperty("stage1Correct").GetInt32());
+				Assert.Equal(1, result.GetProperty("stage1Similar").GetInt32());
+				Assert.Equal(10, result.GetProperty("stage2Correct").GetInt32());
+				Assert.Equal(10, result.GetProperty("stage3Correct").GetInt32());
+				Assert.Equal(29, result.GetProperty("overallCorrect").GetInt32());
 			}
 		}
 
@@ -407,6 +495,22 @@ namespace Game.Tests
 				MCP.insightStatus.SuggestInsight = suggest;
 				play.Do("touch InsightDay", "frames 1", "click " + button);
 				play.Until(() => StandIn.CurrentScene == next || StandIn.CurrentScene == "InsightQuestionaire");
+			}
+		}
+
+		/// <summary>The main menu's Insight popup when the server forces the Insight (mentor), and the trial popup of a trial
+		/// run out before its second Insight (newtrial, at its first, its account dated 40 days back): each leads to the launcher.</summary>
+		[Theory]
+		[InlineData("mentor", "mentor123", "#117", "Start Insight")]
+		[InlineData("newtrial", "trial456", "Trial Expired", "Continue")]
+		public void MainMenuLeadsToTheLauncherWhenTheInsightIsForcedOrTheTrialIsOver(string user, string password, string title, string button)
+		{
+			using (Play play = Play.LoggedIn(user, password, "Login_Screen_New"))
+			{
+				MCP.insightStatus.ForceInsight = user == "mentor";
+				MCP.userInfo.created = System.DateTime.Now.AddDays(-40);
+				play.Do("scene Main_Screen_Blank").Until(() => play.Shows(title) && play.Shows(button)).Do("click " + button);
+				play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
 			}
 		}
 

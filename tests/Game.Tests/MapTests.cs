@@ -101,17 +101,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CourseSelectorJrSendsTheScore()
-		{
-			using (Play play = Play.LoggedIn("junior", "junior123", "CourseSelectorJr", true))
-			{
-				play.Do("frames 2", "click 2", "click Submit");
-				play.Until(() => Logged("StartSendData(CourseSelector): Success") && Insight_Launcher_Jr.Insight_Launcher_Jr.allowLoad);
-				Assert.Contains("\"testName\":\"CourseSelector\"", ServerStandIn.Dump("junior"));
-			}
-		}
-
-		[Fact]
 		public void OlderMapBuildsTheDaysAndShowsTheDayPopup()
 		{
 			using (Play play = Play.LoggedIn("demo", "demo123", "ZingMapV2"))
@@ -119,17 +108,6 @@ namespace Game.Tests
 				play.Do("wait 2.5");
 				Assert.Equal(10, GameObject.Find("CurrentDay").GetComponentInChildren<MapNode>().dayIndex);
 				Assert.True(play.Shows("Dana Example"), play.Screen);
-			}
-		}
-
-		[Fact]
-		public void MapEditorOpensAMapFile()
-		{
-			using (Play play = new Play("ZingMapEditor"))
-			{
-				play.Do("frames 2", "click File", "click Open", "frames 1", "click CourseMap.json", "frames 1");
-				Assert.True(Logged("filenameToLoad = Map/CourseMap.json"), play.Screen);
-				Assert.Equal(MCP.ReadJSONMap().Count, LevelEditor.LevelEditor.map.Count);
 			}
 		}
 
@@ -171,7 +149,10 @@ namespace Game.Tests
 			{
 				play.Until(() => play.Shows("2nd Insight")).Do("tap 200 236", "wait 12");
 				Assert.True(play.Shows("Insight Report #2"), play.Screen);
-				Assert.Contains(StandInGUI.Drawn, c => c.Text == "insightchart_start" && c.Rect.width > 0);
+				// The bar graph: a row a component, highest score of the 2nd insight first.
+				var rows = StandInGUI.Drawn.Where(c => c.Kind == "Label" && c.Text.StartsWith("Component ")).ToList();
+				Assert.Equal(13, rows.Count);
+				Assert.Equal("Component 5", rows[0].Text);
 			}
 		}
 
@@ -197,7 +178,7 @@ namespace Game.Tests
 			finally { if (file != null) File.Delete(file); }
 		}
 
-		/// <summary>In the map editor (File > Open first: its nodes are the ones it saves) a day dragged moves with the
+		/// <summary>In the map editor File > Open loads the map file (its nodes are the ones it saves); a day dragged moves with the
 		/// pointer and the lines are redrawn; File > Save writes the days where they stand (a throw-away file, deleted
 		/// after); File > New clears the map.</summary>
 		[Fact]
@@ -210,6 +191,7 @@ namespace Game.Tests
 				{
 					file = Path.Combine(Application.dataPath, "Resources", "Map", "maptest.json");
 					play.Do("frames 2", "click File", "click Open", "frames 1", "click CourseMap.json", "frames 1");
+					Assert.Equal(MCP.ReadJSONMap().Count, LevelEditor.LevelEditor.map.Count);
 					GameObject day = GameObject.FindGameObjectsWithTag("Node").First(n => n.GetComponentInChildren<MapNode>().dayIndex == 1);
 					GameObject.Find("MapCamera").transform.position = day.transform.position - new Vector3(0, 0, 10);
 					play.Do("drag 512 384 562 384 612 384");

@@ -168,7 +168,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RalraNexJrLevelOneForAJuniorSavesItsScore()
+		public void RalraNexJrLevelOneWithTwoBrokenLinesScoresSixtyForAJunior()
 		{
 			using (var play = Play.LoggedIn("junior", "junior123", "RalraNexJr", true))
 			{
@@ -176,11 +176,13 @@ namespace Game.Tests
 				var blocks = Object.FindObjectsOfType<Collider>().Select(c => c.GetComponent<Games.RalraNexJr.GameBlock>()).Where(b => b != null).ToList();
 				System.Func<Games.RalraNexJr.GameBlock, int> x = b => b.grid_x, y = b => b.grid_y;
 				DragLine(blocks, x, y, 4, 4, 3, 4, 2, 4, 2, 3);
+				DragLine(blocks, x, y, 2, 3, 2, 4);   // from a source of the finished line: it is cleared, a fail
+				DragLine(blocks, x, y, 4, 4, 3, 4, 2, 4, 2, 3);   // from the other source while that line is held: a second fail
 				DragLine(blocks, x, y, 1, 3, 1, 4, 0, 4, 0, 3, 0, 2, 1, 2, 1, 1, 0, 1, 0, 0);
 				DragLine(blocks, x, y, 1, 0, 2, 0, 2, 1, 2, 2, 3, 2, 3, 3, 4, 3, 4, 2);
 				DragLine(blocks, x, y, 4, 1, 4, 0, 3, 0, 3, 1);
 				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("Your score was")));
-				AssertSaved(play, "Your score was 100", "junior", "RalraNexJr", "RalraNex", "Easy", 1, 100);
+				AssertSaved(play, "Your score was 60", "junior", "RalraNexJr", "RalraNex", "Easy", 1, 60);
 			}
 		}
 
@@ -192,9 +194,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BrainBlocksMenuShowsHelpAndHighScoresAndSendsAChallenge()
+		public void MyGamesOpensBrainBlocksWhoseMenuShowsHelpAndHighScoresAndSendsAChallenge()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "BrainBlocksScene"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))
 			{
 				// demo asks mentor to be a friend; mentor accepts (MCP's own calls)
 				MCP.UserInfo mentor = MCP.userInfo;
@@ -204,7 +206,9 @@ namespace Game.Tests
 				MCP.userInfo = mentor;
 				Call(play, MCP.AcceptFriend());
 
-				play.Do("scene BrainBlocksScene", "frames 2");
+				play.Do("frames 2", "click BRAIN BLOCKS");
+				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene");
+				play.Do("frames 2");
 				Assert.True(play.Shows("INSTRUCTIONS"), play.Screen);
 				play.Do("click #1722 1");
 				play.Until(() => ClickableBrainBlocks().Any());
@@ -216,23 +220,17 @@ namespace Game.Tests
 				play.Until(() => !MCP.isTransmitting);
 				Assert.Contains("#1713", ServerStandIn.Dump("demo"));
 
-				play.Do("scene BrainBlocksScene", "frames 2", "click HIGHSCORES");
-				play.Until(() => play.Shows("Top 10:"));
-				Assert.True(play.Shows("mentor"), play.Screen);
-				play.Do("click View All", "frames 2");
-				Assert.Equal("HighScores_Screen", StandIn.CurrentScene);
-			}
-		}
-
-		[Fact]
-		public void MyGamesOpensBrainBlocksThroughItsMenu()
-		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))
-			{
+				// the menu's scores are fetched as the game opens: back to the games list and in again
+				play.Do("click #1735", "frames 2", "click backArrow");
+				play.Until(() => StandIn.CurrentScene == "MyGames_Screen_New");
 				play.Do("frames 2", "click BRAIN BLOCKS");
 				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene");
+				play.Do("frames 2", "click HIGHSCORES");
+				play.Until(() => play.Shows("mentor"));
+				play.Do("click View All");
+				play.Until(() => StandIn.CurrentScene == "HighScores_Screen");
 				play.Do("frames 2");
-				Assert.True(play.Shows("#1722 1"), play.Screen);
+				Assert.True(play.Shows("Brain Blocks #1743") && play.Shows("mentor") && play.Shows("100"), play.Screen);
 			}
 		}
 

@@ -54,11 +54,13 @@ namespace Game.Tests
 		[Fact]
 		public void MessagesAcceptsAFriendRequestAndChatsWithTheFriend()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingSocial_Screen"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen_Blank"))
 			{
 				As(play, "7d2f3a10-0004-4c1e-9a11-000000000004", "Friends/AddFriend.php", "friend", "mentor");
-				play.Do("scene ZingSocial_Screen");
-				play.Do("frames 2", "click Messages");
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2"); // the main menu's welcome popup
+				TapOn(play, "#129"); // the main menu's social button
+				play.Do("frames 2");
+				play.Do("click Messages");
 				play.Until(() => play.Shows("oldtrial"));
 				Assert.Contains("oldtrial", Dump("mentor").Split("\"friends\"")[1].Split(']')[0]);
 				play.Do("click oldtrial", "frames 5");
@@ -99,7 +101,7 @@ namespace Game.Tests
 		[Fact]
 		public void MyTeamListsTheClientsOfTheAmbassador()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "MyZingTeam_Screen"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "AddClient_Screen"))
 			{
 				play.Do("frames 2", "click My Team", "frames 2");
 				play.Until(() => play.Shows("oldtrial"));
@@ -181,8 +183,9 @@ namespace Game.Tests
 		[Fact]
 		public void AdminListsTheClients()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Admin_Screen"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen_Blank"))
 			{
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "tap 990 30", "wait 1", "click ADMIN"); // the side menu's entry
 				play.Until(() => play.Shows("oldtrial"));
 				Assert.True(play.Shows("Olly Trial"), play.Screen);
 			}
@@ -211,7 +214,9 @@ namespace Game.Tests
 				play.Do("click Dismiss", "click #1217", "frames 1");
 				Assert.True(play.Shows("Answer one"), play.Screen);
 				play.Do("click #1218", "frames 1");
-				Assert.True(play.Shows("Question one"), play.Screen);
+				TapOn(play, "Question one");
+				play.Do("frames 1");
+				Assert.True(play.Shows("Body one"), play.Screen);
 			}
 		}
 

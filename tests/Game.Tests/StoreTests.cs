@@ -14,9 +14,11 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingAGameTakesThePriceAndRecordsThePurchase()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingStore_Screen"))
+			// The main menu's games button, then the games list's UNLOCK: the store opens on the game's confirmation.
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
 			{
-				play.Do("frames 2", "click #504", "frames 1", "click BUY", "frames 1");
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New");
+				play.Do("frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
 				Assert.True(play.Shows("#508 40 #509Sudoku'?"), play.Screen);
 				play.Do("click OK");
 				play.Until(() => (string)User("mentor")["zingBits"] == "960");
@@ -26,10 +28,11 @@ namespace Game.Tests
 			}
 		}
 	
+		/// <summary>Taps a row's BUY just below the button of the row above, which overlaps it.</summary>
 		static string TapBuy(int row)
 		{
-			Rect r = StandInGUI.Drawn.Where(c => c.Text == "BUY").ElementAt(row).Rect;
-			return "tap " + (int)r.center.x + " " + (int)r.center.y;
+			Rect r = StandInGUI.Drawn.Where(c => c.Text == "BUY").ElementAt(row - 1).Rect;
+			return "tap " + (int)r.center.x + " " + (int)(r.yMax + 2);
 		}
 
 		[Fact]
@@ -48,14 +51,16 @@ namespace Game.Tests
 		[Fact]
 		public void ATrialUserIsRefused()
 		{
+			// The store's BUY, then the games list's UNLOCK (the store opens on that game): the trial notice, never the confirmation.
 			using (var play = Play.LoggedIn("oldtrial", "trial123", "ZingStore_Screen"))
 			{
 				play.Do("frames 2", "click #504", "frames 1", "click BUY", "frames 1");
-				Assert.True(play.Shows("#517"), play.Screen);
-				Rect ok = StandInGUI.Drawn.Last(c => c.Text == "OK").Rect;
-				play.Do("tap " + (int)ok.center.x + " " + (int)ok.center.y, "frames 2");
-				Assert.False(play.Shows("#517"), play.Screen);
-				Assert.True(play.Shows("Sudoku"), play.Screen);
+				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
+				play.Do("click OK", "frames 2");
+				Assert.True(!play.Shows("#517") && play.Shows("Sudoku"), play.Screen);
+				play.Do("scene MyGames_Screen_New", "frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
+				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
+				play.Do("click OK", "frames 2");
 				Assert.Equal("50", (string)User("oldtrial")["zingBits"]);
 				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("oldtrial").GetValueOrDefault("myInventoryJSON") ?? "");
 			}
@@ -64,8 +69,9 @@ namespace Game.Tests
 		[Fact]
 		public void FaqTabsSwapTheirEntries()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "FAQ_Screen"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
 			{
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #202").Until(() => StandIn.CurrentScene == "FAQ_Screen");
 				play.Do("frames 2", "click Question 2", "frames 1");
 				Assert.True(play.Shows("Answer 2"), play.Screen);
 				play.Do("click About", "frames 2");
@@ -91,6 +97,7 @@ namespace Game.Tests
 			using (var play = Play.LoggedIn("mentor", "mentor123", "FAQ_Screen"))
 			{
 				play.Do("frames 2", "click Contact Us", "frames 1", "click #1107", "frames 2");
+				Assert.False(play.Shows("Message Sent!"), play.Screen);
 				Assert.Equal(0, User("mentor")["submissions"].Count);
 				play.Do("type Hello", "click #1107");
 				play.Until(() => User("mentor")["submissions"].Count == 1);
@@ -116,13 +123,13 @@ namespace Game.Tests
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
 			{
 				var mcp = GameObject.Find("MCP").GetComponent<MCP>();
-				mcp.StartCoroutine(MCP.PostScores("mentor", 420, 12.5f, "Sudoku", 1, "Easy", "", MCP.getTimeStamp()));
+				mcp.StartCoroutine(MCP.PostScores("mentor", 420, 12.5f, "Brain Blocks", 1, "Easy", "", MCP.getTimeStamp()));
 				play.Until(() => !MCP.isTransmitting);
-				mcp.StartCoroutine(MCP.GetScores("mentor", "Sudoku", 1, 0, 0));
-				play.Until(() => MCP.highScoresRecieved);
-				MCP.gameName = "Sudoku";
-				play.Do("scene HighScores_Screen", "frames 2");
-				Assert.True(play.Shows("Sudoku #1743") && play.Shows("420") && play.Shows("12.5"), play.Screen);
+				// The main menu's games button, a game's PLAY, its menu's HIGHSCORES tab and View All.
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New").Do("frames 2", "click PLAY");
+				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene").Do("frames 2", "click HIGHSCORES");
+				play.Until(() => play.Shows("View All")).Do("click View All").Until(() => StandIn.CurrentScene == "HighScores_Screen").Do("frames 2");
+				Assert.True(play.Shows("Brain Blocks #1743") && play.Shows("420") && play.Shows("12.5"), play.Screen);
 			}
 		}
 
@@ -143,9 +150,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheDaysSessionShowsItsActivityAndTimesARepeat()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
 			{
-				play.Do("frames 10");
+				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #128").Until(() => StandIn.CurrentScene == "NewTodaysActivityScreen").Do("frames 10");
 				Assert.True(play.Shows("Activity 1 of 2") && play.Shows("Repeats: 0 of 3 complete"), play.Screen);
 				play.Do("click START TIMER", "wait 45");
 				Assert.True(play.Shows("Repeats: 0 of 3 complete") && play.Shows("START TIMER"), play.Screen);

@@ -113,6 +113,7 @@ namespace Games.RalraNexJr
         public void SetColorBackground(PositionColor c) {
             if(bg_color == null) {
                 bg_color = GameObject.CreatePrimitive(PrimitiveType.Quad);
+                bg_color.GetComponent<Collider>().enabled = false;
             }
             bg_color.transform.position = transform.position;
             Vector3 pv=transform.localScale;
