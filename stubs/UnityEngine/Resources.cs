@@ -57,6 +57,8 @@ namespace UnityEngine
 		}
 
 		public static void UnloadAsset(Object assetToUnload) { }
+		/// <summary>Forgets the loaded assets (a new player process loads them afresh, unchanged by a former run).</summary>
+		internal static void Forget() { cache.Clear(); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 
 		static Object LoadFile(string file, Type wanted)

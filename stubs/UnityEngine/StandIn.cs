@@ -546,6 +546,7 @@ namespace UnityEngine
 			QuitRequested = false; CurrentScene = "";
 			Time.Restart();
 			Random.seed = 0;
+			Resources.Forget();
 		}
 	}
 }

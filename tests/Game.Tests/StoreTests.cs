@@ -11,13 +11,20 @@ namespace Game.Tests
 	{
 		static JsonData User(string name) { return JsonMapper.ToObject(ServerStandIn.Dump(name))["user"]; }
 
+		/// <summary>mentor on the main menu, its coach message closed.</summary>
+		static Play MainMenu()
+		{
+			var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen");
+			return play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2");
+		}
+
 		[Fact]
 		public void BuyingAGameTakesThePriceAndRecordsThePurchase()
 		{
 			// The main menu's games button, then the games list's UNLOCK: the store opens on the game's confirmation.
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			using (var play = MainMenu())
 			{
-				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New");
+				play.Do("click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New");
 				play.Do("frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
 				Assert.True(play.Shows("#508 40 #509Sudoku'?"), play.Screen);
 				play.Do("click OK");
@@ -51,27 +58,27 @@ namespace Game.Tests
 		[Fact]
 		public void ATrialUserIsRefused()
 		{
-			// The store's BUY, then the games list's UNLOCK (the store opens on that game): the trial notice, never the confirmation.
-			using (var play = Play.LoggedIn("oldtrial", "trial123", "ZingStore_Screen"))
+			// The games list's UNLOCK (the store opens on that game), then the store's BUY: the trial notice, never the confirmation.
+			using (var play = Play.LoggedIn("newtrial", "trial456", "MyGames_Screen_New"))
 			{
-				play.Do("frames 2", "click #504", "frames 1", "click BUY", "frames 1");
+				MCP.userInfo.memberProfile.currentInsightNumber = "1"; // past the first Insight: the games list reopens with group 1 open
+				play.Do("scene MyGames_Screen_New", "frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
+				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
+				play.Do("click OK", "frames 2", "click BUY", "frames 1");
 				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
 				play.Do("click OK", "frames 2");
 				Assert.True(!play.Shows("#517") && play.Shows("Sudoku"), play.Screen);
-				play.Do("scene MyGames_Screen_New", "frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
-				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
-				play.Do("click OK", "frames 2");
-				Assert.Equal("50", (string)User("oldtrial")["zingBits"]);
-				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("oldtrial").GetValueOrDefault("myInventoryJSON") ?? "");
+				Assert.Equal("50", (string)User("newtrial")["zingBits"]);
+				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("newtrial").GetValueOrDefault("myInventoryJSON") ?? "");
 			}
 		}
 
 		[Fact]
 		public void FaqTabsSwapTheirEntries()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			using (var play = MainMenu())
 			{
-				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #202").Until(() => StandIn.CurrentScene == "FAQ_Screen");
+				play.Do("click #202").Until(() => StandIn.CurrentScene == "FAQ_Screen");
 				play.Do("frames 2", "click Question 2", "frames 1");
 				Assert.True(play.Shows("Answer 2"), play.Screen);
 				play.Do("click About", "frames 2");
@@ -120,13 +127,13 @@ namespace Game.Tests
 		[Fact]
 		public void HighScoresListsTheServersScores()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			using (var play = MainMenu())
 			{
 				var mcp = GameObject.Find("MCP").GetComponent<MCP>();
 				mcp.StartCoroutine(MCP.PostScores("mentor", 420, 12.5f, "Brain Blocks", 1, "Easy", "", MCP.getTimeStamp()));
 				play.Until(() => !MCP.isTransmitting);
 				// The main menu's games button, a game's PLAY, its menu's HIGHSCORES tab and View All.
-				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New").Do("frames 2", "click PLAY");
+				play.Do("click #130").Until(() => StandIn.CurrentScene == "MyGames_Screen_New").Do("frames 2", "click PLAY");
 				play.Until(() => StandIn.CurrentScene == "BrainBlocksScene").Do("frames 2", "click HIGHSCORES");
 				play.Until(() => play.Shows("View All")).Do("click View All").Until(() => StandIn.CurrentScene == "HighScores_Screen").Do("frames 2");
 				Assert.True(play.Shows("Brain Blocks #1743") && play.Shows("420") && play.Shows("12.5"), play.Screen);
@@ -136,9 +143,10 @@ namespace Game.Tests
 		[Fact]
 		public void RemindersAreSavedAndScheduled()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Reminders_Screen"))
+			using (var play = MainMenu())
 			{
 				int before = ELANNotification.Scheduled.Count;
+				play.Do("click REMINDERS").Until(() => StandIn.CurrentScene == "Reminders_Screen");
 				play.Do("frames 2", "tap 85 266", "tap 365 192", "click Save Reminders");
 				Assert.True(MCP.GetPlayerPrefBool("Reminder Notification"));
 				Assert.Equal(System.DayOfWeek.Monday, MCP.GetPlayerPrefDateTime("Reminder Timer1")[1].Value.DayOfWeek);
@@ -150,9 +158,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheDaysSessionShowsItsActivityAndTimesARepeat()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			using (var play = MainMenu())
 			{
-				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2", "click #128").Until(() => StandIn.CurrentScene == "NewTodaysActivityScreen").Do("frames 10");
+				play.Do("click #128").Until(() => StandIn.CurrentScene == "NewTodaysActivityScreen").Do("frames 10");
 				Assert.True(play.Shows("Activity 1 of 2") && play.Shows("Repeats: 0 of 3 complete"), play.Screen);
 				play.Do("click START TIMER", "wait 45");
 				Assert.True(play.Shows("Repeats: 0 of 3 complete") && play.Shows("START TIMER"), play.Screen);
@@ -209,7 +217,7 @@ namespace Game.Tests
 		[Fact]
 		public void BoosterFeedbackShowsTheRecentAndBestScores()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
+			using (var play = MainMenu())
 			{
 				var mcp = GameObject.Find("MCP").GetComponent<MCP>();
 				foreach (int score in new[] { 700, 350 })
