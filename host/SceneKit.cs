@@ -27,9 +27,9 @@ public static class SceneKit
 	public static GameObject Inactive(GameObject go) { startInactive.Add(go); return go; }
 
 	/// <summary>The scene's "Main Camera", tagged MainCamera, with Camera and AudioListener.</summary>
-	public static GameObject MainCamera(string name = "Main Camera")
+	public static GameObject MainCamera()
 	{
-		GameObject cam = Obj(name, "MainCamera");
+		GameObject cam = Obj("Main Camera", "MainCamera");
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioListener>();
 		cam.transform.position = new Vector3(0, 1, -10);

@@ -206,7 +206,7 @@ public class ChooseAvatar_Screen : MenuScreen {
 
 	IEnumerator UpdateSettings()
 	{
-		if(MCP.maleAvatar)
+		if(maleAvatar)
 			PlayerPrefs.SetInt("TodaysActivityVideoGender", (int)MaleFemaleSetting.Male);
 		else
 			PlayerPrefs.SetInt("TodaysActivityVideoGender", (int)MaleFemaleSetting.Female);

@@ -475,7 +475,6 @@ public class MCP : MonoBehaviour
 	public static bool isNewZingDay;
 	public static bool ownProfile;
 	public static bool reminderTutorial;
-	public static bool maleAvatar;
 	public static bool storeItemPurchasedTripped = true;
 	public static bool friendsListNeedsUpdating;
 	public static bool highScoresRecieved;

@@ -27,11 +27,7 @@ public static partial class Scenes
 		Assessment<Insight_GolfTiming.Insight_GolfTiming>("Insight_GolfTiming", "TimingTest", cam =>
 		{
 			cam.GetComponent<Camera>().orthographic = true; // the course is laid out on the camera's viewport
-			Add<Insight.Rotate>(Billboard("BallBillboard"));
-			Billboard("HoleBillboard");
-			Obj("FogCamera").AddComponent<Camera>();
-			Billboard("FogEmitter").AddComponent<ParticleSystem>();
-			Billboard("VerticalWallBillboard");
+			GolfCourse();
 		});
 		Assessment<Insight_JuggleFactor.Insight_JuggleFactor>("Insight_JuggleFactor", "JuggleFactor1", null, j =>
 		{
@@ -105,13 +101,17 @@ public static partial class Scenes
 		});
 	}
 
-	static GameObject Billboard(string name)
+	/// <summary>The golf tests' course: the ball (turning), the hole, the fog with its camera, and the wall.</summary>
+	static void GolfCourse()
 	{
-		GameObject go = Obj(name);
-		go.AddComponent<MeshRenderer>();
-		return go;
+		Add<Insight.Rotate>(Part("BallBillboard"));
+		Part("HoleBillboard");
+		Obj("FogCamera").AddComponent<Camera>();
+		Part("FogEmitter").AddComponent<ParticleSystem>();
+		Part("VerticalWallBillboard");
 	}
 
+	/// <summary>The avatar the balance tests pose (its Animator).</summary>
 	static GameObject Avatar()
 	{
 		GameObject avatar = Obj("Avatar");
@@ -122,7 +122,7 @@ public static partial class Scenes
 	/// <summary>The face player: one blank image for each emotion it can show.</summary>
 	static Insight_Emotion2.EmotionPlayerStatic EmotionPlayer()
 	{
-		GameObject go = Billboard("EmotionPlayerStatic");
+		GameObject go = Part("EmotionPlayerStatic");
 		return Add<Insight_Emotion2.EmotionPlayerStatic>(go, p =>
 		{
 			var all = (Insight_Emotion2.EmotionPlayerStatic.Emotion[])Enum.GetValues(typeof(Insight_Emotion2.EmotionPlayerStatic.Emotion));

@@ -16,20 +16,16 @@ public static partial class Scenes
 			Add<Insight_AudioSweeper_Jr.AudioPlayer>(test.gameObject, a => a.audioPolyphony = 4);
 		});
 		Scene("Insight_BalanceCheck_Jr", () => JrTest<Insight_BalanceCheck_Jr.BalanceCheck_Jr>("BalanceCheckJr", 8));
-		Scene("Insight_BalanceCheckSpin_Jr", () => { Obj("AvatarCamera").AddComponent<Camera>(); JrTest<Insight_BalanceCheckSpin_Jr.BalanceCheckSpin_Jr>("AbilityProfile2Jr", 8).avatar = JrAvatar(); });
-		Scene("Insight_BalanceCheckStatic_Jr", () => JrTest<Insight_BalanceCheckStatic_Jr.BalanceCheckStatic_Jr>("BalanceCheckStaticJr", 8).avatar = JrAvatar());
+		Scene("Insight_BalanceCheckSpin_Jr", () => { Obj("AvatarCamera").AddComponent<Camera>(); JrTest<Insight_BalanceCheckSpin_Jr.BalanceCheckSpin_Jr>("AbilityProfile2Jr", 8).avatar = Avatar(); });
+		Scene("Insight_BalanceCheckStatic_Jr", () => JrTest<Insight_BalanceCheckStatic_Jr.BalanceCheckStatic_Jr>("BalanceCheckStaticJr", 8).avatar = Avatar());
 		Scene("Insight_ClickTheDots_Jr", () => JrTest<Insight_ClickTheDots_Jr.ClickTheDot_Jr>("ClickTheDotJr"));
 		Scene("Insight_DividedAttention_Jr", () => JrTest<Insight_DividedAttention_Jr.Insight_DividedAttention_Jr>("DividedAttentionJr", 8));
 		Scene("Insight_Emotion2_Jr", () => JrTest<Insight_Emotion2_Jr.Insight_Emotion_Jr>("Emotion2Jr", 1, e => e.emotionPlayer = JrEmotionPlayer()));
 		Scene("Insight_Timing_Jr", () =>
 		{
 			JrTest<Insight_Timing_Jr.Insight_Timing_Jr>("TimingTestJr");
-			Add<Insight.Rotate>(Billboard("BallBillboard"));
-			Billboard("HoleBillboard");
-			Obj("FogCamera").AddComponent<Camera>();
-			Billboard("FogEmitter").AddComponent<ParticleSystem>();
-			Billboard("VerticalWallBillboard");
-			GameObject monster = Billboard("MonsterBillboard");
+			GolfCourse();
+			GameObject monster = Part("MonsterBillboard");
 			Part("Eyelid", monster);
 			GameObject club = Part("Club", monster);
 			club.AddComponent<Animator>();
@@ -73,14 +69,6 @@ public static partial class Scenes
 		}));
 	}
 
-	/// <summary>The avatar the balance tests pose (its Animator).</summary>
-	static GameObject JrAvatar()
-	{
-		GameObject avatar = Obj("Avatar");
-		avatar.AddComponent<Animator>();
-		return avatar;
-	}
-
 	/// <summary>A junior assessment: the script on the "Main Camera" (with its child "BackgroundPlane"), and for each of its
 	/// stages one instructions page (their texts are not in the app: no lines).</summary>
 	static T JrTest<T>(string insightName, int stages = 1, Action<T> setup = null) where T : InsightBaseJr
@@ -94,8 +82,8 @@ public static partial class Scenes
 		return Add<T>(cam, t => { t.insights = insights; setup?.Invoke(t); });
 	}
 
-	/// <summary>A named part of a model that shows (its renderer), under a parent.</summary>
-	static GameObject Part(string name, GameObject parent)
+	/// <summary>A named part of a model that shows (its renderer), under a parent if one is given.</summary>
+	static GameObject Part(string name, GameObject parent = null)
 	{
 		GameObject go = Obj(name, null, parent);
 		go.AddComponent<MeshRenderer>();
@@ -105,7 +93,7 @@ public static partial class Scenes
 	/// <summary>The junior face player: one blank image for each emotion it can show.</summary>
 	static Insight_Emotion2_Jr.EmotionPlayerStatic JrEmotionPlayer()
 	{
-		return Add<Insight_Emotion2_Jr.EmotionPlayerStatic>(Billboard("EmotionPlayerStatic"), p =>
+		return Add<Insight_Emotion2_Jr.EmotionPlayerStatic>(Part("EmotionPlayerStatic"), p =>
 		{
 			var all = (Insight_Emotion2_Jr.EmotionPlayerStatic.Emotion[])Enum.GetValues(typeof(Insight_Emotion2_Jr.EmotionPlayerStatic.Emotion));
 			p.emotions = Array.ConvertAll(all, e => new Insight_Emotion2_Jr.EmotionPlayerStatic.EmotionObjectStatic { emotion = e, emotionImage = new Texture2D(1, 1) });

@@ -10,7 +10,7 @@ public static partial class Scenes
 		Scene("ZingSocial_Screen", () =>
 		{
 			GameObject avatar = SocialAvatar();
-			Add<ZingSocial>(MainCamera(), s => { s.avatarPrefab = avatar; s.storeEntriesText = Resources.Load("StoreEntries") as TextAsset; });
+			Add<ZingSocial>(MainCamera(), s => { s.avatarPrefab = avatar; s.storeEntriesText = StoreEntries(); });
 		});
 		Scene("ClientProfile_Screen", () => { GameObject avatar = SocialAvatar(); Add<ClientProfile_Screen>(MainCamera(), s => s.avatarPrefab = avatar); });
 		Scene("Messages_screen", () => Add<Messages_Screen>(Obj("Messages")));

@@ -69,7 +69,7 @@ static class Endpoints
 		["CourseData/UpdateCourseHistory.php"] = (s, r) => { Auth(s, r).courseHistory = Json.Read<List<Dictionary<string, string>>>(r["courseHistoryJSON"]) ?? new List<Dictionary<string, string>>(); return "ok"; },
 		["CourseData/CheckActivityLevel.php"] = (s, r) => { User u = Auth(s, r); return Level(u, r["activityA"]) + " " + Level(u, r["activityB"]); },
 		["CourseData/GetCurrentCourses.php"] = (s, r) => { Auth(s, r); return s.courses; },
-		["CourseData/SetCurrentCourses.php"] = (s, r) => { User u = Auth(s, r); u.currentCourses = u.courseName = r["courses"]; return "ok"; },
+		["CourseData/SetCurrentCourses.php"] = (s, r) => { User u = Auth(s, r); u.courseName = r["courses"]; return "ok"; },
 		["Ambassador/GetNumberOfReferrals.php"] = (s, r) => s.users.FindAll(u => u.sguid == Auth(s, r).guid).Count.ToString(),
 		["Ambassador/GetMentorProfile.php"] = (s, r) => Json.Write(Auth(s, r).mentorProfile),
 		["Ambassador/GetMentorImage.php"] = (s, r) => Auth(s, r).picture ?? string.Empty,
@@ -362,8 +362,7 @@ static class Endpoints
 		if (r["name"] != u.username || r["check"] != State.Md5(r["name"] + r["score"] + State.SecretKey))
 			throw new Refused("wrong hash");
 		s.scores.Add(new ScoreRow { id = s.nextId++, name = u.username, game = r["game"], score = int.Parse(r["score"]),
-			time = float.Parse(r["time"], CultureInfo.InvariantCulture), level = int.Parse(r["level"]), difficulty = r["difficulty"],
-			customDifficulty = r["customDifficulty"], date = r["date"] });
+			time = float.Parse(r["time"], CultureInfo.InvariantCulture), level = int.Parse(r["level"]), difficulty = r["difficulty"], date = r["date"] });
 		return "ok";
 	}
 
@@ -617,7 +616,6 @@ static class Endpoints
 			made.Add(new Dictionary<string, string> { ["couponCode"] = Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant(),
 				["startDate"] = r["startdate"], ["stopDate"] = r["stopdate"], ["enabled"] = "1", ["behaviour"] = r["behaviour"],
 				["GUID"] = r["sguid"], ["dateUsed"] = string.Empty });
-		s.vouchers.AddRange(made);
 		return Json.Write(made);
 	}
 

@@ -8,11 +8,11 @@ public static class ServerStandIn
 {
 	static ServerHost current;
 
-	/// <summary>Starts on 127.0.0.1:port with the state seeded from seed.json (beside the program, or the path given).</summary>
-	public static ServerHost Start(int port, string seedPath = null)
+	/// <summary>Starts on 127.0.0.1:port with the state seeded from seed.json (beside the program).</summary>
+	public static ServerHost Start(int port)
 	{
 		Stop();
-		State state = State.Load(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+		State state = State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
 		current = new ServerHost(port, state);
 		return current;
 	}

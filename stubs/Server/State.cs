@@ -7,7 +7,7 @@ class User
 	public string username, password, guid, sguid, firstName, lastName, email, phone, dob;
 	public string firstNameParent, lastNameParent, courseName, themeName, zingBits = "0", totalZingBits;
 	public string firstLaunch = "1", isTrial = "0", isVerified = "1", isEnabled = "1", isJunior = "0";
-	public string suggestionsSent = "0", courseCompletion = "0", currentCourses = string.Empty;
+	public string suggestionsSent = "0", courseCompletion = "0";
 	public bool isMentor, isAmbassador, eulaAgreed, disclaimerAgreed;
 	public int zingGold, totalZingGold;
 	public DateTime created, lastLogin, lastZingDay, lastPurchaseSent, lastMessageSent, disclaimerDate;
@@ -41,7 +41,7 @@ class ScoreRow
 {
 	public int id, level, score;
 	public float time;
-	public string name, game, difficulty, customDifficulty, date;
+	public string name, game, difficulty, date;
 }
 
 class ForumPost
@@ -64,7 +64,6 @@ class State
 	public List<Message> messages = new List<Message>();
 	public List<ScoreRow> scores = new List<ScoreRow>();
 	public List<ForumPost> forum = new List<ForumPost>();
-	public List<Dictionary<string, string>> vouchers = new List<Dictionary<string, string>>();
 	public List<string> nonces = new List<string>();
 	public int nextId = 1;
 
@@ -87,8 +86,6 @@ class State
 					user.totalZingBits = user.zingBits;
 			}
 		}
-		foreach (Message m in state.messages)
-			state.nextId = Math.Max(state.nextId, m.id + 1);
 		return state;
 	}
 

@@ -13,12 +13,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static string version { get { return "1.0"; } }
 
 		public static string dataPath { get { return Path.GetDirectoryName(StandIn.ResourcesRoot.TrimEnd('/', '\\')); } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
@@ -34,26 +29,19 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
 		public static string loadedLevelName { get { return StandIn.CurrentScene; } }
-		public static int loadedLevel { get { return StandIn.CurrentSceneIndex; } }
 		public static int levelCount { get { return StandIn.SceneNames.Count; } }
 		public static bool isLoadingLevel { get { return StandIn.IsLoading; } }
 
 		public static void LoadLevel(string name) { StandIn.RequestLoad(name, false); }
-		public static void LoadLevel(int index) { StandIn.RequestLoad(index, false); }
 		public static void LoadLevelAdditive(string name) { StandIn.RequestLoad(name, true); }
-		public static void LoadLevelAdditive(int index) { StandIn.RequestLoad(index, true); }
 		public static AsyncOperation LoadLevelAsync(string name) { return StandIn.RequestLoad(name, false); }
-		public static AsyncOperation LoadLevelAsync(int index) { return StandIn.RequestLoad(index, false); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return StandIn.RequestLoad(name, true); }
 
 		public static void OpenURL(string url) { StandIn.Write("[OpenURL] " + url); }
 		public static void Quit() { StandIn.Write("[Application.Quit]"); StandIn.QuitRequested = true; }
 		public static bool HasProLicense() { return false; }
 		public static bool HasUserAuthorization(UserAuthorization mode) { return true; }
 		public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { return new AsyncOperation { done = true }; }
-		public static void ExternalCall(string functionName, params object[] args) { StandIn.Write("[ExternalCall] " + functionName); }
 	}
 }

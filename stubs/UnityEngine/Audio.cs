@@ -35,16 +35,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return ClipPlaying || Time.time < oneShotEndsAt; } }
 
 		// Seconds into the clip.
-		public float time
-		{
-			get
-			{
-				if (!ClipPlaying) return 0f;
-				float t = Time.time - startedAt;
-				return loop && ClipLength > 0f ? t % ClipLength : t;
-			}
-			set { if (startedAt >= 0f) startedAt = Time.time - value; }
-		}
 
 		public void Play() { startedAt = Time.time; }
 		public void Stop() { startedAt = -1f; oneShotEndsAt = -1f; }

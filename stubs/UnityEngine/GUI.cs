@@ -33,7 +33,6 @@ namespace UnityEngine
 		public static void Label(Rect position, Texture image) { StandInGUI.Add("Label", TextOf(image), null, position); }
 		public static void Label(Rect position, GUIContent content) { StandInGUI.Add("Label", TextOf(content), content?.tooltip, position); }
 		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, image); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content); }
 
 		public static void Box(Rect position, string text) { StandInGUI.Add("Box", text, null, position); }
@@ -41,15 +40,12 @@ namespace UnityEngine
 		public static void Box(Rect position, GUIContent content) { StandInGUI.Add("Box", TextOf(content), content?.tooltip, position); }
 		public static void Box(Rect position, string text, GUIStyle style) { Box(position, text); }
 		public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, image); }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { Box(position, content); }
 
 		public static void DrawTexture(Rect position, Texture image) { StandInGUI.Add("DrawTexture", TextOf(image), null, position); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { DrawTexture(position, image); }
 
 		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { DrawTexture(position, image); }
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { DrawTexture(position, image); }
 
 		// ---- buttons ----
 
@@ -70,10 +66,8 @@ namespace UnityEngine
 
 		public static bool RepeatButton(Rect position, string text) { return DoButton("RepeatButton", position, text, null); }
 		public static bool RepeatButton(Rect position, Texture image) { return DoButton("RepeatButton", position, TextOf(image), null); }
-		public static bool RepeatButton(Rect position, GUIContent content) { return DoButton("RepeatButton", position, TextOf(content), content?.tooltip); }
 		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return RepeatButton(position, text); }
 		public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return RepeatButton(position, image); }
-		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return RepeatButton(position, content); }
 
 		static bool DoToggle(Rect position, bool value, string text, string tooltip)
 		{
@@ -84,11 +78,7 @@ namespace UnityEngine
 		}
 
 		public static bool Toggle(Rect position, bool value, string text) { return DoToggle(position, value, text, null); }
-		public static bool Toggle(Rect position, bool value, Texture image) { return DoToggle(position, value, TextOf(image), null); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return DoToggle(position, value, TextOf(content), content?.tooltip); }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, text); }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, image); }
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return Toggle(position, value, content); }
 
 		// Cells fill rows of xCount, left to right, top to bottom.
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
@@ -119,9 +109,7 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return TextField(position, text, maxLength); }
 
-		public static string PasswordField(Rect position, string password, char maskChar) { return StandInGUI.Field("PasswordField", position, password, -1, maskChar, false); }
 		public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return StandInGUI.Field("PasswordField", position, password, maxLength, maskChar, false); }
-		public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return PasswordField(position, password, maskChar); }
 		public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return PasswordField(position, password, maskChar, maxLength); }
 
 		public static string TextArea(Rect position, string text) { return StandInGUI.Field("TextArea", position, text, -1, '\0', true); }
@@ -152,18 +140,6 @@ namespace UnityEngine
 		// ---- groups and scroll views ----
 
 		public static void BeginGroup(Rect position) { StandInGUI.PushClip(position.position, position); }
-		public static void BeginGroup(Rect position, string text) { BeginGroup(position, new GUIContent(text)); }
-		public static void BeginGroup(Rect position, Texture image) { BeginGroup(position, new GUIContent(image)); }
-		public static void BeginGroup(Rect position, GUIContent content)
-		{
-			string text = TextOf(content);
-			if (text.Length > 0) StandInGUI.Add("Group", text, content.tooltip, position);
-			BeginGroup(position);
-		}
-		public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position); }
-		public static void BeginGroup(Rect position, string text, GUIStyle style) { BeginGroup(position, text); }
-		public static void BeginGroup(Rect position, Texture image, GUIStyle style) { BeginGroup(position, image); }
-		public static void BeginGroup(Rect position, GUIContent content, GUIStyle style) { BeginGroup(position, content); }
 		public static void EndGroup() { StandInGUI.PopClip(); }
 
 		// The scroll position is clamped to the content, as Unity does; the content's (viewRect.x, viewRect.y) shows at the view's top left.
@@ -178,6 +154,5 @@ namespace UnityEngine
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return BeginScrollView(position, scrollPosition, viewRect); }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return BeginScrollView(position, scrollPosition, viewRect); }
 		public static void EndScrollView() { StandInGUI.PopClip(); }
-		public static void EndScrollView(bool handleScrollWheel) { StandInGUI.PopClip(); }
 	}
 }

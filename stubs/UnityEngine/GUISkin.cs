@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public class GUISkin : ScriptableObject
 	{
-		public Font font;
 		public GUIStyle box = new GUIStyle { name = "box", alignment = TextAnchor.UpperCenter };
 		public GUIStyle button = new GUIStyle { name = "button", alignment = TextAnchor.MiddleCenter };
 		public GUIStyle toggle = new GUIStyle { name = "toggle" };

@@ -7,7 +7,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
@@ -29,9 +28,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return StandInInput.heldKeys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return StandInInput.downKeys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return StandInInput.upKeys.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		// Unity's key names: "a", "1", "space", "left shift", "up", "enter", "escape"...
 		static KeyCode KeyFromName(string name)

@@ -13,7 +13,6 @@ namespace UnityEngine
 		string objectName = "";
 
 		public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return instanceId; }
 		public override int GetHashCode() { return instanceId; }
@@ -37,7 +36,6 @@ namespace UnityEngine
 			StandIn.ScheduleDestroy(obj, t);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsDead(obj)) StandIn.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -45,14 +43,9 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) { return StandIn.Clone(original, null, null, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return StandIn.Clone(original, parent, null, null, false); }
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return StandIn.Clone(original, parent, null, null, worldPositionStays); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return StandIn.Clone(original, null, position, rotation, true); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return StandIn.Clone(original, parent, position, rotation, true); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

@@ -34,7 +34,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public static void UnloadAsset(Object assetToUnload) { }
 		/// <summary>Forgets the loaded assets (a new player process loads them afresh, unchanged by a former run).</summary>
 		internal static void Forget() { cache.Clear(); }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 
 		static Object LoadFile(string file, Type wanted)
 		{

@@ -13,12 +13,9 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		internal readonly List<Tuple<string, byte[], string, string>> files = new List<Tuple<string, byte[], string, string>>();
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
 
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
 			files.Add(Tuple.Create(fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
@@ -37,7 +34,6 @@ namespace UnityEngine
 			}
 			return multi;
 		}
-		public byte[] data { get { return Content().ReadAsByteArrayAsync().Result; } }
 	}
 
 	public class WWW : IDisposable
@@ -49,13 +45,9 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public float uploadProgress { get { return 1f; } }
-		public int bytesDownloaded { get { return body.Length; } }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public byte[] bytes { get { return body; } }
 		public string text { get { return Encoding.UTF8.GetString(body); } }
-		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(body); return t; } }
-		public AudioClip audioClip { get { return GetAudioClip(false); } }
 
 		public WWW(string url) { Send(url, HttpMethod.Get, null, null); }
 		public WWW(string url, WWWForm form) { Send(url, HttpMethod.Post, form.Content(), null); }
@@ -84,13 +76,9 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return AudioClip.Create(Path.GetFileNameWithoutExtension(url ?? "clip"), 44100, 1, 44100, false); }
 		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return GetAudioClip(threeD, stream); }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(body); }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 		public void Dispose() { }
 	}
-
 }

@@ -60,6 +60,7 @@ namespace Game.Tests
 				play.Until(() => StandIn.CurrentScene == "ChooseAvatar_Screen").Do("frames 2");
 				play.Do("click arrow2_right", "frames 2", "click Select").Until(() => StandIn.CurrentScene == "Main_Screen_Blank");
 				Assert.Equal("cauc_m2_D", PlayerPrefs.GetString("CoachName"));
+				Assert.Equal((int)MaleFemaleSetting.Male, PlayerPrefs.GetInt("TodaysActivityVideoGender"));
 			}
 		}
 

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
 
 	public class RawImage : MaskableGraphic
 	{
-		public Texture texture { get; set; }
 	}
 
 	public class Text : MaskableGraphic
