@@ -26,7 +26,7 @@ namespace Game.Tests
 			var initStage = typeof(Main_Screen).GetField("initStage", BindingFlags.NonPublic | BindingFlags.Instance);
 			play.Until(() => (int)initStage.GetValue(Object.FindObjectOfType<Main_Screen>()) > 0).Do("frames 2");
 			if (play.Shows("Continue")) play.Do("click Continue", "frames 2"); // the welcome-back popup of a returning user
-			if (!play.Shows("ZINGUP REPORT")) play.Do("tap 960 745", "frames 2"); // opens the journey panel
+			if (!play.Shows("REMINDERS")) play.Do("tap 960 745", "frames 2"); // opens the journey panel
 			return play;
 		}
 
@@ -37,7 +37,7 @@ namespace Game.Tests
 			{
 				// The four top buttons show their text as a label over a blank button: they are tapped.
 				foreach (var (button, scene) in new[] { ("tap 150 57", "NewTodaysActivityScreen"), ("tap 351 57", "ZingSocial_Screen"),
-					("tap 552 57", "MyGames_Screen_New"), ("tap 753 57", "FAQ_Screen"), ("click ZINGUP REPORT", "InsightFeedbackReport_Screen"), ("click REMINDERS", "Reminders_Screen") })
+					("tap 552 57", "MyGames_Screen_New"), ("tap 753 57", "FAQ_Screen"), ("click REPORT", "InsightFeedbackReport_Screen"), ("click REMINDERS", "Reminders_Screen") })
 				{
 					int since = StandIn.LogLines.Count;
 					play.Do(button, "frames 2");
@@ -67,8 +67,8 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
 			{
-				foreach (var (entry, scene) in new[] { ("ADMIN", "Admin_Screen"), ("ZINGUP REPORT", "InsightFeedbackReport_Screen"), ("ZING SESSIONS", "NewTodaysActivityScreen"),
-					("ZING STORE", "ZingStore_Screen"), ("HELP", "FAQ_Screen"), ("HOME", "Main_Screen_Blank") })
+				foreach (var (entry, scene) in new[] { ("ADMIN", "Admin_Screen"), ("REPORT", "InsightFeedbackReport_Screen"), ("SESSIONS", "NewTodaysActivityScreen"),
+					("STORE", "ZingStore_Screen"), ("HELP", "FAQ_Screen"), ("HOME", "Main_Screen_Blank") })
 				{
 					int since = StandIn.LogLines.Count;
 					play.Do("frames 2", "tap 990 30", "frames 2", "click " + entry, "frames 2");

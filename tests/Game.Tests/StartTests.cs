@@ -13,7 +13,7 @@ namespace Game.Tests
 		{
 			using (Play play = Play.AtLogin().LogIn("mentor", "mentor123"))
 			{
-				play.Until(() => StandIn.CurrentScene == "Main_Screen").Until(() => play.Shows("ZING JOURNEY"));
+				play.Until(() => StandIn.CurrentScene == "Main_Screen").Until(() => play.Shows("REMINDERS"));
 				Assert.Equal("mentor", MCP.userInfo.username);
 				Assert.True(play.Shows("1010"), play.Screen);
 			}
