@@ -96,9 +96,25 @@ public static partial class Scenes
 		AvatarCamera(); // the coach of the tutorials
 		T game = Add<T>(cam, g => { UiPrefabs(g); setup?.Invoke(g); });
 		((Behaviour)(Component)game).enabled = startEnabled;
-		Add<GameTutorial_Screen>(cam, s => { s.gameTitle = title; s.gameTitleInHighscoreDatabase = databaseTitle ?? ""; s.gameScript = game; });
+		Add<GameTutorial_Screen>(cam, s =>
+		{
+			s.gameTitle = title; s.gameTitleInHighscoreDatabase = databaseTitle ?? ""; s.gameScript = game;
+			s.helpText = "Help text " + title; // the help's text is not among the sources: a placeholder
+			s.brainSkillsUsed = BoosterSkills.GetValueOrDefault(databaseTitle ?? title);
+		});
 		return game;
 	}
+
+	/// <summary>The skill areas of the boosters, as the boosters' feedback screen (ZingBoostersFeedback) files their scores;
+	/// Treasure Hunter and Travel Talk post no score and are filed nowhere.</summary>
+	static readonly Dictionary<string, GameTutorial_Screen.BrainSkillAreas[]> BoosterSkills = new Dictionary<string, GameTutorial_Screen.BrainSkillAreas[]>
+	{
+		["Dance Fever"] = new[] { GameTutorial_Screen.BrainSkillAreas.Mental_Processing },
+		["Cheeky Totems"] = new[] { GameTutorial_Screen.BrainSkillAreas.Working_Memory },
+		["Water Fight"] = new[] { GameTutorial_Screen.BrainSkillAreas.Reaction, GameTutorial_Screen.BrainSkillAreas.Visual },
+		["Paint Splat"] = new[] { GameTutorial_Screen.BrainSkillAreas.Visual },
+		["Correct Catch"] = new[] { GameTutorial_Screen.BrainSkillAreas.Reaction },
+	};
 
 	/// <summary>The canvas and event-system prefabs that a MenuScreen making UI objects (MakeCanvas) instantiates.</summary>
 	static void UiPrefabs(Component c)

@@ -396,14 +396,17 @@ static class Endpoints
 		return Json.Write(u.commitment.FindAll(c => { DateTime d; return !DateTime.TryParse(c.GetValueOrDefault("date"), out d) || d >= from; }));
 	}
 
-	/// <summary>One entry a date: a new one for the same day replaces the old.</summary>
+	/// <summary>One entry a date, kept as a date column keeps it (yyyy-mm-dd): a new one for the same day replaces the old.</summary>
 	static string UpdateCommitmentData(State s, Request r)
 	{
 		User u = Auth(s, r);
 		Dictionary<string, string> entry = Json.Read<Dictionary<string, string>>(r["commitmentJSON"]);
 		DateTime date;
 		if (DateTime.TryParse(entry.GetValueOrDefault("date"), out date))
+		{
 			u.commitment.RemoveAll(c => { DateTime d; return DateTime.TryParse(c.GetValueOrDefault("date"), out d) && d.Date == date.Date; });
+			entry["date"] = date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+		}
 		u.commitment.Add(entry);
 		return "ok";
 	}

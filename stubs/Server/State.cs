@@ -82,6 +82,9 @@ class State
 					user.created = DateTime.Today.AddDays(-days.GetInt32());
 				if (u.TryGetProperty("lastLoginDaysAgo", out days))
 					user.lastLogin = DateTime.Today.AddDays(-days.GetInt32()).AddHours(9);
+				foreach (Dictionary<string, string> c in user.commitment) // a session of "daysAgo" days back, dated as the server's date column
+					if (c.Remove("daysAgo", out string ago))
+						c["date"] = DateTime.Today.AddDays(-int.Parse(ago)).ToString("yyyy-MM-dd");
 				if (user.totalZingBits == null)
 					user.totalZingBits = user.zingBits;
 			}

@@ -8,10 +8,11 @@ namespace Game.Tests
 	[Collection("app")]
 	public class BoosterTests
 	{
-		/// <summary>The booster host's help tab, then its tutorial through "Play Tutorial".</summary>
-		static void HelpAndTutorial(Play play, string scene, System.Func<bool> tutorialShown)
+		/// <summary>The booster host's help tab (its text and the skill areas the game measures), then its tutorial through "Play Tutorial".</summary>
+		static void HelpAndTutorial(Play play, string scene, System.Func<bool> tutorialShown, params string[] skills)
 		{
 			Assert.True(play.Shows("Skill Areas Tested:") && play.Shows("Instructions:") && play.Shows("Play Tutorial"), play.Screen);
+			Assert.True(StandInGUI.Drawn.Any(c => c.Text.StartsWith("Help text ")) && skills.All(play.Shows), play.Screen);
 			play.Do("click Play Tutorial");
 			play.Until(tutorialShown, 10f);
 			play.Do("scene " + scene, "frames 2");
@@ -26,13 +27,13 @@ namespace Game.Tests
 			return play;
 		}
 
-		/// <summary>After the game: the end screen shows the score, the server holds it under the database title and the
+		/// <summary>After the game: the end screen shows the score and the skill areas measured, the server holds it under the database title and the
 		/// brain-skill record (its JSON returned) under the game's title, Close leaves.</summary>
 		static string ScoreSent(Play play, string user, string dbTitle, string title)
 		{
 			play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("Final Score: ")), 120f);
 			string score = ((int)Mathf.Round(Camera.main.GetComponent<GameTutorial_Screen>().score)).ToString();
-			Assert.True(play.Shows("Final Score: " + score), play.Screen);
+			Assert.True(play.Shows("Final Score: " + score) && play.Shows("Skill Area(s) Measured:"), play.Screen);
 			play.Until(() => ServerStandIn.Dump(user).Contains("\"data\""), 10f);
 			LitJson.JsonData held = LitJson.JsonMapper.ToObject(ServerStandIn.Dump(user));
 			Assert.Contains(held["scores"].Cast<LitJson.JsonData>(), s => s["game"].ToString() == dbTitle && s["score"].ToString() == score);
@@ -50,7 +51,7 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("demo", "demo123", "CheekyTotemsDrop"))
 			{
-				HelpAndTutorial(play, "CheekyTotemsDrop", () => play.Shows("Cheeky Totems uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"));
+				HelpAndTutorial(play, "CheekyTotemsDrop", () => play.Shows("Cheeky Totems uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"), "Working Memory");
 				play.Do("click Play");
 				var game = Camera.main.GetComponent<CheekyTotemsDrop>();
 				play.Until(() => UiButtonReady("YesButton"), 10f);
@@ -87,7 +88,7 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("demo", "demo123", "Stroop Firing"))
 			{
-				HelpAndTutorial(play, "Stroop Firing", () => Camera.main.GetComponent<StroopFiring>().gameMode == StroopFiring.GameMode.tutorial);
+				HelpAndTutorial(play, "Stroop Firing", () => Camera.main.GetComponent<StroopFiring>().gameMode == StroopFiring.GameMode.tutorial, "Visual Processing");
 				play.Do("click Play");
 				var game = Camera.main.GetComponent<StroopFiring>();
 				play.Until(() => LowestWord() != null, 10f);
@@ -119,7 +120,7 @@ namespace Game.Tests
 		{
 			using (var play = DaysBooster("streak", "streak123", "CorrectCatch")) // day 58
 			{
-				HelpAndTutorial(play, "CorrectCatch", () => play.Shows("Correct Catch uses touch to play. <color=#F20063>Tap here</color> to start the tutorial."));
+				HelpAndTutorial(play, "CorrectCatch", () => play.Shows("Correct Catch uses touch to play. <color=#F20063>Tap here</color> to start the tutorial."), "Reaction Speed");
 				play.Do("click Play", "wait 4.1"); // the count down
 				Camera demoCam = GameObject.Find("DemoCamera").GetComponent<Camera>();
 				var white = GameObject.Find("WhiteBall").GetComponent<Games.CorrectCatch.Ball>();
@@ -146,7 +147,7 @@ namespace Game.Tests
 		{
 			using (var play = DaysBooster("demo", "demo123", "Wet Neighbour")) // day 10
 			{
-				HelpAndTutorial(play, "Wet Neighbour", () => play.Shows("Water Fight uses touch to play, \n\n Tap Here to see the tutorial."));
+				HelpAndTutorial(play, "Wet Neighbour", () => play.Shows("Water Fight uses touch to play, \n\n Tap Here to see the tutorial."), "Reaction Speed", "Visual Processing");
 				play.Do("click Play");
 				play.Until(() => play.Shows("SCORE: 0"), 10f);
 				int hits = 0, before = -1, after = -1;
@@ -184,7 +185,7 @@ namespace Game.Tests
 		{
 			using (var play = DaysBooster("newtrial", "trial456", "DanceFever")) // day 2
 			{
-				HelpAndTutorial(play, "DanceFever", () => play.Shows("Dance Fever uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"));
+				HelpAndTutorial(play, "DanceFever", () => play.Shows("Dance Fever uses touch to play.\n\n<color=#F20063> Tap here </color> to start the tutorial"), "Mental Processing");
 				play.Do("click Play", "frames 1");
 				Text score = Object.FindObjectsOfType<Text>().First(t => t.text == "Score: 0");
 				// The swipe is judged two frames on (down, then moved), when the arrow has risen two steps (0.01 of the height a

@@ -88,6 +88,35 @@ namespace Game.Tests
 				play.Until(() => ServerStandIn.Dump("streak").Contains("Upcoming Insight!") && ServerStandIn.Dump("streak").Contains("Welcome Back!"));
 				play.Do("click Continue", "frames 2", "click Continue", "frames 2");
 				Assert.False(play.Shows("Upcoming Insight!") || play.Shows("Welcome Back!"), play.Screen);
+				// The avatar reaches today's machine (tutorial step "0"), which ends the new day: the menu loaded again has no popups.
+				play.Until(() => Object.FindObjectOfType<PlayerController>().atZingDay, 60f);
+				Ready(play.Do("scene Main_Screen_Blank")).Do("frames 30");
+				Assert.False(play.Shows("Upcoming Insight!") || play.Shows("Welcome Back!"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void ASessionOfAPastDayCountsInTheWeeklyCommitment()
+		{
+			// streak did a session yesterday; the server gives its date back as a date column does.
+			using (var play = Play.AtLogin().LogIn("streak", "streak123"))
+			{
+				play.Until(() => play.Shows("Welcome Back!"), 60f).Do("click Continue", "frames 2", "click Continue", "frames 2");
+				if (!play.Shows("REMINDERS")) play.Do("tap 960 745", "frames 2"); // the journey panel
+				play.Until(() => play.Shows("Weekly commitment: 1/14"));
+				Assert.DoesNotContain(StandIn.LogLines, l => l.Contains("FormatException"));
+			}
+		}
+
+		[Fact]
+		public void TheJuniorMainMenusReportButtonOpensItsInsightHistory()
+		{
+			using (var play = Ready(Play.LoggedIn("junior", "junior123", "Main_Screen_Blank", junior: true)))
+			{
+				int since = StandIn.LogLines.Count;
+				play.Do("click ZINGUP REPORT").Until(() => StandIn.CurrentScene == "InsightFeedbackReport_ScreenJr");
+				play.Until(() => play.Shows("Insight Results") && play.Shows("Component 1"));
+				Assert.DoesNotContain(StandIn.LogLines.Skip(since), l => l.StartsWith("[exception]"));
 			}
 		}
 

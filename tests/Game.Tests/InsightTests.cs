@@ -483,32 +483,29 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The server forces the Insight of forced, suggests that of suggested, and neither of demo's.</summary>
 		[Theory]
-		[InlineData(true, false, "Start Insight", "Insight_Launcher")]
-		[InlineData(false, true, "Start Insight", "Insight_Launcher")]
-		[InlineData(false, false, "OK", "InsightFeedbackReport_Screen")]
-		public void MapInsightDayForcesOrSuggestsTheInsightElseOpensTheReport(bool force, bool suggest, string button, string next)
+		[InlineData("forced", "forced123", "Start Insight", "Insight_Launcher")]
+		[InlineData("suggested", "suggest123", "Start Insight", "Insight_Launcher")]
+		[InlineData("demo", "demo123", "OK", "InsightFeedbackReport_Screen")]
+		public void MapInsightDayForcesOrSuggestsTheInsightElseOpensTheReport(string user, string password, string button, string next)
 		{
-			using (Play play = Play.LoggedIn("demo", "demo123", "MapInsightPopUp"))
+			using (Play play = Play.LoggedIn(user, password, "MapInsightPopUp"))
 			{
-				MCP.insightStatus.ForceInsight = force;
-				MCP.insightStatus.SuggestInsight = suggest;
 				play.Do("touch InsightDay", "frames 1", "click " + button);
 				play.Until(() => StandIn.CurrentScene == next || StandIn.CurrentScene == "InsightQuestionaire");
 			}
 		}
 
-		/// <summary>The main menu's Insight popup when the server forces the Insight (mentor), and the trial popup of a trial
-		/// run out before its second Insight (newtrial, at its first, its account dated 40 days back): each leads to the launcher.</summary>
+		/// <summary>The main menu's Insight popup when the server forces the Insight (forced), and the trial popup of a trial
+		/// run out before its second Insight (lapsed, past its first, its account 40 days old): each leads to the launcher.</summary>
 		[Theory]
-		[InlineData("mentor", "mentor123", "#117", "Start Insight")]
-		[InlineData("newtrial", "trial456", "Trial Expired", "Continue")]
+		[InlineData("forced", "forced123", "#117", "Start Insight")]
+		[InlineData("lapsed", "trial000", "Trial Expired", "Continue")]
 		public void MainMenuLeadsToTheLauncherWhenTheInsightIsForcedOrTheTrialIsOver(string user, string password, string title, string button)
 		{
 			using (Play play = Play.LoggedIn(user, password, "Login_Screen_New"))
 			{
-				MCP.insightStatus.ForceInsight = user == "mentor";
-				MCP.userInfo.created = System.DateTime.Now.AddDays(-40);
 				play.Do("scene Main_Screen_Blank").Until(() => play.Shows(title) && play.Shows(button)).Do("click " + button);
 				play.Until(() => StandIn.CurrentScene == "InsightQuestionaire");
 			}

@@ -58,18 +58,18 @@ namespace Game.Tests
 		[Fact]
 		public void ATrialUserIsRefused()
 		{
-			// The games list's UNLOCK (the store opens on that game), then the store's BUY: the trial notice, never the confirmation.
-			using (var play = Play.LoggedIn("newtrial", "trial456", "MyGames_Screen_New"))
+			// trialshop: in its trial time, past its first Insight (group 1 open). The games list's UNLOCK (the store opens on
+			// that game), then the store's BUY: the trial notice, never the confirmation.
+			using (var play = Play.LoggedIn("trialshop", "trial789", "MyGames_Screen_New"))
 			{
-				MCP.userInfo.memberProfile.currentInsightNumber = "1"; // past the first Insight: the games list reopens with group 1 open
-				play.Do("scene MyGames_Screen_New", "frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
+				play.Do("frames 2", "click UNLOCK").Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
 				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
 				play.Do("click OK", "frames 2", "click BUY", "frames 1");
 				Assert.True(play.Shows("#517") && !StandInGUI.Drawn.Any(c => c.Text.StartsWith("#508")), play.Screen);
 				play.Do("click OK", "frames 2");
 				Assert.True(!play.Shows("#517") && play.Shows("Sudoku"), play.Screen);
-				Assert.Equal("50", (string)User("newtrial")["zingBits"]);
-				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("newtrial").GetValueOrDefault("myInventoryJSON") ?? "");
+				Assert.Equal("50", (string)User("trialshop")["zingBits"]);
+				Assert.DoesNotContain("Sudoku", ServerStandIn.Profile("trialshop").GetValueOrDefault("myInventoryJSON") ?? "");
 			}
 		}
 
@@ -197,6 +197,7 @@ namespace Game.Tests
 				Assert.True(play.Shows("Weekly Commitment") && play.Shows("Zing Booster"), play.Screen);
 				Assert.True(play.Shows("determination_brain_tick"), play.Screen);
 				JsonData day = User("mentor")["commitment"][0];
+				Assert.Equal(System.DateTime.Today.ToString("yyyy-MM-dd"), (string)day["date"]); // as a date column gives it
 				Assert.Equal("1 3 easy hard", (string)day["act1Rat"] + " " + (string)day["act2Rat"] + " " + (string)day["act1RatTxt"] + " " + (string)day["act2RatTxt"]);
 				Assert.Equal("1020", (string)User("mentor")["zingBits"]);
 				play.Do("click Zing Booster").Until(() => StandIn.CurrentScene == "ZingBoosterAvailable_Screen");
@@ -235,12 +236,42 @@ namespace Game.Tests
 		[Fact]
 		public void TheBoosterMachineOfTodayLoadsItsGame()
 		{
-			// newtrial: day 2 (Dance Fever), tutorial step "0", the only steps at which PlayerController walks to the machine.
-			using (var play = Play.LoggedIn("newtrial", "trial456", "Main_Screen"))
+			// mentor: day 60 (Water Fight), tutorial step "0", the only step at which PlayerController walks to the machine.
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen"))
 			{
-				play.Do("frames 5", "touch BoosterDay2");
-				play.Until(() => play.Shows("Dance Fever!\n\nTime to boost....")).Do("click OK");
-				play.Until(() => StandIn.CurrentScene == "DanceFever");
+				play.Do("frames 5", "touch BoosterDay60");
+				play.Until(() => play.Shows("Water Fight!\n\nTime to boost....")).Do("click OK");
+				play.Until(() => StandIn.CurrentScene == "Wet Neighbour");
+			}
+		}
+
+		[Fact]
+		public void APuzzleMenusHelpShowsTheGamesEntries()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "MyGames_Screen_New"))
+			{
+				play.Do("frames 2", "click PUZZLE SLIDER").Until(() => StandIn.CurrentScene == "PuzzleSlider");
+				play.Do("frames 2", "click HELP", "frames 2");
+				Assert.True(play.Shows("INSTRUCTIONS") && play.Shows("Main text 4") && play.Shows("Sub text 4") && !play.Shows("Main text 1"), play.Screen);
+			}
+		}
+
+		[Fact]
+		public void AJuniorOpensItsGameFromTheGamesListAndItsHighScoresListTheScoreJustPosted()
+		{
+			// jrplayer: a junior past its first Insight who owns RalraNexJr.
+			using (var play = Play.LoggedIn("jrplayer", "junior456", "MyGames_Screen_New", junior: true))
+			{
+				play.Do("frames 2", "click RALRANEXJR").Until(() => StandIn.CurrentScene == "RalraNexJr");
+				play.Do("frames 2", "click games_newgame", "frames 2", "click Level 1", "wait 2");
+				var blocks = Object.FindObjectsOfType<Collider>().Select(c => c.GetComponent<Games.RalraNexJr.GameBlock>()).Where(b => b != null).ToList();
+				foreach (int[] line in new[] { new[] { 4, 4, 3, 4, 2, 4, 2, 3 }, new[] { 1, 3, 1, 4, 0, 4, 0, 3, 0, 2, 1, 2, 1, 1, 0, 1, 0, 0 },
+					new[] { 1, 0, 2, 0, 2, 1, 2, 2, 3, 2, 3, 3, 4, 3, 4, 2 }, new[] { 4, 1, 4, 0, 3, 0, 3, 1 } })
+					StandIn.Drag(Enumerable.Range(0, line.Length / 2).Select(i => Camera.main.WorldToScreenPoint(blocks.First(b => b.grid_x == line[2 * i] && b.grid_y == line[2 * i + 1]).transform.position))
+						.Select(p => new Vector2(p.x, UnityEngine.Screen.height - p.y)).ToArray());
+				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("Your score was"))).Until(() => !MCP.isTransmitting);
+				play.Do("click Menu", "frames 2", "click games_highscores").Until(() => StandIn.CurrentScene == "HighScores_Screen").Do("frames 2");
+				Assert.True(play.Shows("RalraNexJr #1743") && play.Shows("jrplayer") && play.Shows("100"), play.Screen);
 			}
 		}
 	}
