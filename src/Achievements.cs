@@ -40,10 +40,31 @@ public static class Achievements
 	public static MCP.Achievement gamesAchievement;
 	
 	/// <summary>
-	/// Does nothing for now. Callers should not expect progress to be stored.
+	/// Adds to the progress, raises the rank through targetProgress up to maxRank, and keeps the
+	/// inventory's reference in step, so the next UpdateMemberProfile carries it.
 	/// </summary>
 	private static void AddAchievementProgress(MCP.Achievement a, int progress)
 	{
+		a.currentProgress += progress;
+		while (a.rank < a.maxRank && a.currentProgress >= a.targetProgress[a.rank])
+		{
+			a.rank++;
+		}
+		a.achieved = a.rank > 0;
+
+		MCP.Inventory.AchievementReference r = MCP.userInfo.memberProfile.myInventory.achievements.Find(x => x.name == a.name);
+		r.achieved = a.achieved;
+		r.rank = a.rank;
+		r.progress = a.currentProgress;
+	}
+
+	/// <summary>
+	/// The achievement of that name and id among the user's, or null (no profile loaded, or not in
+	/// the catalogue).
+	/// </summary>
+	private static MCP.Achievement Find(string achName, int id)
+	{
+		return MCP.achievements == null ? null : MCP.achievements.Find(x => x.name == achName && x.id == id);
 	}
 
 	/// <summary>
@@ -51,6 +72,11 @@ public static class Achievements
 	/// </summary>
 	public static void AddProgress(string achName, int progress = 1, int id = 0)
 	{
+		MCP.Achievement a = Find(achName, id);
+		if (a != null)
+		{
+			AddAchievementProgress(a, progress);
+		}
 	}
 
 	/// <summary>
@@ -58,17 +84,29 @@ public static class Achievements
 	/// </summary>
 	public static void SetProgress(string achName, int progress = 1, int id = 0)
 	{
-	}
-	
-	public static void UnlockAchievement(string achName)
-	{
+		MCP.Achievement a = Find(achName, id);
+		if (a != null)
+		{
+			AddAchievementProgress(a, progress - a.currentProgress);
+		}
 	}
 	
 	/// <summary>
-	/// Always returns false as it stands, so every check reads as not achieved.
+	/// Gives the top rank at once; the progress stays as it is.
 	/// </summary>
+	public static void UnlockAchievement(string achName)
+	{
+		MCP.Achievement a = Find(achName, 0);
+		if (a != null)
+		{
+			a.rank = a.maxRank;
+			AddAchievementProgress(a, 0);
+		}
+	}
+	
 	public static bool IsAchieved(string achName, int id = 0)
 	{
-		return false;
+		MCP.Achievement a = Find(achName, id);
+		return a != null && a.achieved;
 	}
 }

@@ -298,7 +298,7 @@ public class Login_Screen : MonoBehaviour
 		if (!noConnectivity && !outOfDate && MCP.cortexVersion != null && !loginProblem)
 		{
 			if (!showPassword)
-				passwordToEdit = GUI.PasswordField(new Rect(screenSize.width * 0.265f, buttonSpacer * 3, screenSize.width * 0.695f, elementHeight), passwordToEdit, "*"[0], 25, "MainInput");
+				passwordToEdit = GUI.PasswordField(new Rect(screenSize.width * 0.265f, buttonSpacer * 3, screenSize.width * 0.695f, elementHeight), passwordToEdit, "*"[0], 32, "MainInput");
 			else
 				passwordToEdit = GUI.TextField(new Rect(screenSize.width * 0.265f, buttonSpacer * 3, screenSize.width * 0.695f, elementHeight), passwordToEdit, "MainInput");
 		}

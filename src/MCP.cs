@@ -310,7 +310,7 @@ public class MCP : MonoBehaviour
 		public int currentProgress;
 		public List<int> targetProgress = new List<int>();
 		public Texture icon;
-		public bool showing;
+		public bool showing = true;
 		public bool achieved;
 
 		public Achievement(int target)
@@ -791,6 +791,17 @@ public class MCP : MonoBehaviour
 			if (profile.firstName == null) profile.firstName = userInfo.firstName;
 			if (profile.lastName == null) profile.lastName = userInfo.lastName;
 			GetTheme(profile.myInventory.themes.FindIndex(t => t.themeIndex == profile.themeIndex));
+			// The catalogue with the inventory's rank and progress, a reference kept for each.
+			if (profile.myInventory.achievements == null) profile.myInventory.achievements = new List<Inventory.AchievementReference>();
+			achievements = GetAchievements();
+			foreach (Achievement a in achievements)
+			{
+				Inventory.AchievementReference r = profile.myInventory.achievements.Find(x => x.name == a.name);
+				if (r == null) profile.myInventory.achievements.Add(r = new Inventory.AchievementReference { name = a.name });
+				a.achieved = r.achieved;
+				a.rank = r.rank;
+				a.currentProgress = r.progress;
+			}
 		});
 		yield return Send("Insight/GetInsightStatus.php", UserForm(), text => insightStatus = JsonMapper.ToObject<InsightStatus>(text));
 	}
@@ -1133,9 +1144,11 @@ public class MCP : MonoBehaviour
 			text => NewGraph_API.feedbackOnFeedbackExists = true);
 	}
 
+	/// <summary>Leaves isTransmitting alone: the main menu starts it each frame until its map pass, which waits for no
+	/// transmission, is done.</summary>
 	public static IEnumerator GetNumberOfReferrales(string guid)
 	{
-		return Send("Ambassador/GetNumberOfReferrals.php", UserForm("id", guid), null);
+		yield return new WWW(serverURL + "Ambassador/GetNumberOfReferrals.php", UserForm("id", guid));
 	}
 
 	public static IEnumerator GetMentorProfile()

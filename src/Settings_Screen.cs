@@ -1687,8 +1687,8 @@ public class Settings_Screen : MenuScreen
 			toggleXPos += teamButtonsWidth * multiplier;
 		}
 		
-		// The vertical position uses toggleXPos, which is the accumulated tab width.
-		if (DoButton(new Rect(rightPanelRect.width * 0.5f - teamButtonsWidth * 0.5f, toggleXPos, teamButtonsWidth, bottomPanelSpacer), MCP.Text(TextId.Reminders),"MainButton",true))
+		// On the row under the tabs.
+		if (DoButton(new Rect(rightPanelRect.width * 0.5f - teamButtonsWidth * 0.5f, bottomPanelSpacer, teamButtonsWidth, bottomPanelSpacer), MCP.Text(TextId.Reminders),"MainButton",true))
 		{
 			scrollPosition = Vector2.zero;
 			

@@ -10,6 +10,7 @@ public class TrialExpired : MenuScreen {
 	void Start ()
 	{
         Init();
+        isPopUpVisible = false;
         buttonStyle = new GUIStyle();
         buttonStyle.alignment = TextAnchor.MiddleCenter;
         popUpTex = Resources.Load("GUI/app_popup_bg") as Texture;

@@ -1,5 +1,6 @@
 // The scene table's part for the core and menu screens (see Scenes.cs).
 using System.Linq;
+using LitJson;
 using UnityEngine;
 using static SceneKit;
 
@@ -26,7 +27,11 @@ public static partial class Scenes
 		// The player goes back through the EmptyMenu_Screen beside it on the camera.
 		Scene("WebVideoPlayer", () => { GameObject cam = MainCamera(); Add<EmptyMenu_Screen>(cam); Add<WebVideoPlayer>(cam); });
 		// Nothing in the app loads these three (see README): they run from scenes under their own names.
-		Scene("Profile_Screen", () => Add<Profile_Screen>(MainCamera()));
+		Scene("Profile_Screen", () =>
+		{
+			GameObject avatar = SocialAvatar();
+			Add<Profile_Screen>(MainCamera(), s => { s.avatarPrefab = avatar; s.store_Entries = JsonMapper.ToObject<Profile_Screen.Store_Entry[]>(StoreEntries().text); });
+		});
 		Scene("About_Screen", () => Add<About_Screen>(MainCamera()));
 		Scene("Debug_Screen", () => Add<Debug_Screen>(MainCamera()));
 	}

@@ -129,8 +129,8 @@ namespace Game.Tests
 			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
 			{
 				int before = ELANNotification.Scheduled.Count;
-				// Monday's tick box, the first reminder's tick box, its hour up by one, then save.
-				play.Do("frames 3", "click " + MCP.Text(TextId.Reminders), "frames 2", "tap 218 339", "tap 92 428", "tap 192 519", "frames 1");
+				// The Reminders button under the tabs, Monday's tick box, the first reminder's tick box, its hour up by one, then save.
+				play.Do("frames 3", "tap 512 163", "frames 2", "tap 218 339", "tap 92 428", "tap 192 519", "frames 1");
 				play.Do("click " + MCP.Text(TextId.SaveReminders), "frames 2");
 				Assert.True(MCP.GetPlayerPrefBool("Reminder Notification"));
 				ELANNotification reminder = ELANNotification.Scheduled.Skip(before).Single();
@@ -151,18 +151,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AchievementGalleryShowsAFriendsAchievements()
+		public void AchievementGalleryShowsOnesOwnAchievementsAcrossALogin()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Register_Screen"))
+			using (var play = Play.AtLogin())
 			{
-				// As FriendProfile_Screen fills it: the full list, marked with what the friend achieved.
-				MCP.displayedAchievements = MCP.GetAchievements();
-				MCP.displayedAchievements[0].achieved = true;
-				MCP.displayedAchievements[0].rank = 1;
-				MCP.ownProfile = false;
-				play.Do("scene AchievementGallery", "frames 3");
-				Assert.True(play.Shows(MCP.displayedAchievements[0].icon.name), play.Screen);
-				Assert.False(play.Shows(MCP.displayedAchievements[1].icon.name), play.Screen);
+				for (int login = 0; login < 2; login++)
+				{
+					// The main menu sets the progress (mentor: 1000 ZingBits earned, Kerching's second rank); the profile
+					// opens from the map, and saving it sends the achievements with the inventory.
+					play.LogIn("mentor", "mentor123").Until(() => StandIn.CurrentScene == "Main_Screen").Do("wait 3");
+					foreach (string popup in new[] { "OK", "Continue" }) // the day's award, then the welcome back
+						if (play.Shows(popup)) play.Do("click " + popup, "frames 2");
+					play.Do("scene MyZing_Screen", "wait 2.5", "click Profile", "frames 2", "click #402", "frames 1", "click #412");
+					play.Until(() => ServerStandIn.Profile("mentor")["myInventoryJSON"].Contains("{\"name\":\"Kerching\",\"achieved\":true,\"rank\":2,\"progress\":1000}"));
+					play.Do("frames 1", "click #401", "frames 2");
+					Assert.True(play.Shows("social-invfriends-25"), play.Screen);
+					Assert.All(MCP.displayedAchievements.Where(a => a.icon.name.StartsWith("social-")), a => Assert.Equal(MCP.userInfo.friend_list.friends.Count, a.currentProgress));
+					play.Do("tap 990 30", "wait 1", "click LOGOUT").Until(() => StandIn.CurrentScene == "Login_Screen_New" && MCP.cortexVersion != null).Do("frames 2");
+				}
+			}
+		}
+
+		[Fact]
+		public void ProfileScreenRunsOnTheStoreEntries()
+		{
+			// Nothing in the app loads Profile_Screen (see README): its scene of its own name; leaving it runs OnDestroy.
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Profile_Screen"))
+			{
+				play.Do("frames 5", "scene Settings_Screen", "frames 1");
+				Assert.DoesNotContain(StandIn.LogLines.SkipWhile(l => l != "[scene] loaded Profile_Screen"), l => l.Contains("[exception]"));
 			}
 		}
 
@@ -183,7 +200,10 @@ namespace Game.Tests
 			using (var play = Play.LoggedIn("oldtrial", "trial123", "Main_Screen_Blank"))
 			{
 				play.Until(() => StandIn.CurrentScene == "TrialExpired").Do("frames 2");
-				Assert.True(play.Shows("Leave Feedback"), play.Screen);
+				play.Do("click Leave Feedback", "frames 1");
+				Assert.Contains("[OpenURL] mailto:hello@feedback.example?subject=ZingUp Feedback", StandIn.LogLines);
+				play.Do("click Insight Report", "frames 1");
+				Assert.Equal("InsightFeedbackReport_Screen", StandIn.CurrentScene);
 			}
 		}
 

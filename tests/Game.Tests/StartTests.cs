@@ -75,7 +75,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RememberMeKeepsTheUserNameAcrossARestart()
+		public void RememberMeLogsInAgainAfterARestart()
 		{
 			using (Play play = Play.AtLogin())
 			{
@@ -85,6 +85,8 @@ namespace Game.Tests
 			using (Play play = Play.AtLogin(freshDevice: false))
 			{
 				Assert.True(play.Shows("mentor") || StandInGUI.Drawn.Any(c => c.Text == "mentor"), play.Screen);
+				play.Do("click #3").Until(() => MCP.loginCompleted);
+				Assert.True(MCP.loginSuccess, play.Screen);
 			}
 		}
 
