@@ -18,6 +18,7 @@ public class AchievementGallery : MenuScreen
 	private Texture silverStar;
 	
 	private bool achPopup = false;
+	private MCP.Achievement selectedAchievement;
 	
 	private void GetAchievements()
 	{
@@ -91,7 +92,7 @@ public class AchievementGallery : MenuScreen
 			// styles are shared with other screens.
 			int originalFontSize = GUI.skin.GetStyle("MyGamesTitleText").fontSize;
 			GUI.skin.GetStyle("MyGamesTitleText").fontSize = 32;
-			
+			achPopup = DoAchievementPopup(new Rect(screenSize.width * 0.15f, screenSize.height * 0.15f, screenSize.width * 0.7f, screenSize.height * 0.7f), selectedAchievement, GUI.skin.GetStyle("MyGamesTitleText"), GUI.skin.GetStyle("MyGamesLabelText"));
 			GUI.skin.GetStyle("MyGamesTitleText").fontSize = originalFontSize;
 		}
 		else
@@ -154,6 +155,7 @@ public class AchievementGallery : MenuScreen
 							}
 							else displayedDesc = achievements[i].desc.TrimEnd('\n') + '\n';
 						}
+						selectedAchievement = achievements[i];
 						achPopup = true;
 					}
 					// The tint is reset after each button so it does not carry over to the next
@@ -197,6 +199,7 @@ public class AchievementGallery : MenuScreen
 					{
 						displayedDesc = achievements[i].desc;
 					}
+					selectedAchievement = achievements[i];
 					achPopup = true;
 				}
 				GUI.color = currentColor;
@@ -235,6 +238,7 @@ public class AchievementGallery : MenuScreen
 					{
 						displayedDesc = achievements[i].desc;
 					}
+					selectedAchievement = achievements[i];
 					achPopup = true;
 				}
 				GUI.color = currentColor;

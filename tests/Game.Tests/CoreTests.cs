@@ -195,7 +195,9 @@ namespace Game.Tests
 					play.Until(() => ServerStandIn.Profile("mentor")["myInventoryJSON"].Contains("{\"name\":\"Kerching\",\"achieved\":true,\"rank\":2,\"progress\":1000}"));
 					play.Do("frames 1", "click #401", "frames 2");
 					Assert.True(play.Shows("social-invfriends-25"), play.Screen);
-					Assert.All(MCP.displayedAchievements.Where(a => a.icon.name.StartsWith("social-")), a => Assert.Equal(MCP.userInfo.friend_list.friends.Count, a.currentProgress));
+					play.Do("click social-invfriends-25", "frames 1"); // its details: the progress is the friend count
+					Assert.True(play.Shows("Achievement Details:") && StandInGUI.Drawn.Any(c => c.Text.EndsWith(" [" + MCP.userInfo.friend_list.friends.Count + "/25]")), play.Screen);
+					play.Do("click Close", "frames 1");
 					play.Do("tap 990 30", "wait 1", "click LOGOUT").Until(() => StandIn.CurrentScene == "Login_Screen_New" && MCP.cortexVersion != null).Do("frames 2");
 				}
 			}
