@@ -1,5 +1,5 @@
 // The host's session: the scene table registered, the server stand-in started, and the commands a user gives
-// (frames N, wait S, click TEXT, tap X Y, drag X1 Y1 X2 Y2 ..., type TEXT, key NAME, touch OBJECT, screen, scene NAME, quit).
+// (frames N, wait S, click TEXT, tap X Y, drag X1 Y1 X2 Y2 ..., type TEXT, key NAME, touch OBJECT, tilt X Y Z, screen, scene NAME, quit).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -40,6 +40,7 @@ public class HostSession : IDisposable
 		StartServer();
 		beforeScene?.Invoke();
 		StandIn.Reset();
+		StandInInput.Acceleration = Vector3.zero;
 		Scenes.Register();
 		StandIn.LoadScene(firstScene);
 		StandIn.Frame();
@@ -88,6 +89,10 @@ public class HostSession : IDisposable
 			case "touch":
 				if (!StandIn.Touch(arg)) return "no object \"" + arg + "\" in the scene";
 				StandIn.Frames(2);
+				return null;
+			case "tilt":
+				float[] a = Array.ConvertAll(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), v => float.Parse(v, CultureInfo.InvariantCulture));
+				StandInInput.Acceleration = new Vector3(a[0], a[1], a[2]);
 				return null;
 			case "screen": return "[screen " + StandIn.CurrentScene + "]\n" + StandInGUI.Describe();
 			case "scene": StandIn.LoadScene(arg); StandIn.Frame(); return null;

@@ -79,23 +79,18 @@ namespace Game.Tests
 		[Fact]
 		public void BalanceCheckJrHoldsThePosesAndSendsTheTilt()
 		{
-			StandInInput.Acceleration = new Vector3(0.1f, -0.2f, -0.9f);
-			try
+			using (Play play = Start("Insight_BalanceCheck_Jr", "BalanceCheckJr"))
 			{
-				using (Play play = Start("Insight_BalanceCheck_Jr", "BalanceCheckJr"))
+				PlayThrough(play.Do("tilt 0.1 -0.2 -0.9"), "BalanceCheckJr", 400f, "frames 30", "tap 881 708");
+				JsonElement log = Stored("BalanceCheckJr").GetProperty("insightData");
+				Assert.Equal(5, log.GetArrayLength());
+				Assert.All(log.EnumerateArray(), e =>
 				{
-					PlayThrough(play, "BalanceCheckJr", 400f, "frames 30", "tap 881 708");
-					JsonElement log = Stored("BalanceCheckJr").GetProperty("insightData");
-					Assert.Equal(5, log.GetArrayLength());
-					Assert.All(log.EnumerateArray(), e =>
-					{
-						Assert.Equal(-0.2, e.GetProperty("X").GetDouble(), 3); // the device's y axis
-						Assert.Equal(0.1, e.GetProperty("Y").GetDouble(), 3);
-						Assert.Equal(-0.9, e.GetProperty("Z").GetDouble(), 3);
-					});
-				}
+					Assert.Equal(-0.2, e.GetProperty("X").GetDouble(), 3); // the device's y axis
+					Assert.Equal(0.1, e.GetProperty("Y").GetDouble(), 3);
+					Assert.Equal(-0.9, e.GetProperty("Z").GetDouble(), 3);
+				});
 			}
-			finally { StandInInput.Acceleration = Vector3.zero; }
 		}
 
 		[Fact]

@@ -174,13 +174,12 @@ namespace Game.Tests
 			{
 				for (int stage = 0; stage < 5; stage++)
 				{
-					StandInInput.Acceleration = new Vector3(0.1f * stage, -0.5f, -0.8f);
+					play.Do("tilt 0." + stage + " -0.5 -0.8");
 					Next(play);
 					play.Until(() => play.Shows("#3511"), 40).Do("click #3511");
 				}
 				play.Do("frames 1", "click #3511");
 				HandsOver(play);
-				StandInInput.Acceleration = Vector3.zero;
 				JsonElement log = Stored("demo", "BalanceCheck").GetProperty("insightData");
 				Assert.Equal(5, log.GetArrayLength());
 				for (int stage = 0; stage < 5; stage++)
@@ -521,8 +520,7 @@ namespace Game.Tests
 			{
 				play.Do("frames 2", "click Start", "frames 5");
 				Assert.True(play.Shows("In inner ring"), play.Screen);
-				StandInInput.Acceleration = new Vector3(0.05f, 0f, 0f);
-				play.Do("wait 3");
+				play.Do("tilt 0.05 0 0", "wait 3");
 				Assert.False(play.Shows("In outer ring"), play.Screen);
 				Assert.True(GameObject.Find("Ball").transform.position.x > 3f);
 				play.Do("wait 58");
