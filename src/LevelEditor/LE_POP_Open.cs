@@ -23,6 +23,7 @@ namespace LevelEditor {
 					LevelEditor.LoadMap( "Map/" + LevelEditor.info[i].Name );
 					LevelEditor.info = null;
 					Close();
+					break;
 				}
 			}
 			GUI.EndScrollView();

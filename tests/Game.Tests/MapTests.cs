@@ -178,7 +178,7 @@ namespace Game.Tests
 			finally { if (file != null) File.Delete(file); }
 		}
 
-		/// <summary>In the map editor File > Open loads the map file (its nodes are the ones it saves); a day dragged moves with the
+		/// <summary>In the map editor File > Open loads the map file (its nodes are the ones it saves) and closes; a day dragged moves with the
 		/// pointer and the lines are redrawn; File > Save writes the days where they stand (a throw-away file, deleted
 		/// after); File > New clears the map.</summary>
 		[Fact]
@@ -192,6 +192,7 @@ namespace Game.Tests
 					file = Path.Combine(Application.dataPath, "Resources", "Map", "maptest.json");
 					play.Do("frames 2", "click File", "click Open", "frames 1", "click CourseMap.json", "frames 1");
 					Assert.Equal(MCP.ReadJSONMap().Count, LevelEditor.LevelEditor.map.Count);
+					Assert.False(Logged("[exception]"), play.Screen);
 					GameObject day = GameObject.FindGameObjectsWithTag("Node").First(n => n.GetComponentInChildren<MapNode>().dayIndex == 1);
 					GameObject.Find("MapCamera").transform.position = day.transform.position - new Vector3(0, 0, 10);
 					play.Do("drag 512 384 562 384 612 384");
