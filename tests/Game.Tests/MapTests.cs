@@ -47,10 +47,8 @@ namespace Game.Tests
 		[Fact]
 		public void DayPopupLeadsToTheDaysActivityWhenNoInsightIsDue()
 		{
-			using (Play play = Map("demo", "demo123"))
+			using (Play play = Map("trialshop", "trial789")) // day 10, past its first Insight
 			{
-				MCP.userInfo.memberProfile.currentInsightNumber = "1";
-				play.Do("frames 1");
 				Assert.False(play.Shows("#349"), play.Screen);
 				play.Do("click #301");
 				Assert.True(Logged("to 'NewTodaysActivityScreen'"), play.Screen);
