@@ -218,8 +218,6 @@ public class AmbForum_Screen : MyZingTeam_Screen
 						if (DoButton(new Rect(topPanelRect.width * 0.05f + elementHeight * 0.8f, elementHeight * 8, topPanelRect.width * 0.3f, elementHeight),
 									  MCP.Text(MCP.TextIndex.SUBMIT_REPLY), "MainButton", true) || DoButton(new Rect(topPanelRect.width * 0.05f, elementHeight * 8, elementHeight * 0.85f, elementHeight), string.Empty, "MainButton", true)) {
 							if (MCP.userInfo != null) {
-								// Only spaces are escaped; other reserved characters such as & or
-								// = in the text are sent unchanged and would split the query.
 								string eventString = "json=respond/submit_comment" +
 									"&parent=" + selectedComment.id +
 									"&content=" + ReplaceSpaces(commentContent) +
@@ -569,8 +567,8 @@ public class AmbForum_Screen : MyZingTeam_Screen
 	
 	private string ReplaceSpaces(string s)
 	{
-		// Only spaces are encoded, e.g. "a b" becomes "a%20b".
-		return s.Replace(" ", "%20");
+		// The whole value is escaped, e.g. "a & b" becomes "a+%26+b".
+		return WWW.EscapeURL(s);
 	}
 
 	/// <summary>

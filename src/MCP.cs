@@ -898,14 +898,9 @@ public class MCP : MonoBehaviour
 		return Send("Messages/SendSingleUserNotification.php", UserForm("from", from, "to", to, "subject", subject, "message", message, "type", type), null);
 	}
 
-	/// <summary>The inbox; a friend request not yet accepted (type "3") flags the friends list.</summary>
 	public static IEnumerator GetMessages()
 	{
-		return Send("Messages/GetMessages.php", UserForm(), text =>
-		{
-			zingMessages = JsonMapper.ToObject<ZingMessages>(text);
-			friendsListNeedsUpdating = zingMessages.messages.Exists(m => m.type == "3" && m.hasTripped == "0");
-		});
+		return Send("Messages/GetMessages.php", UserForm(), text => zingMessages = JsonMapper.ToObject<ZingMessages>(text));
 	}
 
 	public static IEnumerator GetAmbassadorMessages()
@@ -974,11 +969,11 @@ public class MCP : MonoBehaviour
 		return Send("Friends/GetFriends.php", UserForm("friend", username), text => userInfo.friend_list = JsonMapper.ToObject<FriendList>(text));
 	}
 
-	/// <summary>Accepts the friend requests waiting for the user, then reloads friends and messages.</summary>
+	/// <summary>Accepts the request of the sender that an Accept button fetched (GetFriendInfo), then reloads friends and messages.</summary>
 	public static IEnumerator AcceptFriend()
 	{
-		yield return Send("Friends/AcceptFriend.php", UserForm(), null);
 		friendsListNeedsUpdating = false;
+		yield return Send("Friends/AcceptFriend.php", UserForm("friend", selectedFriend.username), null);
 		yield return GetFriends(userInfo.username);
 		yield return GetMessages();
 	}
@@ -988,9 +983,14 @@ public class MCP : MonoBehaviour
 		return Send("Friends/AddFriend.php", UserForm("friend", username), null);
 	}
 
+	/// <summary>The sender of the request whose Accept was pressed, into selectedFriend; the screens then call AcceptFriend.</summary>
 	public static IEnumerator GetFriendInfo(string username)
 	{
-		return Send("Friends/GetFriendInfo.php", UserForm("friend", username), text => selectedFriend = JsonMapper.ToObject<Friend>(text));
+		return Send("Friends/GetFriendInfo.php", UserForm("friend", username), text =>
+		{
+			selectedFriend = JsonMapper.ToObject<Friend>(text);
+			friendsListNeedsUpdating = true;
+		});
 	}
 
 	public static IEnumerator SearchForFriends(string search)
@@ -1207,10 +1207,12 @@ public class MCP : MonoBehaviour
 		return Send("Ambassador/GetDownstream.php", UserForm("id", guid, "tiers", tiers.ToString()), text => downstreamString = text);
 	}
 
+	/// <summary>Stores the score, then reloads the user's ambassador profile, whose training progression the training list shows.</summary>
 	public static IEnumerator SetAmbassadorTrainingScore(string trainingName, float percentage, bool hasPassed, string guid)
 	{
-		return Send("Ambassador/SetTrainingScore.php", UserForm("id", guid, "trainingName", trainingName,
+		yield return Send("Ambassador/SetTrainingScore.php", UserForm("id", guid, "trainingName", trainingName,
 			"trainingPercentage", percentage.ToString(), "hasPassed", hasPassed ? "1" : "0"), null);
+		yield return GetAmbassadorProfile(guid, true);
 	}
 
 	/// <summary>Reads the forum's posts, then calls ServerResponseReceived(action, status) on the forum screens.</summary>

@@ -491,7 +491,7 @@ public class NewMessages_Screen : MenuScreen
                         // that word is kept in goalString[3] and appended after the unit text.
                         string millistring = goalString[3].Split(' ')[0];
                         goalString[3] = goalString[3].Substring(millistring.Length, goalString[3].Length - millistring.Length);
-                        millistring = millistring.TrimStart('0');
+                        millistring = int.Parse(millistring) + "";
                         // Milliseconds are always written, even when the other units are all
                         // skipped, and always get the "and " joiner.
                         if (int.Parse(millistring) == 1)

@@ -263,7 +263,9 @@ static class Endpoints
 			result = "notjunior";
 		else if (r["isJunior"] != "1" && u.isJunior == "1")
 			result = "notadult";
-		return Json.Write(UserInfo(u, result));
+		Dictionary<string, object> info = UserInfo(u, result);
+		info["friend_list"] = new { friends = Friend(s, u) };
+		return Json.Write(info);
 	}
 
 	static string GetMemberProfile(State s, Request r)
@@ -314,7 +316,7 @@ static class Endpoints
 	#endregion
 
 	#region Friends
-	/// <summary>A friend request: a type "3" message to the friend, accepted by the friend's AcceptFriend.</summary>
+	/// <summary>A friend request: a type "3" message to the friend, accepted by the friend's AcceptFriend with this sender.</summary>
 	static string AddFriend(State s, Request r)
 	{
 		User u = Auth(s, r);
@@ -327,7 +329,7 @@ static class Endpoints
 	static string AcceptFriend(State s, Request r)
 	{
 		User u = Auth(s, r);
-		foreach (Message m in s.messages.FindAll(m => m.to == u.username && m.type == "3" && m.hasTripped == "0"))
+		foreach (Message m in s.messages.FindAll(m => m.to == u.username && m.from == r["friend"] && m.type == "3" && m.hasTripped == "0"))
 		{
 			User f = s.FindUser(m.from);
 			if (f != null && !u.friends.Contains(f.username))
@@ -457,7 +459,9 @@ static class Endpoints
 			["contact"] = u.email, ["email"] = u.email, ["phoneNumber"] = u.phone, ["isAmbassador"] = u.isAmbassador, ["tier"] = "1" }) });
 	}
 
-	/// <summary>The users below the ambassador, tier by tier, down to the number of tiers asked.</summary>
+	/// <summary>The ambassadors below the ambassador, tier by tier, down to the number of tiers asked, each with its clients (the
+	/// users it brought who are not ambassadors), and the asking ambassador's own clients: the screen counts each listed ambassador
+	/// and adds the clients, so each person of the downline counts once.</summary>
 	static string GetDownstream(State s, Request r)
 	{
 		Auth(s, r);
@@ -467,19 +471,17 @@ static class Endpoints
 			tiers = int.MaxValue; // the revenue screen asks with 0 tiers: the whole network
 		List<object> list = new List<object>();
 		List<User> level = new List<User> { top };
-		int clients = 0;
 		for (int tier = 1; tier <= tiers && level.Count > 0; tier++)
 		{
-			List<User> next = s.users.FindAll(u => level.Exists(l => l.guid == u.sguid));
+			List<User> next = s.users.FindAll(u => u.isAmbassador && level.Exists(l => l.guid == u.sguid));
 			foreach (User u in next)
 			{
 				int count = s.users.Count(c => c.sguid == u.guid && !c.isAmbassador);
 				list.Add(new { tier = tier.ToString(), firstname = u.firstName, lastname = u.lastName, username = u.username, guid = u.guid, sguid = u.sguid, clientCount = count });
-				if (!u.isAmbassador) clients++;
 			}
 			level = next;
 		}
-		return Json.Write(new { downstream = list, clientCount = clients });
+		return Json.Write(new { downstream = list, clientCount = s.users.Count(c => c.sguid == top.guid && !c.isAmbassador) });
 	}
 	#endregion
 

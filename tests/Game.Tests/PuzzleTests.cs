@@ -204,6 +204,7 @@ namespace Game.Tests
 				Call(play, MCP.AddFriend("mentor"));
 				Call(play, MCP.CheckLogin("mentor", MCP.Md5Sum("mentor123" + MCP.secretKey)));
 				MCP.userInfo = mentor;
+				Call(play, MCP.GetFriendInfo("demo"));
 				Call(play, MCP.AcceptFriend());
 
 				play.Do("frames 2", "click BRAIN BLOCKS");

@@ -35,38 +35,72 @@ namespace Game.Tests
 
 		static string Dump(string user) { return ServerStandIn.Dump(user); }
 
-		[Fact]
-		public void AddFriendsSearchesAUserAndSendsAFriendRequest()
+		/// <summary>The side menu's LOGOUT; the next user logs in on the login screen (a fresh device: no PlayerPrefs).</summary>
+		static void LogInAs(Play play, string user, string password)
 		{
-			using (var play = Play.LoggedIn("demo", "demo123", "ZingSocial_Screen"))
-			{
-				play.Do("frames 2", "click Add Friends", "frames 1");
-				Fill(play, 0, "ment");
-				play.Do("click Search");
-				play.Until(() => play.Shows("mentor"));
-				TapOn(play, "mentor");
-				play.Do("frames 1", "click Send Request");
-				play.Until(() => Dump("mentor").Contains("\"type\":\"3\""));
-				Assert.Contains("\"from\":\"demo\"", Dump("mentor"));
-			}
+			play.Do("tap 990 30", "wait 1", "click LOGOUT");
+			PlayerPrefs.DeleteAll();
+			play.Until(() => StandIn.CurrentScene == "Login_Screen_New").Do("frames 2").LogIn(user, password);
+		}
+
+		/// <summary>The main menu past its popups (a new day's, the welcome), then its social button.</summary>
+		static void Social(Play play)
+		{
+			play.Until(() => play.Shows("Continue") || play.Shows("OK"));
+			while (play.Shows("Continue") || play.Shows("OK"))
+				play.Do(play.Shows("Continue") ? "click Continue" : "click OK", "wait 1");
+			TapOn(play, "#129");
+		}
+
+		/// <summary>The social screen's Add Friends: finds mentor and sends the request.</summary>
+		static void RequestMentor(Play play)
+		{
+			play.Do("frames 2", "click Add Friends", "frames 1");
+			Fill(play, 0, "ment");
+			play.Do("click Search");
+			play.Until(() => play.Shows("mentor"));
+			TapOn(play, "mentor");
+			play.Do("frames 1", "click Send Request");
+			play.Until(() => play.Shows("Dismiss")).Do("click Dismiss", "frames 1");
+		}
+
+		/// <summary>The rows of Messages' friend requests, each under the date of its request.</summary>
+		static Rect[] Requests()
+		{
+			var drawn = StandInGUI.Drawn.ToList();
+			return Enumerable.Range(0, drawn.Count).Where(i => drawn[i].Text.Contains('/') && System.DateTime.TryParse(drawn[i].Text, out _))
+				.Select(i => drawn.Skip(i).First(b => b.Kind == "Button").Rect).ToArray();
+		}
+
+		/// <summary>Selects the first of the requests and presses Accept Friend.</summary>
+		static void AcceptFirstRequest(Play play, int requests)
+		{
+			play.Until(() => Requests().Length == requests);
+			play.Do("tap " + (int)Requests()[0].center.x + " " + (int)Requests()[0].center.y, "click Accept Friend");
 		}
 
 		[Fact]
-		public void MessagesAcceptsAFriendRequestAndChatsWithTheFriend()
+		public void MessagesAcceptsOnlyTheFriendRequestWhoseAcceptIsPressedAndTheFriendsChat()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "Main_Screen_Blank"))
+			using (var play = Play.LoggedIn("newtrial", "trial456", "ZingSocial_Screen"))
 			{
-				As(play, "7d2f3a10-0004-4c1e-9a11-000000000004", "Friends/AddFriend.php", "friend", "mentor");
-				play.Until(() => play.Shows("Continue")).Do("click Continue", "frames 2"); // the main menu's welcome popup
-				TapOn(play, "#129"); // the main menu's social button
-				play.Do("frames 2");
-				play.Do("click Messages");
-				play.Until(() => play.Shows("oldtrial"));
-				Assert.Contains("oldtrial", Dump("mentor").Split("\"friends\"")[1].Split(']')[0]);
-				play.Do("click oldtrial", "frames 5");
+				RequestMentor(play);
+				LogInAs(play, "streak", "streak123");
+				Social(play);
+				RequestMentor(play);
+				LogInAs(play, "mentor", "mentor123");
+				Social(play);
+				play.Do("frames 2", "click Messages");
+				AcceptFirstRequest(play, 2); // newtrial's, the first sent
+				play.Until(() => play.Shows("newtrial") && Requests().Length == 1);
+				Assert.False(play.Shows("streak"), play.Screen);
+				Assert.Equal("[\"newtrial\"", Dump("mentor").Split("\"friends\":")[1].Split(']')[0]);
+				Assert.Contains("\"type\":\"3\",\"hasTripped\":\"0\"", Dump("streak")); // streak's request still waits
+				LogInAs(play, "newtrial", "trial456");
+				play.Do("scene ZingSocial_Screen", "frames 2", "click Messages", "frames 2", "click mentor", "frames 5");
 				Fill(play, 0, "Hello friend");
 				play.Do("click Send Message");
-				play.Until(() => Dump("oldtrial").Contains("Hello friend"));
+				play.Until(() => Dump("mentor").Contains("Hello friend"));
 			}
 		}
 
@@ -111,15 +145,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void MyTrainingQuestionnaireIsScoredAndStored()
+		public void MyTrainingQuestionnaireIsScoredStoredAndListedAfterARetake()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "MyTraining_Screen"))
 			{
 				play.Until(() => play.Shows("Training 1"));
-				play.Do("click Training 1", "click Start Questionnaire", "click Answer A", "click Next Question", "click Answer B", "click Answer C", "click Submit");
+				play.Do("click Training 1", "click Start Questionnaire", "click Answer A", "click Next Question", "frames 1", "click Submit");
 				play.Until(() => Dump("mentor").Contains("Training_1"));
+				Assert.True(play.Shows("TRY AGAIN"), play.Screen);
+				play.Do("scene MyTraining_Screen"); // opened again: the stored 33.3% is listed
+				play.Until(() => play.Shows("Training 1"));
+				play.Do("click Training 1", "click Start Questionnaire", "click Answer A", "click Next Question", "click Answer B", "click Answer C", "click Submit");
 				Assert.True(play.Shows("PASSED!"), play.Screen);
-				Assert.Contains("\"trainingPercentage\":\"100\"", Dump("mentor"));
+				play.Until(() => Dump("mentor").Contains("\"trainingPercentage\":\"100\""));
+				play.Do("click Return To Training");
+				play.Until(() => play.Shows("Training 1") && play.Shows("100%"));
 			}
 		}
 
@@ -136,13 +176,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void MyRevenueDrawsTheDownlineOfTheAmbassador()
+		public void MyRevenueCountsEachPersonOfTheDownlineOnce()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "MLM_Test"))
 			{
-				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith("You are transforming") && c.Text != "You are transforming 0 lives"));
-				play.Do("frames 2");
-				Assert.NotNull(GameObject.Find("Tier 1 client 0"));
+				// mentor's five clients: demo, junior, oldtrial, newtrial and streak
+				play.Until(() => play.Shows("You are transforming 5 lives")).Do("frames 2");
+				TapOn(play, "Revenue");
+				play.Do("frames 1");
+				Assert.True(play.Shows("39.00"), play.Screen); // the five clients at 31.2 a client and 25%
 			}
 		}
 
@@ -152,17 +194,19 @@ namespace Game.Tests
 			using (var play = Play.LoggedIn("mentor", "mentor123", "AmbForum_Screen"))
 			{
 				play.Do("frames 5", "click #TextIndex.NEW_MESSAGE", "frames 1");
-				Fill(play, 0, "Subject one");
-				Fill(play, 1, "Body one");
+				Fill(play, 0, "Q&A = answers");
+				Fill(play, 1, "a=1 & b=2");
 				play.Do("click #TextIndex.SUBMIT_REPLY");
-				play.Until(() => play.Shows("Subject one") && play.Shows("#TextIndex.FORUM_DATE"));
-				TapOn(play, "Subject one");
-				play.Do("frames 1", "click #TextIndex.REPLY", "frames 1");
-				Fill(play, 0, "Comment one");
+				play.Until(() => play.Shows("Q&A = answers") && play.Shows("#TextIndex.FORUM_DATE"));
+				TapOn(play, "Q&A = answers");
+				play.Do("frames 1");
+				Assert.True(play.Shows("a=1 & b=2"), play.Screen);
+				play.Do("click #TextIndex.REPLY", "frames 1");
+				Fill(play, 0, "Tea & biscuits");
 				play.Do("click #TextIndex.SUBMIT_REPLY");
-				play.Until(() => play.Shows("mentor: Comment one"));
+				play.Until(() => play.Shows("mentor: Tea & biscuits"));
 				play.Do("click #TextIndex.DELETE");
-				play.Until(() => play.Shows("#TextIndex.NEW_MESSAGE") && !play.Shows("Subject one"));
+				play.Until(() => play.Shows("#TextIndex.NEW_MESSAGE") && !play.Shows("Q&A = answers"));
 			}
 		}
 
@@ -221,18 +265,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AChallengeInTheChatOpensTheGameAtItsLevel()
+		public void AChallengeInTheChatShowsItsTimeAndOpensTheGameAtItsLevel()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "ZingSocial_Screen"))
 			{
 				As(play, OldTrial, "Friends/AddFriend.php", "friend", "mentor");
 				// The text GameBaseMenu.ChallengePlayer sends: user, text 1713, time, text 1714, difficulty, level, text 1715, game.
 				As(play, OldTrial, "Messages/PostPrivateMessage.php", "to", "mentor", "from", "oldtrial", "subject", "#1711", "type", "4",
-					"message", "oldtrial t1 t2 t3 t4 t5 t6 t7 t8 00:01:05:250 t9 t10 Easy 1 t11 Block Pairs!");
+					"message", "oldtrial t1 t2 t3 t4 t5 t6 t7 t8 00:00:42:000 t9 t10 Easy 1 t11 Block Pairs!");
 				play.Do("scene ZingSocial_Screen", "frames 2", "click Messages");
-				play.Until(() => play.Shows("oldtrial"));
-				play.Do("click oldtrial");
-				play.Until(() => StandInGUI.Drawn.Any(c => c.Text.EndsWith("and 250 milliseconds t9 t10 Easy 1 t11 Block Pairs!")));
+				AcceptFirstRequest(play, 1);
+				play.Until(() => play.Shows("oldtrial")).Do("click oldtrial");
+				play.Until(() => play.Shows("oldtrial t1 t2 t3 t4 t5 t6 t7 t8 42 seconds, and 0 milliseconds t9 t10 Easy 1 t11 Block Pairs!"));
 				TapOn(play, StandInGUI.Drawn.First(c => c.Text.EndsWith("Block Pairs!")).Text);
 				play.Until(() => StandIn.CurrentScene == "BP-Unity" && MCP.gameChallengeInfo == null);
 			}
