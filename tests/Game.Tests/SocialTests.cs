@@ -96,6 +96,9 @@ namespace Game.Tests
 				Assert.False(play.Shows("streak"), play.Screen);
 				Assert.Equal("[\"newtrial\"", Dump("mentor").Split("\"friends\":")[1].Split(']')[0]);
 				Assert.Contains("\"type\":\"3\",\"hasTripped\":\"0\"", Dump("streak")); // streak's request still waits
+				int from = StandIn.LogLines.Count;
+				play.Do("click newtrial", "frames 5"); // the new friend's chat draws its avatar
+				Assert.DoesNotContain(StandIn.LogLines.Skip(from), l => l.Contains("[exception]"));
 				LogInAs(play, "newtrial", "trial456");
 				play.Do("scene ZingSocial_Screen", "frames 2", "click Messages", "frames 2", "click mentor", "frames 5");
 				Fill(play, 0, "Hello friend");
