@@ -183,8 +183,9 @@ namespace Game.Tests
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "MLM_Test"))
 			{
-				// mentor's five clients: demo, junior, oldtrial, newtrial and streak
-				play.Until(() => play.Shows("You are transforming 5 lives")).Do("frames 2");
+				// mentor's five clients (demo, junior, oldtrial, newtrial and streak) and the ambassador coach, tier 1 of the tree
+				play.Until(() => play.Shows("You are transforming 6 lives")).Do("frames 2");
+				Assert.NotNull(GameObject.Find("Tier 1 client 0"));
 				TapOn(play, "Revenue");
 				play.Do("frames 1");
 				Assert.True(play.Shows("39.00"), play.Screen); // the five clients at 31.2 a client and 25%
