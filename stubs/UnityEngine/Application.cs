@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static bool isWebPlayer { get { return false; } }
 		public static bool runInBackground { get; set; }
 
-		public static string dataPath { get { return Path.GetDirectoryName(StandIn.ResourcesRoot.TrimEnd('/', '\\')); } }
+		public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(StandIn.ResourcesRoot).TrimEnd('/', '\\')); } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		/// <summary>Setting GAME_DATA_PATH, else a folder under the user's local data.</summary>
 		public static string persistentDataPath
