@@ -32,8 +32,8 @@ public static partial class Scenes
 					MyGame("Brain Blocks", "BrainBlocksScene", 0, 0), MyGame("Sudoku", "Sudoku-Unity", 0, 40),
 					MyGame("Synapse", "Synapse", 1, 150), MyGame("BlockPairs", "BP-Unity", 1, 150),
 					MyGame("RalraNex", "MainZingRalraNex", 2, 300), MyGame("Honeycomb Hex", "HoneycombHex", 1, 1500),
-					// The other games with a menu; the store sells neither, so they are played by those who own them.
-					MyGame("Puzzle Slider", "PuzzleSlider", 0, 0), MyGame("RalraNexJr", "RalraNexJr", 0, 0),
+					// The other games with a menu, at the store's tier and cost (tier 0: jrplayer, past only its first Insight, plays the one it owns).
+					MyGame("Puzzle Slider", "PuzzleSlider", 0, 75), MyGame("RalraNexJr", "RalraNexJr", 0, 75),
 				};
 				s.cortexGames = new List<MyGames_Screen_New.CortexGames> { new MyGames_Screen_New.CortexGames { gameName = "Brain Blocks", sceneToLoad = "BrainBlocksScene" } };
 			});

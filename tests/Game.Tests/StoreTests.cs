@@ -73,6 +73,30 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Taps the button drawn under a game's name on the games list.</summary>
+		static string TapUnder(string game, string button)
+		{
+			Rect name = StandInGUI.Drawn.First(c => c.Text == game).Rect;
+			Rect r = StandInGUI.Drawn.First(c => c.Text == button && c.Rect.xMin <= name.center.x && name.center.x <= c.Rect.xMax).Rect;
+			return "tap " + (int)r.center.x + " " + (int)r.center.y;
+		}
+
+		[Fact]
+		public void UnlockBuysPuzzleSliderAtItsCostThenTheListPlaysItAndRefusesWhatTheBitsLeftCannotPay()
+		{
+			// coach: past its first Insight (group 1 open), 100 bits, owns neither Puzzle Slider nor RalraNexJr (75 each).
+			using (var play = Play.LoggedIn("coach", "coach123", "MyGames_Screen_New"))
+			{
+				play.Do("frames 2").Do(TapUnder("PUZZLE SLIDER", "UNLOCK")).Until(() => StandIn.CurrentScene == "ZingStore_Screen").Do("frames 2");
+				Assert.True(play.Shows("#508 75 #509Puzzle Slider'?"), play.Screen);
+				play.Do("click OK");
+				play.Until(() => (string)User("coach")["zingBits"] == "25");
+				play.Do("tap 25 25").Until(() => StandIn.CurrentScene == "MyGames_Screen_New").Do("frames 2").Do(TapUnder("RALRANEXJR", "UNLOCK"), "frames 1");
+				Assert.True(play.Shows("You do not have enough ZingBits to purchase the item.") && StandIn.CurrentScene == "MyGames_Screen_New", play.Screen);
+				play.Do("click OK", "frames 2").Do(TapUnder("PUZZLE SLIDER", "PLAY")).Until(() => StandIn.CurrentScene == "PuzzleSlider");
+			}
+		}
+
 		[Fact]
 		public void FaqTabsSwapTheirEntries()
 		{
