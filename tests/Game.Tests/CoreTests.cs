@@ -235,6 +235,8 @@ namespace Game.Tests
 				Assert.Contains("[OpenURL] mailto:hello@feedback.example?subject=ZingUp Feedback", StandIn.LogLines);
 				play.Do("click Insight Report", "frames 1");
 				Assert.Equal("InsightFeedbackReport_Screen", StandIn.CurrentScene);
+				play.Until(() => play.Shows("2nd Insight")).Do("tap 300 236", "frames 2"); // its seeded history
+				Assert.True(play.Shows("Component 1"), play.Screen);
 			}
 		}
 

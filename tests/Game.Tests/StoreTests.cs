@@ -188,18 +188,19 @@ namespace Game.Tests
 		[Fact]
 		public void TheDaysSessionEndsWithRatingsSentAndTheWeekShown()
 		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "NewTodaysActivityScreen"))
+			// streak: course day 58, a session done yesterday.
+			using (var play = Play.LoggedIn("streak", "streak123", "NewTodaysActivityScreen"))
 			{
 				Activity(play, "easy");
 				Assert.True(play.Shows("Activity 2 of 2"), play.Screen);
 				Activity(play, "hard");
 				play.Until(() => !MCP.isTransmitting).Do("frames 2");
 				Assert.True(play.Shows("Weekly Commitment") && play.Shows("Zing Booster"), play.Screen);
-				Assert.True(play.Shows("determination_brain_tick"), play.Screen);
-				JsonData day = User("mentor")["commitment"][0];
+				Assert.True(StandInGUI.Drawn.Count(c => c.Text == "determination_brain_tick") == 2, play.Screen); // yesterday's session and today's
+				JsonData day = User("streak")["commitment"][1];
 				Assert.Equal(System.DateTime.Today.ToString("yyyy-MM-dd"), (string)day["date"]); // as a date column gives it
 				Assert.Equal("1 3 easy hard", (string)day["act1Rat"] + " " + (string)day["act2Rat"] + " " + (string)day["act1RatTxt"] + " " + (string)day["act2RatTxt"]);
-				Assert.Equal("1020", (string)User("mentor")["zingBits"]);
+				Assert.Equal("120", (string)User("streak")["zingBits"]);
 				play.Do("click Zing Booster").Until(() => StandIn.CurrentScene == "ZingBoosterAvailable_Screen");
 			}
 		}
