@@ -50,8 +50,8 @@ namespace Game.Tests
 			using (Play play = Map("trialshop", "trial789")) // day 10, past its first Insight
 			{
 				Assert.False(play.Shows("#349"), play.Screen);
-				play.Do("click #301");
-				Assert.True(Logged("to 'NewTodaysActivityScreen'"), play.Screen);
+				play.Do("click #301", "wait 3");
+				Assert.True(Logged("to 'NewTodaysActivityScreen'") && play.Shows("D001") && !play.Shows("Course Error"), play.Screen);
 			}
 		}
 
