@@ -126,7 +126,7 @@ public class AddClient_Screen : MyZingTeam_Screen {
 					// Both states are set in the same frame, so the sending popup appears on the
 					// next repaint; isSending is set by the coroutine before its first yield,
 					// which keeps sending from skipping straight to sent.
-					if(contactEmail != string.Empty && Regex.IsMatch(contactEmail, emailVerificationString)) {
+					if(contactEmail != string.Empty && Regex.IsMatch(contactEmail, emailVerificationString, RegexOptions.IgnoreCase)) {
 						StartCoroutine(SendClientAmbassadorReferralEmail());
 						internalState = InternalState.sending;
 					} else {
