@@ -349,7 +349,8 @@ public class Admin_Screen : MenuScreen {
 
                 oneWeekCompliance   = (float)(oneWeekCompliance / 7.0f) * 100.0f;
                 oneMonthCompliance  = (float)(oneMonthCompliance / (7.0f * 4.0f)) * 100.0f;
-                overallCompliance   = (float)(overallCompliance / (float)commitmentList.Count) * 100.0f;
+                double totalDays = Math.Max(1.0, Math.Ceiling((now - startDate).TotalDays));
+                overallCompliance   = (float)(overallCompliance / totalDays) * 100.0f;
             }
         }
     }
@@ -367,6 +368,7 @@ public class Admin_Screen : MenuScreen {
             if (hs_get.error != null)
             {
                 Debug.Log("There was an error retrieving messages " + hs_get.error);
+                isWaitingForData = false;
             }
             else
             {
@@ -958,7 +960,7 @@ public class Admin_Screen : MenuScreen {
                 {
                     searched_users.Add(user);
                 }
-                test = user.email.ToLower();
+                test = user.email != null ? user.email.ToLower() : string.Empty;
                 if (test.IndexOf(search) != -1 && !searched_users.Contains(user))
                 {
                     searched_users.Add(user);
@@ -1455,6 +1457,7 @@ public class Admin_Screen : MenuScreen {
 				insightData = JsonMapper.ToObject<InsightFeedback_Screen.InsightHistory>(MCP.insightHistory);
 			}catch(System.Exception e){
 				insightData = null;
+				insightHistory = new InsightFeedback_Screen.History_Entry[0];
 				Debug.Log("Exception trying JsonMapper.ToObject() "+e.ToString());
 				return;
 			}
@@ -1504,6 +1507,7 @@ public class Admin_Screen : MenuScreen {
 			}
 		}else{
             Debug.Log("ExtractInsightDataFromJSON() failed");
+            insightHistory = new InsightFeedback_Screen.History_Entry[0];
             if(MCP.insightHistory == null)
             {
                 Debug.Log("MCP.insightHistory is null ");
@@ -1786,6 +1790,7 @@ public class Admin_Screen : MenuScreen {
         if (hs_get.error != null)
         {
             Debug.Log("SetSelectedUserInfo(): ERROR: " + hs_get.error);
+            isWaitingForData = false;
         }
         else
         {
@@ -2732,7 +2737,7 @@ public class Admin_Screen : MenuScreen {
         isTransmitting = true;
         string hash = MCP.Md5Sum(guid + MCP.secretKey);
 
-        string post_url = processInsightReportURL + WWW.EscapeURL(guid) + "&courseName=" + MCP.userInfo.courseName + "&InsightNumber=" + currentInsightNumber + "&hash=" + hash;
+        string post_url = processInsightReportURL + WWW.EscapeURL(guid) + "&courseName=" + GetCourseNameForUser(guid) + "&InsightNumber=" + currentInsightNumber + "&hash=" + hash;
         Debug.Log("Started processing insight report data: " + guid);
 
         // Post the URL to php
@@ -2799,6 +2804,21 @@ public class Admin_Screen : MenuScreen {
         }
     }
 
+    private string GetCourseNameForUser(string guid)
+    {
+        if (all_users != null)
+        {
+            foreach (ClientUserInfo user in all_users)
+            {
+                if (user.guid == guid)
+                {
+                    return user.courseName;
+                }
+            }
+        }
+        return string.Empty;
+    }
+
     private void GetMentorNames(ref List<ClientUserInfo> users)
     {
         for (int index_a = 0; index_a < users.Count; index_a++)
@@ -2835,7 +2855,7 @@ public class Admin_Screen : MenuScreen {
                 nextBirthday = nextBirthday.AddYears(1);
             }
             info.daysTillNextBirthday = (nextBirthday - now).Days;
-            info.ageAtNextBirthday = now.Year - info.dob.Year;
+            info.ageAtNextBirthday = nextBirthday.Year - info.dob.Year;
             if (nextBirthday < now)
             {
                 info.ageAtNextBirthday--;
@@ -2855,6 +2875,7 @@ public class Admin_Screen : MenuScreen {
         if (hs_get.error != null)
         {
             Debug.Log("There was an error retrieving all users COMPLETION data " + hs_get.error);
+            isWaitingForData = false;
         }
         else
         {
@@ -2884,6 +2905,7 @@ public class Admin_Screen : MenuScreen {
         if (hs_get.error != null)
         {
             Debug.Log("There was an error retrieving all users COMPLIANCE data " + hs_get.error);
+            isWaitingForData = false;
         }
         else
         {
@@ -2913,6 +2935,7 @@ public class Admin_Screen : MenuScreen {
         if (hs_get.error != null)
         {
             Debug.Log("There was an error retrieving all users BIRTHDAY data " + hs_get.error);
+            isWaitingForData = false;
         }
         else
         {
@@ -2957,7 +2980,7 @@ public class Admin_Screen : MenuScreen {
             commitmentDays.Clear();
             commitmentDays = JsonMapper.ToObject<List<CommitmentInfo>>(hs_get.text);
 
-            DateTime startDate = DateTime.Now;
+            DateTime startDate = currentUserEdit.startdate;
 
             complianceTable.Set(commitmentDays, startDate);
         }
