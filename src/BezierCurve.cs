@@ -80,7 +80,7 @@ public class BezierCurve : MonoBehaviour
             pos.x *= canvasTex.width; //normalized to pixel.
             pos.y *= canvasTex.height;
 
-            BrushSquare((int) -pos.x, (int) pos.y, col);
+            BrushSquare((int) pos.x, (int) pos.y, col);
         }
 
         // One Apply after all stamps uploads the texture once instead of per pixel.
