@@ -1127,6 +1127,7 @@ public class CheekyTotemsDrop : MenuScreen
 		if(internalState != InternalState.Tutorial3 &&
 		   internalState != InternalState.Tutorial5 &&
 		   internalState != InternalState.Tutorial6 &&
+		   internalState != InternalState.TutorialPost6 &&
 		   internalState != InternalState.TutorialPlay)
 		{
 			gameTimer -= Time.deltaTime;
@@ -1454,14 +1455,14 @@ public class CheekyTotemsDrop : MenuScreen
 		string jsonString = string.Empty;
 		DataPointStore dataPointStore = new DataPointStore();
 		// Example: 8 correct and 2 incorrect give 0.8, stored as "80%".
-		float accuracy = (float)correctAnswers/(float)(incorrectAnswers+correctAnswers);
+		float accuracy = (incorrectAnswers+correctAnswers) > 0 ? (float)correctAnswers/(float)(incorrectAnswers+correctAnswers) : 0f;
 		dataPointStore.accuracy = (accuracy*100).ToString()+"%";
 		float avgCorrectSpeed = 0;
 		for(int i = 0; i < timeToAnswerCorrect.Count; i++)
 		{
 			avgCorrectSpeed += timeToAnswerCorrect[i];
 		}
-		avgCorrectSpeed = avgCorrectSpeed/timeToAnswerCorrect.Count;
+		avgCorrectSpeed = timeToAnswerCorrect.Count > 0 ? avgCorrectSpeed/timeToAnswerCorrect.Count : 0f;
 		dataPointStore.avgCorrectSpeed = avgCorrectSpeed.ToString();
 		
 		float avgIncorrectSpeed = 0;
@@ -1469,7 +1470,7 @@ public class CheekyTotemsDrop : MenuScreen
 		{
 			avgIncorrectSpeed += timeToAnswerIncorrect[i];
 		}
-		avgIncorrectSpeed = avgIncorrectSpeed/timeToAnswerIncorrect.Count;
+		avgIncorrectSpeed = timeToAnswerIncorrect.Count > 0 ? avgIncorrectSpeed/timeToAnswerIncorrect.Count : 0f;
 		dataPointStore.avgIncorrectSpeed = avgIncorrectSpeed.ToString();
 		
 		jsonString = JsonMapper.ToJson(dataPointStore);
@@ -1636,6 +1637,21 @@ public class CheekyTotemsDrop : MenuScreen
 					
 					Reset();
 					
+					// The scripted tutorial steps need the starting borders 0, 2 and 4.
+					if(tutorialEnabled)
+					{
+						for(int i = totemList.Count-1; i >= 0; i--)
+						{
+							Destroy(totemList[i].gameObject);
+							totemList.RemoveAt(i);
+						}
+						for (int i = 0; i < 3; i++)
+						{
+							Rect r = totemSize;
+							r.y = Screen.height*1.1275f -Screen.height*0.33f*i;
+							CreateTotem (r, i*2);
+						}
+					}
 					localCanvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
 					readyBackgroundObject.transform.SetParent(localCanvas.transform, true);
 					readyBackgroundObject.transform.localScale = Vector3.one;
