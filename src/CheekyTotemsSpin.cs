@@ -466,14 +466,16 @@ public class CheekyTotemsSpin : MenuScreen
 	}
 
 	/// <summary>
-	/// This only changes the sprite fields of the totems; MakeTotemsDifferent then redraws parts of
-	/// the second and third.
+	/// This changes the mouth and border sprites and images of the totems; MakeTotemsDifferent then
+	/// redraws parts of the second and third.
 	/// </summary>
 	void HandleAfterClicked()
 	{
 		for(int i = 0; i < 4; i++)
 		{
 			totems[i] = ChangeTotems(totems[i]);
+			totems[i].gameObject.transform.FindChild("TotemMouth").gameObject.GetComponent<Image>().sprite = totems[i].mouth; 
+			totems[i].gameObject.transform.FindChild("TotemBorders").gameObject.GetComponent<Image>().sprite = totems[i].border; 
 		}
 
 		MakeTotemsDifferent();
