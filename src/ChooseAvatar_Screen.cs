@@ -98,11 +98,13 @@ public class ChooseAvatar_Screen : MenuScreen {
 			{
 				if (child.name == GetCoachName())
 				{
+					bool coachChanged = currentCoachObject != child.gameObject || !child.gameObject.activeSelf;
 					currentCoachObject = child.gameObject;
 					currentCoachObject.SetActive(true);
 					currentCoachObject.transform.localPosition = new Vector3(-0.72f, -1.6f, 1.19f);
 					currentCoachObject.transform.localEulerAngles = new Vector3(0, 120, 0);
-					currentCoachObject.GetComponent<Animator>().CrossFade("Idle 02", 1);
+					if (coachChanged)
+						currentCoachObject.GetComponent<Animator>().CrossFade("Idle 02", 1);
 				}
 
 				else if(child.gameObject.layer == LayerMask.NameToLayer("Character")) // set all other characters to fals
