@@ -572,8 +572,8 @@ public class ClientMessages_Screen : MenuScreen
 					scrollPosition = GUI.BeginScrollView(new Rect(rightPanelRect.width * 0.01f, rightPanelRect.height * 0.1f, rightPanelRect.width * 0.905f,  rightPanelRect.height * 0.875f), scrollPosition, new Rect(0, 0, rightPanelRect.width * 0.8f, rightPanelRect.height * 0.875f), false, true);
 				}				
 				
-				// These lists do not update scrollAreaHeight, so their scroll content size uses
-				// the value last set by the inbox view.
+				// These lists also store their row height in scrollAreaHeight after drawing, so
+				// the next frame sizes the scroll content to them.
 				float scrollY = 0f;
 				
 				bool swapColors = false;
@@ -645,6 +645,7 @@ public class ClientMessages_Screen : MenuScreen
 					
 				GUI.EndScrollView();
 				
+				scrollAreaHeight = scrollY;
 			}
 			
 			GUI.EndGroup();			
@@ -747,6 +748,7 @@ public class ClientMessages_Screen : MenuScreen
 					
 				GUI.EndScrollView();
 				
+				scrollAreaHeight = scrollY;
 			}
 			
 			GUI.EndGroup();			
