@@ -1092,9 +1092,9 @@ public class ClientProfile_Screen : MenuScreen
 		if(memberProfile != null)
 		{
 			
-			if(int.TryParse(MCP.userInfo.memberProfile.charismaLevel, out tempRank))
+			if(int.TryParse(memberProfile.charismaLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.charismaLevel));
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.charismaLevel));
 			}
 			else
 			{
@@ -1111,9 +1111,9 @@ public class ClientProfile_Screen : MenuScreen
 				GUI.DrawTexture(new Rect(statsPanelRect.width * 0.938f, offsetY - statsPanelRect.height * 0.1f, statsPanelRect.width * 0.051f, statsPanelRect.height * 0.26f), statStar, ScaleMode.ScaleToFit);
 			}
 			//bring color back
-			if(int.TryParse(MCP.userInfo.memberProfile.charismaLevel, out tempRank))
+			if(int.TryParse(memberProfile.charismaLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.charismaLevel) + 1);
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.charismaLevel) + 1);
 			}
 			else
 			{
@@ -1130,9 +1130,9 @@ public class ClientProfile_Screen : MenuScreen
 		GUI.Box(new Rect(statsPanelRect.width * 0.225f, offsetY, statsPanelRect.width * 0.7f, statsPanelRect.height * 0.1f), string.Empty, "BackPanel");
 		if(memberProfile != null)
 		{
-			if(int.TryParse(MCP.userInfo.memberProfile.healthLevel, out tempRank))
+			if(int.TryParse(memberProfile.healthLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.healthLevel));
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.healthLevel));
 			}
 			else
 			{
@@ -1149,9 +1149,9 @@ public class ClientProfile_Screen : MenuScreen
 				GUI.DrawTexture(new Rect(statsPanelRect.width * 0.938f, offsetY - statsPanelRect.height * 0.1f, statsPanelRect.width * 0.051f, statsPanelRect.height * 0.26f), statStar, ScaleMode.ScaleToFit);
 			}
 			//bring color back
-			if(int.TryParse(MCP.userInfo.memberProfile.healthLevel, out tempRank))
+			if(int.TryParse(memberProfile.healthLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.healthLevel) + 1);
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.healthLevel) + 1);
 			}
 			else
 			{
@@ -1169,9 +1169,9 @@ public class ClientProfile_Screen : MenuScreen
 		GUI.Box(new Rect(statsPanelRect.width * 0.225f, offsetY, statsPanelRect.width * 0.7f, statsPanelRect.height * 0.1f), string.Empty, "BackPanel");
 		if(memberProfile != null)
 		{
-			if(int.TryParse(MCP.userInfo.memberProfile.loyaltyLevel, out tempRank))
+			if(int.TryParse(memberProfile.loyaltyLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.loyaltyLevel));
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.loyaltyLevel));
 			}
 			else
 			{
@@ -1188,9 +1188,9 @@ public class ClientProfile_Screen : MenuScreen
 				GUI.DrawTexture(new Rect(statsPanelRect.width * 0.938f, offsetY - statsPanelRect.height * 0.1f, statsPanelRect.width * 0.051f, statsPanelRect.height * 0.26f), statStar, ScaleMode.ScaleToFit);
 			}
 			//bring color back
-			if(int.TryParse(MCP.userInfo.memberProfile.loyaltyLevel, out tempRank))
+			if(int.TryParse(memberProfile.loyaltyLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.loyaltyLevel) + 1);
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.loyaltyLevel) + 1);
 			}
 			else
 			{
@@ -1209,9 +1209,9 @@ public class ClientProfile_Screen : MenuScreen
 		
 		if(memberProfile != null)
 		{
-			if(int.TryParse(MCP.userInfo.memberProfile.fellowshipLevel, out tempRank))
+			if(int.TryParse(memberProfile.fellowshipLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.fellowshipLevel));
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.fellowshipLevel));
 			}
 			else
 			{
@@ -1228,9 +1228,9 @@ public class ClientProfile_Screen : MenuScreen
 				GUI.DrawTexture(new Rect(statsPanelRect.width * 0.938f, offsetY - statsPanelRect.height * 0.1f, statsPanelRect.width * 0.051f, statsPanelRect.height * 0.26f), statStar, ScaleMode.ScaleToFit);
 			}
 			//bring color back
-			if(int.TryParse(MCP.userInfo.memberProfile.fellowshipLevel, out tempRank))
+			if(int.TryParse(memberProfile.fellowshipLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.fellowshipLevel) + 1);
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.fellowshipLevel) + 1);
 			}
 			else
 			{
@@ -1248,9 +1248,9 @@ public class ClientProfile_Screen : MenuScreen
 		
 		if(memberProfile != null)
 		{
-			if(int.TryParse(MCP.userInfo.memberProfile.xpLevel, out tempRank))
+			if(int.TryParse(memberProfile.xpLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.xpLevel));
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.xpLevel));
 			}
 			else
 			{
@@ -1267,9 +1267,9 @@ public class ClientProfile_Screen : MenuScreen
 				GUI.DrawTexture(new Rect(statsPanelRect.width * 0.939f, offsetY - statsPanelRect.height * 0.1f, statsPanelRect.width * 0.051f, statsPanelRect.height * 0.26f), statStar, ScaleMode.ScaleToFit);
 			}
 			//bring color back
-			if(int.TryParse(MCP.userInfo.memberProfile.xpLevel, out tempRank))
+			if(int.TryParse(memberProfile.xpLevel, out tempRank))
 			{
-				GUI.color = ChooseBarColor(int.Parse(MCP.userInfo.memberProfile.xpLevel) + 1);
+				GUI.color = ChooseBarColor(int.Parse(memberProfile.xpLevel) + 1);
 			}
 			else
 			{
