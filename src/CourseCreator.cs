@@ -104,10 +104,18 @@ public class CourseCreator : MonoBehaviour {
         info = dir.GetFiles("*.scc.txt");
 
         //Used to edit components
-        comps = new List<string>(course.courseComponents[0].components.Keys);
-        // These lists are copies. Edits go into vals and only reach the dictionary through the
-        // save button in edit mode.
-        vals = new List<float>(course.courseComponents[0].components.Values);
+        if(course != null && course.courseComponents != null && course.courseComponents.Count > 0 && course.courseComponents[0].components != null)
+        {
+            comps = new List<string>(course.courseComponents[0].components.Keys);
+            // These lists are copies. Edits go into vals and only reach the dictionary through the
+            // save button in edit mode.
+            vals = new List<float>(course.courseComponents[0].components.Values);
+        }
+        else
+        {
+            comps = new List<string>();
+            vals = new List<float>();
+        }
     }
     void OnGUI()
     {
