@@ -79,7 +79,7 @@ public class CourseSelectorJr : InsightBaseJr
     public string LoadData(float versionNumber)
     {
         //Use Application.dataPath + "/[your filename]_save_v" + versionNumber + ".txt"
-        string fileContents = File.ReadAllText(Application.dataPath + "/courseselector_save_v" + versionNumber +
+        string fileContents = File.ReadAllText(Application.dataPath + "/courseselector_save_v" + versionNumber.ToString("F1") +
                                                ".txt");
 
         return fileContents;
@@ -146,10 +146,11 @@ public class CourseSelectorJr : InsightBaseJr
     /// </summary>
     public override void DoGUI()
     {
-        // Drawn every frame before the state switch, so Skip works from any state; setting
+        // Drawn every frame before the state switch, so Skip works from any state before finished; setting
         // hasSentData means no score is sent and the flow goes straight to waiting on the
         // launcher.
-        if(GUI.Button(new Rect(Screen.width * 0.9f, Screen.height * 0.1f, Screen.width * 0.05f, Screen.height * 0.05f), new GUIContent("Skip"), "GlassButton"))
+        if(GUI.Button(new Rect(Screen.width * 0.9f, Screen.height * 0.1f, Screen.width * 0.05f, Screen.height * 0.05f), new GUIContent("Skip"), "GlassButton")
+           && internalState != InternalState.finished)
         {
             internalState = InternalState.results;
             hasSentData = true;
