@@ -1295,6 +1295,8 @@ public class DanceFever : MenuScreen
 			}
 			else{
 				playing = true;
+				musicCurrentTime = 0;
+				score = 0;
 				isTutorial = false;
 				// Real play always uses both sides of arrows, so the check that hides the second
 				// templates below never triggers on this path.
@@ -1584,7 +1586,7 @@ public class DanceFever : MenuScreen
 		for (int i = 0; i < screenDistFromTemp.Count; ++i)
 		{
 			//distance from the template divided by the speed the arrow was going
-			float timeMiss= screenDistFromTemp[i].arrowDistFromTemplate / screenDistFromTemp[i].arrowSpeed;
+			float timeMiss= screenDistFromTemp[i].arrowDistFromTemplate / (Screen.height * 0.1f * screenDistFromTemp[i].arrowSpeed);
 			dataPoint.timeMissed.Add (timeMiss.ToString());
 			avgTiming += timeMiss;
 		}
@@ -1595,7 +1597,7 @@ public class DanceFever : MenuScreen
 		List<float> squaredDeviation = new List<float>();
 		for (int i = 0; i < screenDistFromTemp.Count; ++i)
 		{
-			var timeMiss= screenDistFromTemp[i].arrowDistFromTemplate / screenDistFromTemp[i].arrowSpeed;
+			var timeMiss= screenDistFromTemp[i].arrowDistFromTemplate / (Screen.height * 0.1f * screenDistFromTemp[i].arrowSpeed);
 
 			float squareValue = Mathf.Pow (timeMiss - avgTiming, 2.0f);
 			squaredDeviation.Add (squareValue);
