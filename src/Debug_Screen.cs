@@ -203,8 +203,8 @@ public class Debug_Screen : MenuScreen
                 }
             }
 
-            // The test buttons sit right below the last insight entry, but scrollHeight only
-            // counts the entries, so they may fall outside the scroll range.
+            // The test buttons sit right below the last insight entry; scrollHeight includes
+            // room for them when this tab is selected.
             if (DoButton(new Rect(0f, currentY, rightPanelRect.width * 0.9f, rightPanelRect.height * 0.125f), "Clear Inventory", "RedButton"))
             {
                 // A null memberProfile would still throw here; only userInfo and the inventory are
@@ -324,6 +324,8 @@ public class Debug_Screen : MenuScreen
                         scrollHeight = scrollHeight + textStyle.CalcHeight(new GUIContent(b.text), (float)rightPanelRect.width * 0.87f);
                     }
                 }
+                // Room for the two test buttons drawn below the insight entries.
+                scrollHeight = scrollHeight + rightPanelRect.height * 0.375f;
                 if (scrollHeight < rightPanelRect.height) scrollHeight = rightPanelRect.height;
 
                 internalState = InternalState.InsightProto;
