@@ -1731,19 +1731,19 @@ public class GameBaseMenu : GameMenuScreen
 				gameObject.GetComponent<RalraNex.GameManager>().StartGame(diffFlag, currentLevel.numberOfLevel);
 				break;
 			case Level.CustomOptionalDifficulty.two:
-				diffFlag = 0;
+				diffFlag = 1;
 				if(currentDifficulty == Difficulty.Easy)
 				{
 					if(currentLevel.numberOfLevel >= gameLevelsEasy.Count)
 					{
 						currentDifficulty = Difficulty.Medium;
 						currentLevel = gameLevelsMedium[0];
-						diffFlag = 2;
+						diffFlag = 3;
 					}
 					else
 					{
 						currentLevel = gameLevelsEasy[currentLevel.numberOfLevel];
-						diffFlag = 0;
+						diffFlag = 1;
 					}
 				}
 				else if(currentDifficulty == Difficulty.Medium)
@@ -1752,12 +1752,12 @@ public class GameBaseMenu : GameMenuScreen
 					{
 						currentDifficulty = Difficulty.Hard;
 						currentLevel = gameLevelsHard[0];
-						diffFlag = 4;
+						diffFlag = 5;
 					}
 					else
 					{
 						currentLevel = gameLevelsMedium[currentLevel.numberOfLevel];
-						diffFlag = 2;
+						diffFlag = 3;
 					}
 				}
 				else if(currentDifficulty == Difficulty.Hard)
@@ -1771,7 +1771,7 @@ public class GameBaseMenu : GameMenuScreen
 					else
 					{
 						currentLevel = gameLevelsHard[currentLevel.numberOfLevel];
-						diffFlag = 4;
+						diffFlag = 5;
 					}
 				}
 				gameObject.GetComponent<RalraNex.GameManager>().StartGame(diffFlag, currentLevel.numberOfLevel);
@@ -2082,6 +2082,7 @@ public class GameBaseMenu : GameMenuScreen
 	private void CloseGame()
 	{
         ResetTimer();
+        UnFreezeTimer();
         switch (thisGame)
         {
        	    case GameTitles.Synapse:
