@@ -218,6 +218,7 @@ public class GameBaseMenuJr : GameMenuScreen {
 				if (MCP.userInfo != null && !waitingForHighScores) {
 					StartCoroutine(MCP.GetScores(MCP.userInfo.username, gameTitle, gameLevelsEasy.Count, gameLevelsMedium.Count, gameLevelsHard.Count));
 					waitingForHighScores = true;
+					highScoresReceived = false;
 				}
 			}
 			GUI.EndGroup();
@@ -229,6 +230,7 @@ public class GameBaseMenuJr : GameMenuScreen {
 			    && MCP.highScoresRecieved && !highScoresReceived) {
 					LoadMenu("HighScores_Screen");
 					highScoresReceived = true;
+					waitingForHighScores = false;
 			}
 			
 			break;
@@ -835,24 +837,24 @@ public class GameBaseMenuJr : GameMenuScreen {
 				gameObject.GetComponent<RalraNexJrGame>().StartGame(prevLevels, currentLevel.numberOfLevel);
 				break;
 			case Level.CustomOptionalDifficulty.two:
-				prevLevels = 0;
+				prevLevels = 1;
 				if (currentDifficulty == Difficulty.Easy) {
 					if (currentLevel.numberOfLevel >= gameLevelsEasy.Count) {
 						currentDifficulty = Difficulty.Medium;
 						currentLevel = gameLevelsMedium[0];
-						prevLevels = 2;
+						prevLevels = 3;
 					} else {
 						currentLevel = gameLevelsEasy[currentLevel.numberOfLevel];
-						prevLevels = 0;
+						prevLevels = 1;
 					}
 				} else if (currentDifficulty == Difficulty.Medium) {
 					if (currentLevel.numberOfLevel >= gameLevelsMedium.Count) {
 						currentDifficulty = Difficulty.Hard;
 						currentLevel = gameLevelsHard[0];
-						prevLevels = 4;
+						prevLevels = 5;
 					} else {
 						currentLevel = gameLevelsMedium[currentLevel.numberOfLevel];
-						prevLevels = 2;
+						prevLevels = 3;
 					}
 				} else if (currentDifficulty == Difficulty.Hard) {
 					if (currentLevel.numberOfLevel >= gameLevelsHard.Count) {
@@ -861,7 +863,7 @@ public class GameBaseMenuJr : GameMenuScreen {
 						return;
 					}
 					currentLevel = gameLevelsHard[currentLevel.numberOfLevel];
-					prevLevels = 4;
+					prevLevels = 5;
 				}
 				gameObject.GetComponent<RalraNexJrGame>().StartGame(prevLevels, currentLevel.numberOfLevel);
 				break;
