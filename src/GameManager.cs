@@ -397,7 +397,11 @@ public class GameManager : MenuScreen
 				{
 					// Grows once per frame while a figure is live. A tap records this value as
 					// that figure's reaction time.
-					lastReactSpeed += Time.deltaTime;
+					if (lastReactFrame != Time.frameCount)
+					{
+						lastReactSpeed += Time.deltaTime;
+						lastReactFrame = Time.frameCount;
+					}
 
 						
 					Vector3 objPos = Camera.main.WorldToScreenPoint(targetList[i].obj.transform.position);
@@ -1398,6 +1402,7 @@ public class GameManager : MenuScreen
 	/// Time since the current window opened, in seconds. It is shared by all live figures.
 	/// </summary>
 	float lastReactSpeed = 0f;
+	int lastReactFrame = -1;
 	List<float> positiveReact;
 	List<float> negativeReact;
 	Results results;
@@ -1489,6 +1494,8 @@ public class GameManager : MenuScreen
 					// round begins from a clean score.
 					demoState = DemoState.blank;
 					demo = false;
+					positiveReact.Clear();
+					negativeReact.Clear();
 					dynamicScore.Clear();
 					
 					score = 0 ;
