@@ -33,8 +33,8 @@ public abstract class GameMenuScreen : MenuScreen
 	
 	public void DoTitleBar(string titleLeft, string titleRight)
 	{
-		// Both branches pass an empty style name to GetStyle.
-		GUIStyle tempStyle = GUI.skin.GetStyle(MCP.isJunior ? "" : "");
+		// The right title uses the same heading style as the left title.
+		GUIStyle tempStyle = GUI.skin.GetStyle(MCP.isJunior ? "Heading1CenterWhite" : "Heading1CenterCyan");
 		
 		DoTitleBar(titleLeft);
 		int titleSize = (int)tempStyle.CalcSize(new GUIContent(titleRight)).x;
