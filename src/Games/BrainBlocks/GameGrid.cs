@@ -99,7 +99,12 @@ namespace Games.BrainBlocks {
 					gridHolder.transform.Rotate(Vector3.back, speed_rotation * Time.deltaTime);
 					// The 5 degree margin stops right rotations one frame early, before z can wrap
 					// past 0 to near 360. The snap below then sets the exact target.
-					if (current_angle.z  - 5 <= rotation_target)
+					float right_z = current_angle.z;
+					if (right_z > rotation_target + 180)
+					{
+						right_z -= 360;
+					}
+					if (right_z  - 5 <= rotation_target)
 					{
 						current_angle.z = rotation_target;
 						gridHolder.transform.localEulerAngles = current_angle;
