@@ -563,9 +563,9 @@ public class Crystal : MonoBehaviour
 		float epsilon = 0.3f;
 		// When roughly centred and resting on support below, vertical speed is zeroed so the tile
 		// stops instead of bouncing.
-		if (Mathf.Abs(transform.position.x - temp) < manager.longestHexagonRadius * 0.5f)
+		if (Mathf.Abs(transform.position.x - temp * manager.longestHexagonRadius * 1.5f) < manager.longestHexagonRadius * 0.5f)
 		{
-			if ((neighbours[1] != null && neighbours[1].IsTouching(this, 1, epsilon)) || (neighbours[0] != null && neighbours[2] != null && neighbours[0].IsTouching(this, 0, epsilon) && neighbours[2].IsTouching(this, 2, epsilon)))
+			if ((neighbours[1] != null && IsTouching(neighbours[1], 1, epsilon)) || (neighbours[0] != null && neighbours[2] != null && IsTouching(neighbours[0], 0, epsilon) && IsTouching(neighbours[2], 2, epsilon)))
 	   			GetComponent<Rigidbody2D>().velocity = new Vector2(GetComponent<Rigidbody2D>().velocity.x, 0f);
 		}
 
