@@ -342,6 +342,7 @@ namespace Games.HoneycombHex
 			switchControlInProgress = false;
 			drawControlInProgress = false;
 			lineGenerationInProgress = false;
+			actionsCausingFreeze = 0;
 			dynamiteUsedTime = 0f;
 			rockOnTimeActivated = 0f;
 			monoTimeActivated = 0f;
@@ -425,8 +426,8 @@ namespace Games.HoneycombHex
 		}
 		
 		/// <summary>
-		/// Marks at most one achievement day per call: the loop stops at the first listed day whose
-		/// condition is met. If none match, curr stays a fresh MapDay and nothing is sent, unless a
+		/// Marks every listed achievement day whose condition is met and which is not yet
+		/// completed. If none match, curr stays a fresh MapDay and nothing is sent, unless a
 		/// fresh MapDay reports completed as "0".
 		/// </summary>
 		void ProcessAchievements()
@@ -439,31 +440,32 @@ namespace Games.HoneycombHex
 				if (day.dayIndex == "23" && numberOfHexesDestroyed >= 100) // Destroy 100 hexes
 				{ 
 					curr = day;
-					break;
 				}
 				
 				if (day.dayIndex == "44" && numberOfBombsUsed >= 10) // Use 10 bombs
 				{ 
 					curr = day;
-					break;
 				}
 				
 				if (day.dayIndex == "50" && freezeUsedThreeTimes) // Use freeze 3 times
 				{ 
 					curr = day;
-					break;
 				}
 				
 				if (day.dayIndex == "54" && achievedTwentyAtOnce) // Destroy 20 at once
 				{ 
 					curr = day;
-					break;
 				}
 				
 				if (day.dayIndex == "71" && freezeMultiBombAchFinished) // Use 4 in one freeze
 				{ 
 					curr = day;
-					break;
+				}
+
+				if (curr.completed == "0")
+				{
+					curr.completed = "1";
+					changed = true;
 				}
 			}
 			
