@@ -171,6 +171,7 @@ namespace Games.HoneycombHex
 		public void Reset ()
 		{
 			items.Clear ();
+			numberOfItemsText.text = items.Count.ToString ();
 			pickedColorNumber = 0;
 			shaderRawImage = transform.FindChild ("ShaderQuad").GetComponent<RawImage> ();
 			// Zero height hides the cooldown overlay.
