@@ -81,9 +81,8 @@ namespace Games
 			public MapPosition GetPositionColor(int x, int y, PositionColor color)
 			{
 				
-				// Row 0 and column 0 are excluded by the strict > 0 test, so cells there always
-				// return null.
-				if ((x > 0) && (x < Map_width) && (y > 0) && (y < map_height))
+				// Cells outside the grid return null; row 0 and column 0 are included.
+				if ((x >= 0) && (x < Map_width) && (y >= 0) && (y < map_height))
 				{
 					MapPosition position = GetPosition(x,y);
 					if (position.Color == color)
