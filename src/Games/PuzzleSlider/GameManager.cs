@@ -180,7 +180,7 @@ namespace Games.PuzzleSlider {
 		private void	Shuffle(int steps) {
 			tiles.Shuffle();
 			int count = 0;
-			while (true) {
+			while (count < steps) {
 				foreach (PuzzleTile tile in tiles) {
 					//If the tiles distance is one from empty, we can move it
 					if (Vector3.Distance(tile.emptyTile.position, tile.transform.position) == 1) {
