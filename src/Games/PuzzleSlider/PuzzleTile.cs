@@ -29,9 +29,9 @@ namespace Games.PuzzleSlider {
 			// Each tile shows one cell of the picture; e.g. on a 4x4 board the cell is 0.25 by
 			// 0.25 of the texture.
 			Vector2 size = new Vector2(1.0f/puzzleDimension.x, 1.0f/puzzleDimension.y);
-			// The Y offset counts from the top of the texture, so indexY 0 is the top row; an
-			// offset of 1 at indexY 0 relies on texture wrapping.
-			Vector2 index = new Vector2(indexX*size.x, 1.0f - (size.y * (indexY)));
+			// The Y offset counts from the top of the texture, so indexY 0 is the top row; the
+			// offset is the bottom edge of that row's strip.
+			Vector2 index = new Vector2(indexX*size.x, 1.0f - (size.y * (indexY + 1)));
 
 			GetComponent<Renderer>().material.SetTextureScale("_MainTex", size);
 			GetComponent<Renderer>().material.SetTextureOffset("_MainTex", index);
