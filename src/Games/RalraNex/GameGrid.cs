@@ -30,12 +30,15 @@ namespace Games.RalraNex {
 		public bool paused;
 
 		/// <summary>
-		/// Building the background in the constructor means it exists before UpdateGrid first sizes
+		/// Building the background in Awake means it exists before UpdateGrid first sizes
 		/// and activates it.
 		/// </summary>
 		public GameGrid() :base() {
 			quads = new List<GameBlock >();
 			path_turns = new List<GameObject>();	
+		}
+
+		private void Awake() {
 			gridBackground = GameObject.CreatePrimitive(PrimitiveType.Quad);
 			gridBackground.name = "GridBackground";
 			gridBackground.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>("RalraNex/Textures/grid_bg");
@@ -282,7 +285,7 @@ namespace Games.RalraNex {
 							// toward the touched cell.
 							MapPosition inbetween_position = this.cLevel.GetPosition (last_block.grid_x, last_block.grid_y + ((this_position.PosY - last_block.grid_y) / diff_y) * k);
 							if (inbetween_position.Type == PositionType.Blank) {
-								GameBlock inbetween_block = this.quads [inbetween_position.PosX + this.cLevel.Map_height * inbetween_position.PosY];
+								GameBlock inbetween_block = this.quads [inbetween_position.PosX + this.cLevel.Map_width * inbetween_position.PosY];
 								this.path.Add (inbetween_block);
 								inbetween_block.color_fill_path = new ColorShapePair (this.path_color, this.path_shape);
 
@@ -303,7 +306,7 @@ namespace Games.RalraNex {
 						for (int k = 1; k <= diff_x; ++k) {
 							MapPosition inbetween_position = this.cLevel.GetPosition (last_block.grid_x + ((this_position.PosX - last_block.grid_x) / diff_x) * k, last_block.grid_y);
 							if (inbetween_position.Type == PositionType.Blank) {
-								GameBlock inbetween_block = this.quads [inbetween_position.PosX + this.cLevel.Map_height * inbetween_position.PosY];
+								GameBlock inbetween_block = this.quads [inbetween_position.PosX + this.cLevel.Map_width * inbetween_position.PosY];
 								this.path.Add (inbetween_block);
 								inbetween_block.color_fill_path = new ColorShapePair (this.path_color, this.path_shape);
 
