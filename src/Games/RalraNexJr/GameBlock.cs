@@ -125,6 +125,7 @@ namespace Games.RalraNexJr
             switch (c) {
                 case PositionColor.Blue:
                 case PositionColor.Green:
+                case PositionColor.Red:
                 case PositionColor.Magenta:
                 case PositionColor.Purple:
                 case PositionColor.Orange:
