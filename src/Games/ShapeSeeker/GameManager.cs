@@ -144,6 +144,8 @@ namespace Games.ShapeSeeker
         Rect leftButton;
         Rect rightButton;
 
+        Texture2D timeBarTex;
+
         /// <summary>
         /// Sets up the level with this number and starts its first trial. Returns false when no
         /// block holds a level with that number, and then the state is left unchanged.
@@ -535,12 +537,12 @@ namespace Games.ShapeSeeker
             verticalBorder.AddComponent<Rigidbody2D>();
             verticalBorder.GetComponent<Rigidbody2D>().isKinematic = true;
             verticalBorder.AddComponent<EdgeCollider2D>();
+            verticalBorder.GetComponent<EdgeCollider2D>().Reset();
             verticalBorder.GetComponent<EdgeCollider2D>().points = new Vector2[] {
                 new Vector2(-scaledScreenW / 2 , -10), new Vector2(scaledScreenW/2,-10),
                 new Vector2(scaledScreenW /2,scaledScreenH +10), new Vector2(-scaledScreenW /2 ,scaledScreenH +10),
                 new Vector2(-scaledScreenW / 2, -10)
             };
-            verticalBorder.GetComponent<EdgeCollider2D>().Reset();
             verticalBorder.GetComponent<EdgeCollider2D>().sharedMaterial = new PhysicsMaterial2D("bouncyMaterial");
 
             horizontalBorder = new GameObject();
@@ -549,10 +551,10 @@ namespace Games.ShapeSeeker
             horizontalBorder.AddComponent<Rigidbody2D>();
             horizontalBorder.GetComponent<Rigidbody2D>().isKinematic = true;
             horizontalBorder.AddComponent<EdgeCollider2D>();
+            horizontalBorder.GetComponent<EdgeCollider2D>().Reset();
             horizontalBorder.GetComponent<EdgeCollider2D>().points = new Vector2[] {
                 new Vector2(-scaledScreenW / 2 - 10, 0), new Vector2(scaledScreenW / 2+10, 0), new Vector2(scaledScreenW / 2+10, scaledScreenH), new Vector2(-scaledScreenW / 2 - 10, scaledScreenH),  new Vector2(-scaledScreenW / 2 - 10, 0)
             };
-            horizontalBorder.GetComponent<EdgeCollider2D>().Reset();
             horizontalBorder.GetComponent<EdgeCollider2D>().sharedMaterial = new PhysicsMaterial2D("bouncyMaterial");
 
             leftButtonObj = new GameObject();
@@ -721,7 +723,7 @@ namespace Games.ShapeSeeker
             // The buttons are kept in world units, one tenth of the reference pixels, the same as
             // scaledScreenW and scaledScreenH. The right button mirrors the left one across the
             // play area.
-            rightButton.x = scaledScreenW - (rightButton.x + rightButton.width)/10;
+            rightButton.x = (float)width / 10 - (rightButton.x + rightButton.width)/10;
             rightButton.y /=10;            
             rightButton.width /= 10;
             rightButton.height /= 10;
@@ -820,11 +822,11 @@ namespace Games.ShapeSeeker
                     }
                     break;
                 case GameState.playing:
-                    if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.LeftArrow))
+                    if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.LeftArrow))
                     {
                         LeftButtonPressed();
                     }
-                    if(Input.GetKey(KeyCode.DownArrow) || Input.GetKey(KeyCode.RightArrow))
+                    else if(Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.RightArrow))
                     {
                         RightButtonPressed();
                     }
@@ -864,7 +866,11 @@ namespace Games.ShapeSeeker
                         // The bar shrinks from full width to nothing over the bronze time, and its
                         // colour marks the gold, silver or bronze band.
                         float timeLeft = (1 - measuredTime / bronzeTime(currentLevel.number, currentTrialNb));
-                        Texture2D tex = new Texture2D(1, 1);
+                        if (timeBarTex == null)
+                        {
+                            timeBarTex = new Texture2D(1, 1);
+                        }
+                        Texture2D tex = timeBarTex;
                         Color timeCol = new Color();
                         if (measuredTime < goldTime(currentLevel.number, currentTrialNb))
                         {
