@@ -42,6 +42,7 @@ namespace Games.Sudoku {
 		
 		void Update()
 		{
+			if (paused) return;
 			// Keys 1 to 9 map to button indices 0 to 8, so the entered digit is the index plus
 			// one, the same as a tapped button.
 			if (Input.GetKeyUp(KeyCode.Alpha1)) 
@@ -283,7 +284,7 @@ namespace Games.Sudoku {
 			{
 				//	Hilight horizontal, vertical and quadrant
 				
-				float y_d = -i - (float)i * .2f + board_width / 2.0f + .375f;
+				float y_d = -(.75f * i + (float)i * .1f) - ((int)(i/3)) * .1f + board_width / 2.0f + .375f;
 				
 				GridHelper helper = GridHelperFactory();
 				helper.Build(board_width, .75f, 0f, y_d, GridHelperType.GRID_ROW);
