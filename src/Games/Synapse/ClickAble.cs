@@ -122,10 +122,9 @@ namespace Games.Synapse
 							break;
 						
 						case controllerScript.CellType.StartPos:
-							// Only one start may exist, so the previous one is cleared first; zero
-							// and (-1,-1) both count as no start, so an old start at (0,0) is
-							// never removed here.
-							if(grid.startPosition!=Vector2.zero && grid.startPosition!=new Vector2(-1,-1))
+							// Only one start may exist, so the previous one is cleared first;
+							// (-1,-1) counts as no start.
+							if(grid.startPosition!=new Vector2(-1,-1) && grid.grid[(int)grid.startPosition.x,(int)grid.startPosition.y] is StartPos)
 							{
 								int x = (int)grid.startPosition.x;
 								int y = (int)grid.startPosition.y;
@@ -148,7 +147,7 @@ namespace Games.Synapse
 						case controllerScript.CellType.EndPos:
 							// Same single-exit rule as the start; EndPos.Destroy resets
 							// endPosition, so it is assigned last.
-							if(grid.endPosition!=Vector2.zero && grid.endPosition!=new Vector2(-1,-1))
+							if(grid.endPosition!=new Vector2(-1,-1) && grid.grid[(int)grid.endPosition.x,(int)grid.endPosition.y] is EndPos)
 							{
 								int x = (int)grid.endPosition.x;
 								int y = (int)grid.endPosition.y;
