@@ -71,6 +71,7 @@ namespace Games.Synapse
 			public override void Destroy ()
 			{
 					Object.Destroy (obj);
+					Object.Destroy (particle.gameObject);
 					positions.Remove(position);
 			}
 
