@@ -467,7 +467,7 @@ public class controllerScript : MonoBehaviour {
 
 		//__ CALCULATE RESULTS FOR THIS WINNING LEVEL _____________________________
 
-		int result = 100 - (moves - grid.minimumMoves) * (100 / grid.minimumMoves / 5);
+		int result = 100 - (moves - grid.minimumMoves) * Mathf.Max(100 / Mathf.Max(grid.minimumMoves, 1) / 5, 1);
 		GameObject.FindGameObjectWithTag("MainCamera").BroadcastMessage("LevelComplete", result, SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -528,9 +528,8 @@ public class controllerScript : MonoBehaviour {
 			{
 				do
 				{
-					//increase attempts only when we are in edit mode
-					//we dont want attempt spam crazy physics
-					if (editor) attempts++;
+					//count attempts in both modes so the rotation loops always end
+					attempts++;
 					needToRepeat = false;
 					for (int i = 0; i < RotatingDeflector.positions.Count; i++)
 					{
@@ -546,7 +545,7 @@ public class controllerScript : MonoBehaviour {
 							}
 						}
 					}
-				}while (needToRepeat && !editor); //this loop is to make sure we wont get stuck rotating too much because of failed check attempts
+				}while (needToRepeat && !editor && attempts < 100); //this loop is to make sure we wont get stuck rotating too much because of failed check attempts
 			}while (editor && attempts < 100 && needToRepeat); //if in edit mode, and we failed many check attempts... stop
 
 			if (editor)
