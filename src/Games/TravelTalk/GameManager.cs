@@ -318,6 +318,10 @@ namespace Games.TravelTalk
                     if (GUI.Button(new Rect(startButtonX, startButtonY,
                                             startButtonWidth, startButtonHeight), "Play"))
                     {
+                        problemGenerated = false;
+                        readyToAnswer = false;
+                        soundCounter = 0;
+                        mathProblemList.Clear();
                         currentGameState = GameState.game;
                     }
                     break;
