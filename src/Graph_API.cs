@@ -234,6 +234,7 @@ public class Graph_API : MonoBehaviour {
             progTimer = 0;
             barOffset = 0;
             drawPB = false;
+            drawPersonalBest = false;
             drawTarget = false;
             drawGraph = false;
             drawProgress = false;
