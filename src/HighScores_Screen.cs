@@ -285,6 +285,7 @@ public class HighScores_Screen : MenuScreen
 				else
 				{		
 					Debug.Log ("Checking for high scores...");
+					GUI.BeginGroup (topPanelRect);
 				}
 
 				GUI.EndGroup ();				
