@@ -219,7 +219,7 @@ public class Idle : MenuScreen
 
     /// <summary>
     /// The checks run in EndGUI because DoPopUpBox has to be called every GUI pass while the popup
-    /// is open. focusRegained stays true until the popup is dismissed.
+    /// is open. If an hour has passed, focusRegained stays true until the popup is dismissed.
     /// </summary>
     public override void EndGUI()
     {
@@ -234,6 +234,10 @@ public class Idle : MenuScreen
                 {
                     MCP.hasDayTripped = false;
                 }
+            }
+            else
+            {
+                focusRegained = false;
             }
         }
 
