@@ -75,6 +75,7 @@ public abstract class InsightBase : MonoBehaviour
 	protected bool fadingScreen = false, getFeedback = false, hasSentData = false;
 	protected int sendDataFailedCount = 0;
 	protected bool highlightStopped=false;
+	private Coroutine highlightRoutine, fadeRoutine;
 	protected CursorState demoCursorState = CursorState.Finished;
 	protected bool cursorStopped = false;
 
@@ -366,8 +367,8 @@ public abstract class InsightBase : MonoBehaviour
 	public void Stophighlight()
 	{
         highlightStopped = true;
-        StopCoroutine(UpdateHighlight());
-        StopCoroutine(FadeHighlight());
+        if (highlightRoutine != null) StopCoroutine(highlightRoutine);
+        if (fadeRoutine != null) StopCoroutine(fadeRoutine);
         highlightState = HighlightState.Finished;
 	}
 	
@@ -389,6 +390,7 @@ public abstract class InsightBase : MonoBehaviour
 		StopCoroutine(UpdateHighlight());
 		StopCoroutine(FadeHighlight());
 		
+		highlightStopped = false;
 		highlightState = HighlightState.Showing;
 		// The highlight starts at a quarter opacity and only ever fades down from there.
 		highlightAlpha = 0.25f;
@@ -396,7 +398,7 @@ public abstract class InsightBase : MonoBehaviour
 		highlightArea = area;
 		highlightDuration = duration;
 		highlightStartTime = Time.time;
-		StartCoroutine(UpdateHighlight());
+		highlightRoutine = StartCoroutine(UpdateHighlight());
 	}
 	
 	public IEnumerator UpdateHighlight()
@@ -412,7 +414,7 @@ public abstract class InsightBase : MonoBehaviour
 			highlightDuration = 1.5f;
 			highlightStartTime = Time.time;
 			
-			StartCoroutine(FadeHighlight());
+			fadeRoutine = StartCoroutine(FadeHighlight());
 			highlightState = HighlightState.Fading;
 		}
 	}
@@ -843,8 +845,6 @@ public abstract class InsightBase : MonoBehaviour
             GUI.skin.GetStyle("InsightButtonStart").normal.textColor = colorZingLightCyan;
             GUI.skin.GetStyle("InsightInformationText").normal.textColor = colorZingLightCyan;
 
-			GUI.skin.GetStyle("InsightInformationText").fontSize = (int)_fontSize;
-            
 			// The font sizes follow the shorter screen side. For example, 1080/27 = 40 px for the
 			// default Ratio, 1080/36 = 30 for small, and 1080/10 = 108 for extra large.
 			_fontSize = Mathf.Min(Screen.width, Screen.height)/Ratio;	
@@ -852,6 +852,7 @@ public abstract class InsightBase : MonoBehaviour
 			_fontSize_Large = Mathf.Min(Screen.width, Screen.height)/19;	
 			_fontSize_xLarge = Mathf.Min(Screen.width, Screen.height)/10;	
 			baseScreenSize = new Rect(0f, 0f, Screen.width,		Screen.height);
+			GUI.skin.GetStyle("InsightInformationText").fontSize = (int)_fontSize;
 		}
 		
 		// The highlight is drawn before DoGUI, so the game's own controls appear on top of it.

@@ -56,6 +56,7 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(IEnumerator routine) { StandIn.StopCoroutines(this, c => c.routine == routine); }
 		public void StopCoroutine(string methodName) { StandIn.StopCoroutines(this, c => c.methodName == methodName); }
+		public void StopCoroutine(Coroutine routine) { StandIn.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { StandIn.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { StandIn.AddInvoke(this, methodName, time, -1f); }
