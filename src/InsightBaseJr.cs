@@ -173,6 +173,7 @@ public abstract class InsightBaseJr : MonoBehaviour
     protected Rect visibleDisplayRect;
 
     protected bool highlightStopped = false;
+    private Coroutine highlightRoutine, fadeRoutine;
     protected bool cursorStopped = false;
     protected float startDemoPause = 0;
     protected CursorState demoCursorState = CursorState.Finished;
@@ -237,7 +238,7 @@ public abstract class InsightBaseJr : MonoBehaviour
             {
                 // Bit 0 is OR-ed back in after the Demo layer change so the Default layer stays
                 // visible either way.
-                mainCamera.cullingMask &= LayerMask.NameToLayer("Demo");
+                mainCamera.cullingMask &= (1 << LayerMask.NameToLayer("Demo"));
                 mainCamera.cullingMask |= (1 << 0);
             }
 					// Looked up by path, so the plane must sit directly under an object named
@@ -261,7 +262,7 @@ public abstract class InsightBaseJr : MonoBehaviour
             StopCursor();
             Stophighlight();
             mainCamera.transform.Find("BackgroundPlane").GetComponent<Renderer>().enabled = false;
-            mainCamera.cullingMask = ~LayerMask.NameToLayer("Demo");
+            mainCamera.cullingMask = ~(1 << LayerMask.NameToLayer("Demo"));
             mainCamera.cullingMask |= (1 << 0);
             visibleDisplayRect = screenSize;
             if (demoCamera != null)
@@ -536,14 +537,14 @@ public abstract class InsightBaseJr : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the flag that keeps UpdateHighlight from starting the fade. highlightStopped is never
-    /// cleared in this class, so after this call highlights no longer fade.
+    /// Sets the flag that keeps UpdateHighlight from starting the fade. Showhighlight clears
+    /// highlightStopped again when the next highlight starts.
     /// </summary>
     public void Stophighlight()
     {
         highlightStopped = true;
-        StopCoroutine(UpdateHighlight());
-        StopCoroutine(FadeHighlight());
+        if (highlightRoutine != null) StopCoroutine(highlightRoutine);
+        if (fadeRoutine != null) StopCoroutine(fadeRoutine);
         highlightState = HighlightState.Finished;
     }
 
@@ -568,12 +569,13 @@ public abstract class InsightBaseJr : MonoBehaviour
 
         StopCoroutine(UpdateHighlight());
         StopCoroutine(FadeHighlight());
+        highlightStopped = false;
         highlightState = HighlightState.Showing;
         highlightAlpha = 0.25f;
         highlightArea = area;
         highlightDuration = duration;
         highlightStartTime = Time.time;
-        StartCoroutine(UpdateHighlight());
+        highlightRoutine = StartCoroutine(UpdateHighlight());
     }
 
     /// <summary>
@@ -590,7 +592,7 @@ public abstract class InsightBaseJr : MonoBehaviour
         {
             highlightDuration = 1.5f;
             highlightStartTime = Time.time;
-            StartCoroutine(FadeHighlight());
+            fadeRoutine = StartCoroutine(FadeHighlight());
             highlightState = HighlightState.Fading;
         }
     }
@@ -1150,10 +1152,9 @@ public abstract class InsightBaseJr : MonoBehaviour
             GUI.skin.GetStyle("InsightHeader").normal.textColor = colorZingLightCyan;
             GUI.skin.GetStyle("InsightButtonStart").normal.textColor = colorZingLightCyan;
             GUI.skin.GetStyle("InsightInformationText").normal.textColor = colorZingLightCyan;
-            // This line runs before _fontSize is recomputed, so it picks up the previous size (0
-            // on the first frame).
-            GUI.skin.GetStyle("InsightInformationText").fontSize = (int)_fontSize;
             _fontSize = Mathf.Min(Screen.width, Screen.height) / Ratio;
+            // This line runs after _fontSize is recomputed, so it picks up the current size.
+            GUI.skin.GetStyle("InsightInformationText").fontSize = (int)_fontSize;
             _fontSize_Small = Mathf.Min(Screen.width, Screen.height) / 36;
             _fontSize_Large = Mathf.Min(Screen.width, Screen.height) / 19;
             _fontSize_xLarge = Mathf.Min(Screen.width, Screen.height) / 10;
