@@ -466,12 +466,16 @@ public class InsightFeedback_Screen : MenuScreen
 						}
 					
 						// Reached whenever transmission has stopped, including when the download
-						// returned nothing. In that case the history arrays are never created.
+						// returned nothing. In that case the history list is left empty.
 						isDownloading = false;
 						internalState = InternalState.History;
+						if(insightHistory == null)
+						{
+							insightHistory = new History_Entry[0];
+						}
 						
 						//If it's the first time, go straight to graph view
-						if(MCP.userInfo != null && int.Parse(MCP.userInfo.memberProfile.currentInsightNumber) <= 1)
+						if(MCP.userInfo != null && insightHistory.Length > 0 && int.Parse(MCP.userInfo.memberProfile.currentInsightNumber) <= 1)
 						{
 							selectedHistoryEntry = 0;
 							
