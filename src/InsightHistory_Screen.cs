@@ -71,10 +71,9 @@ public class InsightHistory_Screen : MenuScreen
         //Draw Left Panel List
         GUI.BeginGroup(leftPanelRect);
 
-        // The content height is fixed at 2000, so only about 2000 / (0.125 * panel height) rows
-        // can be scrolled into view; with a 810 high panel each row step is about 101, giving
-        // roughly 19 rows.
-        scrollPosition = GUI.BeginScrollView(new Rect(0, leftPanelRect.height * 0.05f, leftPanelRect.width, leftPanelRect.height * 0.9f), scrollPosition, new Rect(0, 0, rightPanelRect.width * 0.87f, 2000), false, true);
+        // The content height is at least 2000 and grows with the entry count, one row step of
+        // 0.125 * panel height per entry, so every row can be scrolled into view.
+        scrollPosition = GUI.BeginScrollView(new Rect(0, leftPanelRect.height * 0.05f, leftPanelRect.width, leftPanelRect.height * 0.9f), scrollPosition, new Rect(0, 0, rightPanelRect.width * 0.87f, Mathf.Max(2000f, insightHistory.Count * leftPanelRect.height * 0.125f)), false, true);
         float localY = 0;
         foreach (History_Entry h in insightHistory)
         {
