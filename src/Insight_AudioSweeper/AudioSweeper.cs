@@ -192,6 +192,8 @@ namespace Insight_AudioSweeper
 						correctClickTimes.Clear ();
 						incorrectClickTimes.Clear ();
 						targetClickTimes.Clear ();
+						clickInfo.Clear ();
+						targetClickCount = 0;
 						level = 0;
 						correctClicks = incorrectClicks = 0;
 						distractionTargetPos = new Vector2 (distractionBGRect.x + distractionBGRect.width / 2, distractionBGRect.y + distractionBGRect.height / 2);
@@ -924,8 +926,10 @@ namespace Insight_AudioSweeper
 						// time. Wrong answers at under two thirds of the correct time give 1,
 						// under four fifths give 0.5, and the reverse ratios give -1 or -0.5. For
 						// example, a correct time of 1.5 s and a wrong time of 0.9 s gives 1. With
-						// no wrong answers, dif is 0, so any positive correct time gives 1.
-						if (dif < tim / 1.5f) {
+						// no wrong answers, the score stays 0.
+						if (incorrectClickTimes.Count == 0) {
+								imp = 0;
+						} else if (dif < tim / 1.5f) {
 								imp = 1;
 						} else if (dif < tim / 1.25f) {
 								imp = 0.5f;
@@ -938,8 +942,8 @@ namespace Insight_AudioSweeper
 
 						results.stageID = stage;
 						results.stageDuration = roundTime;
-						// clickInfo is never cleared between stages, so each stage's record holds
-						// every click made since Start.
+						// clickInfo is cleared when each stage is set up, so each stage's record
+						// holds only that stage's clicks.
 						foreach (ClickInfo c in clickInfo) {
 								results.clickInfo.Add (c);
 						}
