@@ -129,6 +129,7 @@ namespace Insight_AudioSweeper_Jr
 
 		public int numberOfTestsCompleted;
 		public int visualDistractionsClicked;
+		private int numDistractionsShown;
 		
 		private List<ClickInfo> clickInfo;
 
@@ -235,9 +236,11 @@ namespace Insight_AudioSweeper_Jr
 			correctClickTimes.Clear();
 			incorrectClickTimes.Clear();
 			targetClickTimes.Clear();
+			clickInfo.Clear();
 
 			level = 0;
 			correctClicks = incorrectClicks = 0;
+			visualDistractionsClicked = targetClickCount = numDistractionsShown = 0;
 			currentSweep = 0;
 			int angle = UnityEngine.Random.Range(0, 359);
 			distractionMovement.Set(Mathf.Cos(angle), Mathf.Sin(angle));
@@ -492,6 +495,9 @@ namespace Insight_AudioSweeper_Jr
 						demoDistUp = true;
 						TriggerDistraction(DistractionState.Appearing, 0.25f);
 						targetClickTimer = Time.time;
+						if (internalState == InternalState.PlayReference || internalState == InternalState.SweepAudio ||
+						    internalState == InternalState.PlayerInput || internalState == InternalState.Wait)
+							numDistractionsShown++;
 						// Extending randomTime rather than resetting the timer makes the second
 						// check below fire 3 s after the appearance.
 						randomTime += 3f;
@@ -903,7 +909,6 @@ namespace Insight_AudioSweeper_Jr
 				{
 					internalState = InternalState.SweepAudio;
 					OnTargetClicked(false);
-					this.visualDistractionsClicked = 0;
 				}
 
 				if (GUI.Button(visibleDisplayRect, string.Empty))
@@ -1172,7 +1177,7 @@ namespace Insight_AudioSweeper_Jr
 
 			results.numVisualDistractions = 0;
 			if (this.stage == 1)
-				results.numVisualDistractions = this.numTargetChanges;
+				results.numVisualDistractions = this.numDistractionsShown;
 
 			results.visualDistractionsClicked = this.visualDistractionsClicked;
 			results.correctAnswers = this.correctClicks;
@@ -1246,9 +1251,9 @@ namespace Insight_AudioSweeper_Jr
 				results.distractionClickTimes.Add(number.ToString());
 			}
 			results.avgSpeedTargetClick = avgDistractionTime.ToString();
-			// The share is taken over all scheduled changes. For example, 6 hits out of 8 gives
+			// The share is taken over the distractions shown. For example, 6 hits out of 8 gives
 			// 75.
-			results.percentageTargetClicks = (((float)this.targetClickCount / (float)this.numTargetChanges) * 100f).ToString();
+			results.percentageTargetClicks = (this.numDistractionsShown > 0 ? (((float)this.targetClickCount / (float)this.numDistractionsShown) * 100f) : 0f).ToString();
 
 			// Positive values mean wrong answers came faster than right ones. For example, a
 			// correct average of 3 s and a wrong average of 1.8 s (below 3/1.5 = 2) gives 1.
@@ -1256,7 +1261,11 @@ namespace Insight_AudioSweeper_Jr
 			float impulse = 0f;
 			float incorrect = avgIncorrectTime;
 			float correct = avgCorrectTime;
-			if (incorrect < (correct / 1.5f))
+			if (incorrectClickTimes.Count == 0)
+			{
+				impulse = 0f;
+			}
+			else if (incorrect < (correct / 1.5f))
 			{
 				impulse = 1f;
 			}
