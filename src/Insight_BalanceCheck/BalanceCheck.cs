@@ -355,9 +355,8 @@ namespace Insight_BalanceCheck
         }
 
         /// <summary>
-        /// On the Continue states the camera mask is set to the bitwise complement of the
-        /// "Character" layer index. On all other states it is ANDed with that index. Bit 0 is
-        /// always added back afterwards.
+        /// On the Continue states the "Character" layer bit is added to the camera mask. On all
+        /// other states it is taken out of the mask. Bit 0 is always added back afterwards.
         /// </summary>
         void SetAvatarVisibility(int state)
         {
@@ -368,10 +367,10 @@ namespace Insight_BalanceCheck
                 case 8:
                 case 11:
                 case 14:
-                    mainCamera.cullingMask = ~LayerMask.NameToLayer("Character");
+                    mainCamera.cullingMask |= (1 << LayerMask.NameToLayer("Character"));
                     break;
                 default:
-                    mainCamera.cullingMask &= (LayerMask.NameToLayer("Character"));
+                    mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("Character"));
                     Debug.Log("Hiding avatar");
                     break;
             }
