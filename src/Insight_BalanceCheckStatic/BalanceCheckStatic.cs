@@ -195,7 +195,15 @@ namespace Insight_BalanceCheckStatic
 
             if (avatarCamera != null)
             {
+                avatarCamera.GetComponent<Camera>().targetTexture = null;
                 avatarCamera.SetActive(true);
+            }
+
+            if (avatarRenderTexture != null)
+            {
+                avatarRenderTexture.Release();
+                Destroy(avatarRenderTexture);
+                avatarRenderTexture = null;
             }
         }
 

@@ -126,6 +126,7 @@ namespace UnityEngine
 
 		// A camera would render into it at once, so it counts as created.
 		public bool IsCreated() { return true; }
+		public void Release() { }
 	}
 
 	public struct WebCamDevice
