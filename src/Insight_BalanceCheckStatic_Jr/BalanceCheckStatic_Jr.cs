@@ -287,7 +287,7 @@ namespace Insight_BalanceCheckStatic_Jr
 				
 			default:
 				
-				mainCamera.cullingMask = mainCamera.cullingMask & LayerMask.NameToLayer ("Character");
+				mainCamera.cullingMask = mainCamera.cullingMask & ~(1 << LayerMask.NameToLayer ("Character"));
 				mainCamera.cullingMask = mainCamera.cullingMask | 1;
 				
 				Debug.Log ("Hiding avatar");
