@@ -673,7 +673,7 @@ namespace Insight_ClickTheDots
                 float allTimeDif = 0.0f;
 
                 int allTargetNum = 0;
-                int errorFlag = 0;
+                float errorFlag = 0.0f;
                 float WM5_RunningErrorRate = 0.0f;
 
                 foreach (ResultsData resultsData in fullData.resultsData)
@@ -693,6 +693,7 @@ namespace Insight_ClickTheDots
                         else
                         {
                             falseCount += 1;
+                            errorFlag2 += 1;
                             allTimes += float.Parse(f.clickTime);
                         }
                         clickDis = clickDis + float.Parse(f.distance);
@@ -708,7 +709,7 @@ namespace Insight_ClickTheDots
 
                     allTargetNum = allTargetNum + resultsData.numberOfTargets;
                     flag = resultsData.numberOfTargets;
-                    errorFlag = errorFlag + errorFlag2 / flag;
+                    errorFlag = errorFlag + (float)errorFlag2 / flag;
                 }
 
                 // This is the summed click distance divided by the targets shown, so it is a mean
