@@ -486,6 +486,7 @@ namespace Insight_ClickTheDots_Jr
             {
                 currentMonster = 0;
                 internalState = InternalState.Go;
+                goStateTimer = Time.time + 1.0f;
             }
 
             if (internalState == InternalState.Go && Time.time > goStateTimer)
