@@ -743,17 +743,16 @@ namespace Insight_DividedAttention_Jr
 					DrawDebug();
 					var correct = false;
 					float clickTime = 0f;
-					// A full-screen invisible button catches any click; the hit test then flips
-					// the mouse Y because Input.mousePosition starts at the bottom while GUI rects
-					// start at the top.
+					// A full-screen invisible button catches any click; the hit test then uses the
+					// GUI-space mouse position, which matches the space the button rects use.
 					if (GUI.Button(new Rect(0.0f, 0.0f, visibleDisplayRect.width, visibleDisplayRect.height), string.Empty))
 					{
 						clickTime = Time.time - clickTimer;
 						var mousePos = new Vector2();
-						mousePos.x = Input.mousePosition.x;
-						// The X is not offset by visibleDisplayRect.x, whereas DrawButtons places
-						// the rects at that offset.
-						mousePos.y = visibleDisplayRect.height - (Input.mousePosition.y);
+						mousePos.x = Event.current.mousePosition.x;
+						// GUI-space position already includes the visibleDisplayRect offset that
+						// DrawButtons places the rects at.
+						mousePos.y = Event.current.mousePosition.y;
 
 						var buttonClicked = -1;
 						if (buttonRects[0].Contains(mousePos))
@@ -794,9 +793,9 @@ namespace Insight_DividedAttention_Jr
 
 								if (clickTime < shortestCorrectAnswerTime)
 									shortestCorrectAnswerTime = clickTime;
-								// This adds the shortest correct time so far, not this click's
-								// time; WriteResults divides the sum by correctAnswers.
-								averageCorrectAnswerDisplayTime += shortestCorrectAnswerTime;
+								// This adds this click's time; WriteResults divides the sum by
+								// correctAnswers.
+								averageCorrectAnswerDisplayTime += clickTime;
 
 								if (consecutiveWrongAnswers > 1)
 								{
