@@ -397,6 +397,8 @@ namespace Insight_Emotion2_Jr
                         SetDemoMode(false);
                         hideImage = false;
                         RecalcButtonPositions();
+                        //Randomise the buttons
+                        ShuffleButtonPositions();
                         emotionPlayer.GetComponent<Renderer>().enabled = false;
                     }
 
