@@ -616,6 +616,7 @@ namespace Insight_JuggleFactor2_Jr
 				case InternalState.Go:
 				{
 					PlaySound(highbeep, 1f);
+					clickTimer = Time.time;	// answers open now - time spent watching is not counted
 					internalState = InternalState.Answer;
 					break;	
 				}
