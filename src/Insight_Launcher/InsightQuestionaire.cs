@@ -590,8 +590,8 @@ namespace Insight_Launcher{
 
 		dataLog.age = ageToEdit;
 		// selectedOccupation is always a valid index here, since it is set only from the loop over
-		// occupation or left at 0.
-		dataLog.occupation = occupation[selectedOccupation];
+		// occupation or left at 0. When its row is not ticked, no occupation was chosen.
+		dataLog.occupation = check[selectedOccupation] ? occupation[selectedOccupation] : string.Empty;
         dataLog.primaryHobby = primaryHobbyToEdit;
 
 		// The record is serialised by LitJson from the public fields of DataLog, so the JSON keys
