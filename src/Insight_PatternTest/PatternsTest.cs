@@ -470,7 +470,7 @@ namespace Insight_PatternTest
 								// symbol is shown for 1 s, then hidden for 1 s.
 								if(demoSelecting == true)
 								{
-									int symbolIndex = (10 * currentStage) + currentPattern;
+									int symbolIndex = 20 + (10 * currentStage) + currentPattern;
 					
 									float width = visibleDisplayRect.width / 3.0f;
 
@@ -526,7 +526,7 @@ namespace Insight_PatternTest
 
 							if(Time.time > demoTimer)
 							{
-		                		int symbolIndex = (10 * currentStage) + currentPattern;
+		                		int symbolIndex = 20 + (10 * currentStage) + currentPattern;
 		                    
 		                		DrawSymbolPair(symbolOrder[symbolIndex]);
 
@@ -791,13 +791,12 @@ namespace Insight_PatternTest
 				float time = float.Parse(info.clickTime);
 				sumTime += time;
 
-				// Only 1 and 0 add to the per-outcome sums. Timeouts (2) add to sumTime alone,
-				// while incorrectAnswers includes them.
+				// Timeouts (2) add to the incorrect sum, as incorrectAnswers includes them.
 				if(info.correct == 1)
 				{
 					correctTime += time;
 				}
-				else if(info.correct == 0)
+				else
 				{
 					incorrectTime += time;
 				}
@@ -829,7 +828,11 @@ namespace Insight_PatternTest
 			float correctLevel = correctTime;
 			float incorrectLevel = incorrectTime;
 
-			if(incorrectLevel < correctLevel / 1.5f)			// Very impulsive
+			if(outputData.incorrectAnswers == 0)
+			{
+				impulse = 0.0f;
+			}
+			else if(incorrectLevel < correctLevel / 1.5f)			// Very impulsive
 			{
 				impulse = 1.0f;
 			}
