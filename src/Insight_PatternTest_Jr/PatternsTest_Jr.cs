@@ -192,7 +192,12 @@ namespace Insight_PatternTest_Jr
                             internalState = InternalState.Feedback;
                         }
                         else
+                        {
+                            countdownTimer = 0;
+                            countdownCount = 4;
+                            playedGoSound = false;
                             internalState = InternalState.Setup;
+                        }
                     }
                     // The timer restarts so the next symbol also gets the full 10 s.
                     answerClickTimer = Time.time;
@@ -543,6 +548,7 @@ namespace Insight_PatternTest_Jr
         private void WriteResults()
         {
             float timeSum = 0, correctTimes = 0, incorrectTimes = 0;
+            int wrongTaps = 0;
             // CALCULATE VARIOUS INDICATORS
             outputData.avgCorrectAnswerTime = "0.0";
             outputData.avgIncorrectAnswerTime = "0.0";
@@ -556,16 +562,19 @@ namespace Insight_PatternTest_Jr
                 if(c.correct == 1)
                     correctTimes += float.Parse(c.clickTime);
                 else if(c.correct == 0)
+                {
                     incorrectTimes += float.Parse(c.clickTime);
+                    wrongTaps++;
+                }
             }
             if(outputData.correctAnswers > 0)
             { // calculate correct answer time
                 correctTimes /= outputData.correctAnswers;
                 outputData.avgCorrectAnswerTime = correctTimes.ToString();
             }
-            if(outputData.incorrectAnswers > 0)
+            if(wrongTaps > 0)
             { // calculate incorrect answer time
-                incorrectTimes /= outputData.incorrectAnswers;
+                incorrectTimes /= wrongTaps;
                 outputData.avgIncorrectAnswerTime = incorrectTimes.ToString();
             }
             if(outputData.clickData.Count > 0)
@@ -578,9 +587,10 @@ namespace Insight_PatternTest_Jr
             float shorterTime = incorrectTimes;
             // Impulsivity compares the average incorrect time with the average correct time. With
             // correct 3.0 s, incorrect 1.8 s is below 2.0, giving 1; incorrect 2.2 s is below 2.4,
-            // giving 0.5. When there are no incorrect answers, incorrectTimes stays 0, so any
-            // positive correct average gives 1.
-            if(shorterTime < longerTime / 1.5f)
+            // giving 0.5. When there are no wrong taps, impulsivity stays 0.
+            if(wrongTaps == 0)
+                impulsiveTime = 0;
+            else if(shorterTime < longerTime / 1.5f)
                 impulsiveTime = 1;
             else if(shorterTime < longerTime / 1.25f)
                 impulsiveTime = 0.5f;
