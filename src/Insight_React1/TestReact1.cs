@@ -343,8 +343,8 @@ namespace Insight_React1
                         if (GUI.Button(new Rect(screenSize.width * 0.5f - screenSize.width * 0.075f, screenSize.height * 0.5f, screenSize.width * 0.15f, screenSize.height * 0.2f), MCP.Text(3003), "LightBlueButton"))
                         {
                             PlaySound(positive, 1.0f);
-                            // Stage 0 is practice, so its time and early presses are not logged
-                            // and earlyClick carries over to round 1.
+                            // Stage 0 is practice, so its time is not logged and its early
+                            // presses are discarded.
                             if (stageCount > 0)
                             {
 								DataLog newData = new DataLog();
@@ -352,8 +352,8 @@ namespace Insight_React1
 								newData.time = elapsedTime;
 								newData.clickedEarly = earlyClick;
 								mainLog.Add(newData);
-								earlyClick = 0;
 							}
+							earlyClick = 0;
 								
 							// stageCount runs 0 to 3; the press at stage 3 ends testing and goes
 							// to feedback.
@@ -387,6 +387,7 @@ namespace Insight_React1
                         elapsedTime = 0.0f;
                         stopEnabled = false;
                         buttonTargetCount = 0;
+                        randomTargetGoal = UnityEngine.Random.Range(6, 15);
                         internalState = InternalState.testing;
                         currentInstructionScreen = 0;
                     }
