@@ -311,8 +311,8 @@ namespace Insight_React2
                 if (GUI.Button(new Rect(center.x, center.y, testIconScale, testIconScale), testIcon_Inner))
                 {
                     PlaySound(positive, 1.0f);
-                    // Stage 0 is practice, so nothing is logged and its early presses carry over
-                    // to round 1.
+                    // Stage 0 is practice, so nothing is logged and its early presses are
+                    // discarded.
                     if (stageCount > 0)
                     {
 						DataLog newData = new DataLog();
@@ -320,8 +320,9 @@ namespace Insight_React2
 						newData.time = elapsedTime;
 						newData.clickedEarly = earlyClick;
 						mainLog.Add(newData);
-						earlyClick = 0;
 					}
+
+                    earlyClick = 0;
 
                     if (stageCount < totalStages)
                     {
