@@ -137,12 +137,12 @@ namespace Insight_StackMatch2
 
 
         /// <summary>
-        /// Scans from the bottom, so this is the lowest occupied slot, and 0 when empty.
+        /// Scans from the top, so this is the highest occupied slot, and 0 when empty.
         /// </summary>
         public int GetTopSymbolIndex()
         {
             int index = 0;
-            for (int i = 0; i < Depth; ++i)
+            for (int i = Depth - 1; i >= 0; --i)
             {
                 if (elements[i] > -1)
                 {
