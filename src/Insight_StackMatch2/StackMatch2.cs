@@ -1540,6 +1540,7 @@ namespace Insight_StackMatch2
                             int sumSwaps = 0;
                             float sumFirstSwap = 0f;
                             float extraSwaps = 0;
+                            timeToComplete = 0f;
                             foreach(StageResults results in data.stageResults)
                             {
                                 switch (results.stageID)
@@ -1612,8 +1613,8 @@ namespace Insight_StackMatch2
                                         break;
                                 }
 
-                                // timeToComplete is not reset here, so this adds onto whatever the
-                                // last stage left in it.
+                                // timeToComplete is cleared before this loop, so this sums only the
+                                // stage times.
                                 timeToComplete += float.Parse(results.timeToComplete);
                             }
 
