@@ -1084,7 +1084,7 @@ namespace Insight_WordRecognition
 
 					// A full-screen invisible button catches the click. The Space key uses the
 					// current mouse position as the pointer.
-					if (GUI.Button (new Rect (0.0f, 0.0f, Screen.width, Screen.height*0.85f), string.Empty) || Input.GetKeyDown (KeyCode.Space))
+					if (GUI.Button (new Rect (0.0f, 0.0f, Screen.width, Screen.height*0.85f), string.Empty) || (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Space))
 					{
 						pointerPos.x = Input.mousePosition.x;
 						// IMGUI measures y from the top, while Input.mousePosition measures it
@@ -1109,9 +1109,9 @@ namespace Insight_WordRecognition
 						{
 							PlaySound (click);
 							// Once the required number of picks is reached, further new picks are
-							// ignored but picked entries can still be deselected. The break leaves
+							// ignored; in later stages picked entries can still be deselected. The break leaves
 							// the switch, so nothing else in Answer is drawn for that frame.
-							if (answersChosen >= answersRequired && !answerList[answerIndex].selected)
+							if (answersChosen >= answersRequired && (currentStage == 0 || !answerList[answerIndex].selected))
 							{
 								break;
 							}
