@@ -264,10 +264,9 @@ namespace LevelEditor {
 					}
 					#endregion
 					
-					// The current day is marked as insight at index 0 or when the counter is at
-					// least 30 and counter % 30 > 2. For example, 33 qualifies but 30, 31 and 32
-					// do not.
-					if( index == 0 || insightDayCounter >= 30 && insightDayCounter % 30 > 2) {
+					// The current day is marked as insight at index 0 or when the counter is
+					// 30, matching the branch for other days.
+					if( index == 0 || insightDayCounter == 30 ) {
 						mapNode.GetComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.currentInsightDay;
 						insightDayCounter = 0;
 					}
@@ -307,7 +306,11 @@ namespace LevelEditor {
 					}
 					else {
 						// default day
-						mapNode.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.pastDay;
+						if (index > playerPosition ) {
+							mapNode.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.futureDay;
+						} else {
+							mapNode.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.pastDay;
+						}
 					}
 					
 					mapNode.transform.parent = line.transform;
@@ -425,6 +428,7 @@ namespace LevelEditor {
 
 					// Squigglelines
 					GameObject mid = GameObject.CreatePrimitive(PrimitiveType.Quad);
+					mid.tag = "MapLine";
 					start.x *= 0.00125f;
 					start.y *= -0.00125f; // *-1 to reverse Y axis in map json
 					end.x *= 0.00125f;
@@ -442,6 +446,7 @@ namespace LevelEditor {
 					
 					
 					GameObject startMarker = GameObject.CreatePrimitive(PrimitiveType.Quad);
+					startMarker.tag = "MapLine";
 					startMarker.GetComponent<Renderer>().sharedMaterial = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<ZingMapEditor>().mapIcon;
 					startMarker.transform.parent = line.transform;
 					startMarker.transform.Rotate(new Vector3(0,0,1), -angle);
@@ -452,6 +457,7 @@ namespace LevelEditor {
 					startMarker.transform.localScale = new Vector3(0.1f,0.1f,0.1f);
 					
 					GameObject endMarker = GameObject.CreatePrimitive(PrimitiveType.Quad);
+					endMarker.tag = "MapLine";
 					endMarker.GetComponent<Renderer>().sharedMaterial = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<ZingMapEditor>().mapIcon;
 					endMarker.transform.parent = line.transform;
 					endMarker.transform.Rotate(new Vector3(0,0,1), -angle);
