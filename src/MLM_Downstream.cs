@@ -158,7 +158,7 @@ public partial class MLM_Downstream : MyZingTeam_Screen
 
 
         // Scrolling is frozen while a member pop-up is open so the pop-up stays next to its node.
-        if (!showPopUp)
+        if (!showPopUp && downstreamHolder != null)
         {
             if (Application.isEditor)
             {
