@@ -245,12 +245,14 @@ public class Main_Screen : MenuScreen {
 
     private AchievementAnalyzer achAnalyzer = AchievementAnalyzer.brainBlocks;
     bool achivementsUpdated = false;
+    bool mapAchCompleted = false;
+    bool progressAchievementsUpdated = false;
 
     private void UpdateMapAchievements()
     {
         if (MCP.userInfo.memberProfile.newMapAchievements != null)
         {
-            bool completed = false;
+            bool completed = mapAchCompleted;
             for (int i = 0; i < MCP.userInfo.memberProfile.newMapAchievements.mapDays.Count; i++)
             {
                 MCP.MapDay day = MCP.userInfo.memberProfile.newMapAchievements.mapDays[i];
@@ -483,10 +485,10 @@ public class Main_Screen : MenuScreen {
                                         minds1++;
                                         minds.Add(MCP.userScores.id[i]);
                                     }
-                                    if (MCP.userScores.level[i] >= 31 && MCP.userScores.level[i] <= 80 && !mindb.Contains(MCP.userScores.id[i]))
+                                    if (MCP.userScores.level[i] >= 31 && MCP.userScores.level[i] <= 80 && !minds22.Contains(MCP.userScores.id[i]))
                                     {
                                         minds2++;
-                                        mindb.Add(MCP.userScores.id[i]);
+                                        minds22.Add(MCP.userScores.id[i]);
                                     }
                                 }
                             }
@@ -848,6 +850,7 @@ public class Main_Screen : MenuScreen {
             }
 
             
+            mapAchCompleted = completed;
             Debug.Log("Updating Game Achievement: " + (int)achAnalyzer + " - " + achAnalyzer);
             // Only once the analyzer has stepped past the last enum member is the pass finished;
             // one server write then saves every day marked complete, and achivementsUpdated stops
@@ -1006,9 +1009,10 @@ public class Main_Screen : MenuScreen {
         {
             if (MCP.userInfo != null && MCP.userInfo.memberProfile != null && MCP.userInfo.friend_list != null && !achivementsUpdated)
             {
-                if (MCP.achievements != null)
+                if (MCP.achievements != null && !progressAchievementsUpdated)
                 {
                     UpdateAchievements();
+                    progressAchievementsUpdated = true;
                 }
 
                 UpdateMapAchievements();
@@ -1812,7 +1816,7 @@ public class Main_Screen : MenuScreen {
 				}
 			}
         }
-        if (MCP.userInfo.memberProfile != null && initStage > 0)
+        if (MCP.userInfo != null && MCP.userInfo.memberProfile != null && initStage > 0)
         {
             // tutorialStep must parse as a number here. The welcome-back popup is chosen by
             // consecutiveDay, and day 2 shows nothing.
