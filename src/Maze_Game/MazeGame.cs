@@ -318,7 +318,7 @@ namespace Maze_Game {
 			
 			
 			//for moving forward using raycasting
-			if(Input.GetKeyDown(KeyCode.W) || forward){
+			if((Input.GetKeyDown(KeyCode.W) || forward) && internalState == InternalStates.inGame){
 				RaycastHit hitFront;
 				
 				//Creates an invisible line of sight.  If there is a wall where the camera is facing then you cannot move
@@ -339,7 +339,7 @@ namespace Maze_Game {
 			}
 			
 			//for moving backward using raycasting
-			if(Input.GetKeyDown(KeyCode.S) || backward){
+			if((Input.GetKeyDown(KeyCode.S) || backward) && internalState == InternalStates.inGame){
 				RaycastHit hitBack;
 				
 				//Creates an invisible line of sight, however unlike the forward line of sight, it is reversed
