@@ -407,12 +407,12 @@ public class MentorProfileViewer_Screen : MyZingTeam_Screen {
 					internalState = InternalState.requestWebcam;
 				}
 				//flip pic if mirrored
-				if(DoButton(new Rect(topPanelRect.width * 0.05f, topPanelRect.height *1f, topPanelRect.width * 0.2f, topPanelRect.height * 0.1f), "Invert", "MainButton"))
+				if(DoButton(new Rect(topPanelRect.width * 0.05f, topPanelRect.height *1f, topPanelRect.width * 0.2f, topPanelRect.height * 0.1f), "Invert", "MainButton") && localAmbProfile.picture != null)
 				{
 					localAmbProfile.picture = this.FlipTexture(localAmbProfile.picture);
 				}
 				//flip pic if mirrored
-				if(DoButton(new Rect(topPanelRect.width * 0.05f, topPanelRect.height *1.1f, topPanelRect.width * 0.2f, topPanelRect.height * 0.1f), "Mirror", "MainButton"))
+				if(DoButton(new Rect(topPanelRect.width * 0.05f, topPanelRect.height *1.1f, topPanelRect.width * 0.2f, topPanelRect.height * 0.1f), "Mirror", "MainButton") && localAmbProfile.picture != null)
 				{
 					localAmbProfile.picture = this.FlipTextureHorizontal(localAmbProfile.picture);
 				}
