@@ -13,6 +13,7 @@ public class MentorTest_Screen : MenuScreen
 	public List<Mentor_Question> exam;
 	Texture closeIconImage;
 	float logoutButtonScale;
+	float scrollContentHeight = 2000;
 
 	void Start()
 	{
@@ -49,10 +50,10 @@ public class MentorTest_Screen : MenuScreen
 		GUI.Label(new Rect((topPanel.width*0.1f), 0, screenSize.width*0.25f, screenSize.width*0.04f), "Test");
 
 
-		// The content height is fixed at 2000 pixels, so questions past that point cannot be
-		// scrolled to.
+		// The content height follows the height of the questions and answers drawn on the
+		// previous frame.
 		scrollPosition = GUI.BeginScrollView(new Rect(topPanel.width*0.05f, topPanel.height*0.1f, topPanel.width*0.9f, topPanel.height*0.75f),
-		                                     scrollPosition, new Rect (0, 0, topPanel.width*0.87f, 2000), false, true);
+		                                     scrollPosition, new Rect (0, 0, topPanel.width*0.87f, scrollContentHeight), false, true);
 		// Questions and answers stack down the list, each taking a tenth of the panel height.
 		float posHold = 0.0f;
 		foreach(Mentor_Question question in exam)
@@ -68,6 +69,7 @@ public class MentorTest_Screen : MenuScreen
 				}
 			}
 		}
+		scrollContentHeight = posHold;
 		GUI.EndScrollView();
 
 		if(DoButton(new Rect((topPanel.width - topPanel.width*0.145f), topPanel.height*0.925f, topPanel.width*0.135f, topPanel.width*0.0325f), "Close", "BlueButton", true))
