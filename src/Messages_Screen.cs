@@ -220,9 +220,12 @@ public class Messages_Screen : MenuScreen
 							case 5:
 							// A continue inside a switch applies to the enclosing foreach, so in
 							// release builds a type-5 row is skipped entirely. Nothing is drawn
-							// for it and counter is not advanced past it.
+							// for it, but counter is still advanced so it keeps matching the list index.
 							if (!Debug.isDebugBuild)
+							{
+								counter++;
 								continue;
+							}
 								break;	
 						}
 
@@ -405,9 +408,12 @@ public class Messages_Screen : MenuScreen
 							case 5:
 							// A continue inside a switch applies to the enclosing foreach, so in
 							// release builds a type-5 row is skipped entirely. Nothing is drawn
-							// for it and counter is not advanced past it.
+							// for it, but counter is still advanced so it keeps matching the list index.
 							if (!Debug.isDebugBuild)
+							{
+								counter++;
 								continue;
+							}
 								break;	
 
 						}
@@ -654,18 +660,21 @@ public class Messages_Screen : MenuScreen
 					}
 
 					// get gameInformation
-					string teamType = messagePart[12].ToLower();
-					string teamId = messagePart[13];
-					string sport = messagePart[9];
+					if (messagePart.Length > 13)
+					{
+						string teamType = messagePart[12].ToLower();
+						string teamId = messagePart[13];
+						string sport = messagePart[9];
 
-					// Setting Game
-					GameObject gi = Instantiate(gameInformationObject) as GameObject;
-					// The spawned object carries the challenge data into the next scene. The
-					// loader is expected to keep it alive across the level load.
-					gi.GetComponent<GameInformation>().SetValues(userText, teamType, teamId, sport);
+						// Setting Game
+						GameObject gi = Instantiate(gameInformationObject) as GameObject;
+						// The spawned object carries the challenge data into the next scene. The
+						// loader is expected to keep it alive across the level load.
+						gi.GetComponent<GameInformation>().SetValues(userText, teamType, teamId, sport);
 
-					// Load MyGames_Screen
-					Application.LoadLevel("MyGames_Screen");
+						// Load MyGames_Screen
+						Application.LoadLevel("MyGames_Screen");
+					}
 				}
 				
 				if (DoButton(new Rect(topPanelRect.width * 0.35f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1212), "MainButtonMagenta", true))
@@ -775,7 +784,7 @@ public class Messages_Screen : MenuScreen
 			if (int.Parse(MCP.zingAmbassadorSentMessages.messages[selectedMessageIndex].type) == 3 && int.Parse(MCP.zingAmbassadorSentMessages.messages[selectedMessageIndex].hasTripped) == 0)
 			{
 				// Friend Request
-				if (DoButton(new Rect(elementHeight * 0.8f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1211), "MainButton", true))
+				if (MCP.zingAmbassadorSentMessages.messages[selectedMessageIndex].from != MCP.userInfo.username && DoButton(new Rect(elementHeight * 0.8f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1211), "MainButton", true))
 				{
 					hasTripped = false;
 					StartCoroutine(MCP.GetFriendInfo(MCP.zingAmbassadorSentMessages.messages[selectedMessageIndex].from));
@@ -812,16 +821,19 @@ public class Messages_Screen : MenuScreen
 					}          
 
 					// get gameInformation
-					string teamType = messagePart[12].ToLower();
-					string teamId = messagePart[13];
-					string sport = messagePart[9];
+					if (messagePart.Length > 13)
+					{
+						string teamType = messagePart[12].ToLower();
+						string teamId = messagePart[13];
+						string sport = messagePart[9];
 
-					// Setting Game
-					GameObject gi = Instantiate(gameInformationObject) as GameObject;
-					gi.GetComponent<GameInformation>().SetValues(userText, teamType, teamId, sport);
+						// Setting Game
+						GameObject gi = Instantiate(gameInformationObject) as GameObject;
+						gi.GetComponent<GameInformation>().SetValues(userText, teamType, teamId, sport);
 
-					// Load MyGames_Screen
-					Application.LoadLevel("MyGames_Screen");
+						// Load MyGames_Screen
+						Application.LoadLevel("MyGames_Screen");
+					}
 				}
 				
 				if (DoButton(new Rect(topPanelRect.width * 0.35f, elementHeight * 7.5f, topPanelRect.width * 0.3f, elementHeight), MCP.Text(1212), "MainButtonMagenta", true))
