@@ -108,8 +108,8 @@ public class MyGames_Screen : MenuScreen
 		GUI.BeginGroup (topPanelRect);
 		GUI.Box (new Rect(0, 0, topPanelRect.width, topPanelRect.height), "", (GUIStyle)"GlassBox");
 		GUI.Label (new Rect (topPanelRect.width * 0.013f, 0, screenSize.width * 0.25f, topPanelRect.width * 0.05f), MCP.Text (1701), "MyGamesLabelText");
-		// Content width is fixed at 2000, so icons past that width cannot be scrolled to.
-		cortexGamesScrollPosition = GUI.BeginScrollView (new Rect (topPanelRect.width * 0.013f, topPanelRect.width * 0.05f, topPanelRect.width * 0.975f, topPanelRect.height - topPanelRect.width * 0.061f), cortexGamesScrollPosition, new Rect (0, 0, 2000, topPanelRect.height * 0.6f), true, false);
+		// Content width is at least 2000 and grows with the number of icons.
+		cortexGamesScrollPosition = GUI.BeginScrollView (new Rect (topPanelRect.width * 0.013f, topPanelRect.width * 0.05f, topPanelRect.width * 0.975f, topPanelRect.height - topPanelRect.width * 0.061f), cortexGamesScrollPosition, new Rect (0, 0, Mathf.Max (2000, 10 + cortexGames.Count * todayButtonScaleTop), topPanelRect.height * 0.6f), true, false);
 		GUI.Box (new Rect (0, 0, 2000, topPanelRect.height * 0.66f), "", (GUIStyle)"PopOutGizmo_Header");
 		float offsetX = 10;
 		foreach (CortexGames item in cortexGames)
@@ -126,7 +126,7 @@ public class MyGames_Screen : MenuScreen
 		GUI.BeginGroup (bottomPanelRect);
 		GUI.Box (new Rect(0, 0, bottomPanelRect.width, bottomPanelRect.height), "", (GUIStyle)"GlassBox");
 		GUI.Label (new Rect (topPanelRect.width * 0.013f, 0, screenSize.width * 0.25f, bottomPanelRect.width * 0.05f), MCP.Text (1700), "MyGamesLabelText");
-		myGamesScrollPosition = GUI.BeginScrollView (new Rect (bottomPanelRect.width * 0.013f, bottomPanelRect.width * 0.05f, bottomPanelRect.width * 0.975f, bottomPanelRect.height - bottomPanelRect.width * 0.061f), myGamesScrollPosition, new Rect (0, 0, 2000, bottomPanelRect.height * 0.6f), true, false);
+		myGamesScrollPosition = GUI.BeginScrollView (new Rect (bottomPanelRect.width * 0.013f, bottomPanelRect.width * 0.05f, bottomPanelRect.width * 0.975f, bottomPanelRect.height - bottomPanelRect.width * 0.061f), myGamesScrollPosition, new Rect (0, 0, Mathf.Max (2000, 10 + myGames.FindAll (g => g.show).Count * todayButtonScaleTop), bottomPanelRect.height * 0.6f), true, false);
 		GUI.Box (new Rect(0, 0, 2000, bottomPanelRect.height * 0.66f), "", (GUIStyle)"PopOutGizmo_Header");
 		float offsetX2 = 10;
 		foreach (MyGames item in myGames)
