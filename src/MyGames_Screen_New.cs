@@ -280,11 +280,11 @@ public class MyGames_Screen_New : MenuScreen {
                 gameListWidth = (gameIconSize * 1.25f * gamesInTier) + (screenSize.width * 0.05f);
             }
 
-            scrollWidth += gameListWidth;
+            scrollWidth += gameListWidth * 1.02f;
 
-            // Each tier is offset by 1.02 times its list width, which leaves a 2% gap between
-            // panels. The height leaves room for the 10% title bar and the scrollbar.
-            tierRects.Add(new Rect((gameListWidth * 1.02f) * i, 0, gameListWidth, (screenSize.height - (screenSize.height * 0.1f) - (screenSize.width * 0.045f))));
+            // Each tier starts after the previous tiers, each followed by a 2% gap. The height
+            // leaves room for the 10% title bar and the scrollbar.
+            tierRects.Add(new Rect(scrollWidth - gameListWidth * 1.02f, 0, gameListWidth, (screenSize.height - (screenSize.height * 0.1f) - (screenSize.width * 0.045f))));
         }
         // This adds trailing padding so the last panel is not flush with the end of the scroll
         // content.
@@ -312,8 +312,8 @@ public class MyGames_Screen_New : MenuScreen {
 
         tournamentGames = new List<TournamentGame>();
         // This builds exactly one tournament entry per tier, taken from the first game found in
-        // that tier. DoGUI reads tournamentGames[i] by tier number, so every tier from 0 to
-        // tiers-1 needs at least one game; otherwise the indexes shift or run past the end.
+        // that tier, or null when the tier has no games. DoGUI reads tournamentGames[i] by tier
+        // number.
         for (int i = 0; i < tiers; i++) {
             foreach (MyGames mGame in myGames) {
                 if (i == mGame.tier) {
@@ -328,6 +328,9 @@ public class MyGames_Screen_New : MenuScreen {
                     tournamentGames.Add(game);
                     break;
                 }
+            }
+            if (tournamentGames.Count == i) {
+                tournamentGames.Add(null);
             }
         }
 
@@ -651,16 +654,18 @@ public class MyGames_Screen_New : MenuScreen {
                     // Tournament entries are created with tierLocked true and never cleared here,
                     // so this button does not load anything. The panel is drawn at 25% alpha as a
                     // preview.
-                    if (DoButton(new Rect(tierRects[i].width * 0.025f, tierRects[i].height * 0.125f + botPanelRect.y, gameIconSize, gameIconSize),
-                        "", tournamentGames[i].gameIcon,
-                        "MainLabelCenter", "Label", tournamentGames[i].gameColor) && !MCP.isTutorial) {
-                        if (tournamentGames[i].show && !tournamentGames[i].tierLocked && !previewPopUp.isVisible) {
-                            MCP.gameName = tournamentGames[i].gameName;
-                            LoadMenu(tournamentGames[i].sceneToLoad);
+                    if (tournamentGames[i] != null) {
+                        if (DoButton(new Rect(tierRects[i].width * 0.025f, tierRects[i].height * 0.125f + botPanelRect.y, gameIconSize, gameIconSize),
+                            "", tournamentGames[i].gameIcon,
+                            "MainLabelCenter", "Label", tournamentGames[i].gameColor) && !MCP.isTutorial) {
+                            if (tournamentGames[i].show && !tournamentGames[i].tierLocked && !previewPopUp.isVisible) {
+                                MCP.gameName = tournamentGames[i].gameName;
+                                LoadMenu(tournamentGames[i].sceneToLoad);
+                            }
                         }
+                        GUI.color = new Color(tournamentGames[i].gameColor.r, tournamentGames[i].gameColor.g, tournamentGames[i].gameColor.b, 0.25f);
+                        GUI.Label(new Rect(tierRects[i].width * 0.01f + gameIconSize, tierRects[i].height * 0.085f + botPanelRect.y, gameIconSize * 3, gameIconSize), tournamentGames[i].gameName.ToUpper(), "Heading1LeftWhite");
                     }
-                    GUI.color = new Color(tournamentGames[i].gameColor.r, tournamentGames[i].gameColor.g, tournamentGames[i].gameColor.b, 0.25f);
-                    GUI.Label(new Rect(tierRects[i].width * 0.01f + gameIconSize, tierRects[i].height * 0.085f + botPanelRect.y, gameIconSize * 3, gameIconSize), tournamentGames[i].gameName.ToUpper(), "Heading1LeftWhite");
 
                     GUI.color = new Color(1, 1, 1, 0.25f);
 
@@ -740,9 +745,9 @@ public class MyGames_Screen_New : MenuScreen {
                             gameListSize = (gameIconSize * 1.25f * amountInTier) + (screenSize.width * 0.05f);
                         }
 
-                        scrollWidth += gameListSize;
+                        scrollWidth += gameListSize * 1.02f;
 
-                        tierRects[i] = new Rect((gameListSize * 1.02f) * i, 0, gameListSize, (screenSize.height - (screenSize.height * 0.1f) - (screenSize.width * 0.045f)));
+                        tierRects[i] = new Rect(scrollWidth - gameListSize * 1.02f, 0, gameListSize, (screenSize.height - (screenSize.height * 0.1f) - (screenSize.width * 0.045f)));
                     }
                     scrollWidth += screenSize.width * 0.03f;
 
