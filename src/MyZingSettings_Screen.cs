@@ -51,9 +51,17 @@ public class MyZingSettings_Screen : MenuScreen
         Init();
         internalState = InternalStates.main;
 
+        if (MCP.userInfo != null && MCP.userInfo.myAvatar != null)
+        {
+            avatarIndexX = MCP.userInfo.myAvatar.indexX;
+            avatarIndexY = MCP.userInfo.myAvatar.indexY;
+            avatarColorIndex = MCP.userInfo.myAvatar.indexColor;
+            avatarSheetIndex = MCP.userInfo.myAvatar.sheetIndex;
+        }
+
         // Arguments follow the same order as in GetAvatar (X, Y, colour, sheet), so this shows the
-        // sprite at (5, 5), colour 5, sheet 0 before the user picks one.
-        avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().PickSprite(5, 5, 5, 0); //test loading in avatar
+        // user's saved avatar, or (0, 0), colour 0, sheet 0 when there is none.
+        avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().PickSprite(avatarIndexX, avatarIndexY, avatarColorIndex, avatarSheetIndex); //test loading in avatar
         avatarBackground = avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().selectedBackground;
         avatarImage = avatarPrefab.GetComponentInChildren<StaticSpriteSheet>().selectedAvatar;
     }
