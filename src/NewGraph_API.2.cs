@@ -276,7 +276,7 @@ public partial class NewGraph_API : MonoBehaviour
 
                 // When the score passes the previous target, a thin marker is drawn at the
                 // previous target's scaled x. The star shows only until showStar turns false.
-                if (barLength * nCurrentScoreOffset[i] > prevTargetLength)
+                if (barLength * nCurrentScoreOffset[i] > prevTargetLength * scoreBarRatio)
                 {
                     GUI.DrawTexture(new Rect(barRect.width * barWidth * (prevTargetLength * scoreBarRatio), barYOffset, Mathf.RoundToInt(barRect.width * 0.01f), barHeight * 0.8f), resultsGraphExceeded);
 
