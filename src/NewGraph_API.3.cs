@@ -185,10 +185,10 @@ public partial class NewGraph_API : MonoBehaviour
 			
 			// Only a gap strictly between 0 and 1 shrinks the circle: a gap of 0.2 gives 1 -
 			// 0.2*3.5 = 0.3; a negative or zero gap, or a beaten previous target, leaves the
-			// factor at 1. A gap above about 0.286 makes the factor negative.
+			// factor at 1. A gap above about 0.286 holds the factor at 0.
 			if (difference<1f && difference>0f)
 			{
-				difference = 1f - ((difference)*3.5f);
+				difference = Mathf.Max(0f, 1f - ((difference)*3.5f));
 			}
 			else
 			{
