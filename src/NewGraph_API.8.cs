@@ -617,9 +617,8 @@ public partial class NewGraph_API : MonoBehaviour {
 				}
 			}catch(System.Exception e){
 				Debug.Log(e);
-				// This reads date[0..2] again. If the exception came from too few fields, this
-				// line throws outside the try block.
-				Debug.Log("Year: " + date[0] + " Month: " + date[1] + " Day: " + date[2]);
+				// This logs the fields that were found, however many there are.
+				Debug.Log("Date fields: " + string.Join(", ", date));
 				return false;
 			}
 
