@@ -327,7 +327,7 @@ public partial class NewGraph_API : MonoBehaviour {
             // components broke their target.
             showStar = true;
 
-            for(int j = 0; j <allData[i].feedback[0].ComponentList.Count; ++j) 
+            for(int j = 0; j <allData[i].feedback[courseSelected].ComponentList.Count; ++j) 
             {
                 if(allData [i].feedback [courseSelected].ComponentList [j].BrokenTarget && showStar) 
                 {
