@@ -1523,6 +1523,7 @@ public class NewInsightFeedback_Screen : MenuScreen
                         }
                         else
                         {
+                            currentHistory = insightHistory[selectedHistoryEntry];
                             internalState = InternalState.Graph;
                         }
                     }
