@@ -870,8 +870,8 @@ public class NewTodayActivity_Screen : MenuScreen {
 
             if( courseData == null ){
                 fatalCrash = true;
-            }else if( courseData.activity_a.Count < int.Parse(MCP.userInfo.memberProfile.currentZingDay) % 30 ||
-                courseData.activity_b.Count < int.Parse(MCP.userInfo.memberProfile.currentZingDay) % 30 ){
+            }else if( courseData.activity_a.Count <= int.Parse(MCP.userInfo.memberProfile.currentZingDay) % 30 ||
+                courseData.activity_b.Count <= int.Parse(MCP.userInfo.memberProfile.currentZingDay) % 30 ){
                 (pipCameraCam as Camera).enabled = false;
                 for ( int i = 0; i < camObj.transform.childCount; i++ )
                 {
@@ -1841,12 +1841,13 @@ public class NewTodayActivity_Screen : MenuScreen {
 							// The label is compared using the same text format that DoGUI builds
 							// for REPEAT(n).
 							if ( timerButtonLabel == "REPEAT(" + groupInstructions[currentActivityMaster].currentRepeatAmount + ")" ) {
-								// Walks back from the current group to gotoGroup - 1, decrementing
-								// the current group's count each step. Earlier groups that have
+								// Decrements the current group's count once, then walks back from
+								// the current group to gotoGroup - 1. Earlier groups that have
 								// their own repeats are reset on the way. The loop then jumps to
 								// gotoGroup, and going below group 0 stops it at 0.
-								for ( int i = currentActivityMaster; i >= groupInstructions[currentActivityMaster].gotoGroup - 1; i-- ) {
-									groupInstructions[currentActivityMaster].currentRepeatAmount -= 1;
+								int repeatGroup = currentActivityMaster;
+								groupInstructions[repeatGroup].currentRepeatAmount -= 1;
+								for ( int i = currentActivityMaster; i >= groupInstructions[repeatGroup].gotoGroup - 1; i-- ) {
 									currentActivityMaster -= 1;
 									if ( currentActivityMaster >= 0 ) {
 										if ( groupInstructions[currentActivityMaster].originalRepeatAmount > 0 ) {
@@ -1857,7 +1858,7 @@ public class NewTodayActivity_Screen : MenuScreen {
 										break;
 									}
 								}
-								currentActivityMaster = groupInstructions[currentActivityMaster].gotoGroup;
+								currentActivityMaster = groupInstructions[repeatGroup].gotoGroup;
 								StartCoroutine( MoveScrollbarToInstruction( 1.0f ) );
 							}
 						}
@@ -2090,6 +2091,7 @@ public class NewTodayActivity_Screen : MenuScreen {
 				if ( effortless || easy || manageable || difficult || impossible ) {
 					if ( ratingInfoPopup == 0 && DoButton( new Rect( rateArea.width*0.25f, ratePosY, rateArea.width*0.5f, rateArea.height*0.1f), "Next Activity", "MainButton", true ) ) {
 						pipCameraCam.enabled = true;
+						int ratedActivityIndex = activityIndex;
 						if ( effortless || easy || manageable || difficult || impossible ) {
 							internalState = InternalState.Activity;
 							currentRepeats = 0;
@@ -2137,7 +2139,9 @@ public class NewTodayActivity_Screen : MenuScreen {
 								}
 							} else {
 								myActivityCount++;
-								MCP.userInfo.memberProfile.todaysExerciseCount = myActivityCount.ToString();
+								if ( MCP.userInfo != null && MCP.userInfo.memberProfile != null ) {
+									MCP.userInfo.memberProfile.todaysExerciseCount = myActivityCount.ToString();
+								}
 							}
 
 							// The popup path in the block further down handles counts of 2 or
@@ -2183,7 +2187,7 @@ public class NewTodayActivity_Screen : MenuScreen {
 							askToSelectRating = true;
 						}
 
-						if ( activityIndex == 0 ) {
+						if ( ratedActivityIndex == 0 ) {
 							UpdateCommitmentData( 1 );
 						} else {
 							UpdateCommitmentData( 2 );
@@ -2579,7 +2583,7 @@ public class NewTodayActivity_Screen : MenuScreen {
 		if ( currentActivityMaster > 0 ) {
 			currentActivityMaster -= 1;
 		} else if ( currentActivityMaster == 0 && currentRepeats > 0 ) {
-			currentActivityMaster = g_groupIndex -1;
+			currentActivityMaster = Mathf.Max( 0, g_groupIndex - 1 );
 			currentRepeats--;
 		}
 		
