@@ -135,10 +135,12 @@ public class NewZingStore_Screen : MenuScreen {
                 }
             } else if(store_Entries[i].item_type == Item_Type.Theme) {
                 for(int x = 0; x < store_Entries[i].entry_items.Length; x++) {
+                    if(isJunior) {
+                        store_Entries[i].entry_items[x].isVisible = false;
+                    }
                     foreach(MyTheme a in inventory.themes) {
-                        // In junior mode every theme is hidden, but only when the inventory holds
-                        // at least one theme, because the check sits inside the loop over owned
-                        // themes.
+                        // In junior mode every theme is hidden, whether or not the inventory holds
+                        // any themes.
                         if(store_Entries[i].entry_items[x].name.CompareTo(a.name) == 0 || isJunior) {
                             store_Entries[i].entry_items[x].isVisible = false;
                         }
@@ -658,10 +660,10 @@ public class NewZingStore_Screen : MenuScreen {
         float currentSubStyle = 1.325f;
         foreach(Store_Entry entry in store_Entries) {
             if(entry.item_type == itemType) {
-                // doFirstEntryUpdate acts as a click on the first matching entry on the first
-                // draw. This loads that entry's item textures, even when the entry chosen at Start
-                // belongs to another type.
-                if(DoButton(new Rect(scrollPosRect.width * 0.025f, tempPosition, scrollPosRect.width * 0.9f, GUI.skin.GetStyle("MainButton").CalcHeight(new GUIContent(entry.title), scrollPosRect.width) * 2), entry.title, selectedEntry == entry ? "MainButtonMagentaSolid" : "MainButton") || doFirstEntryUpdate) {
+                // doFirstEntryUpdate acts as a click on the entry chosen at Start on the first
+                // draw, or on the first matching entry when the entry chosen at Start belongs to
+                // another type. This loads that entry's item textures.
+                if(DoButton(new Rect(scrollPosRect.width * 0.025f, tempPosition, scrollPosRect.width * 0.9f, GUI.skin.GetStyle("MainButton").CalcHeight(new GUIContent(entry.title), scrollPosRect.width) * 2), entry.title, selectedEntry == entry ? "MainButtonMagentaSolid" : "MainButton") || (doFirstEntryUpdate && (selectedEntry == entry || selectedEntry.item_type != itemType))) {
                     doFirstEntryUpdate = false;
                     Debug.Log("Clicked a Submenu");
                     scrollPosition2 = Vector2.zero;
