@@ -51,6 +51,10 @@ public class PassivePopUpMessage : MenuScreen
 			{
 				DisplayForUpcomingInsight();
 			}
+			else
+			{
+				upcomingPopped = PopupState.Closed;
+			}
 		}
 		
 		if(!OtherPopupOpen(ref newStagePopped))
@@ -58,6 +62,10 @@ public class PassivePopUpMessage : MenuScreen
 			if(newStagePopped != PopupState.Closed && CheckForNewStage())
 			{
 				DisplayForNewStage();
+			}
+			else
+			{
+				newStagePopped = PopupState.Closed;
 			}
 		}
 		
@@ -191,6 +199,10 @@ public class PassivePopUpMessage : MenuScreen
 					MCP.Text(PopupStrings.ConsecutiveTen), "0"));
 			}
 			break;
+			
+		default:
+			consecutiveDaysPopped = PopupState.Closed;
+			break;
 		}
 	}
 	
@@ -225,7 +237,7 @@ public class PassivePopUpMessage : MenuScreen
 	private void DisplayForUpcomingInsight()
 	{
 		// Integer division. For example, day 58 is stage 1 and shows UpcomingTwo. Day 208 is stage
-		// 6 and matches no case.
+		// 6, which has no popup and counts as closed.
 		int stage = MCP.userInfo.currentZingDay/30;
 		
 		switch(stage)
@@ -296,6 +308,10 @@ public class PassivePopUpMessage : MenuScreen
 					MCP.Text(PopupStrings.UpcomingSix), "0"));
 			}
 			break;
+			
+		default:
+			upcomingPopped = PopupState.Closed;
+			break;
 		}
 	}
 	
@@ -358,6 +374,10 @@ public class PassivePopUpMessage : MenuScreen
 					"New Stage!",
 					MCP.Text(PopupStrings.StartSix), "0"));
 			}
+			break;
+			
+		default:
+			newStagePopped = PopupState.Closed;
 			break;
 		}
 	}
