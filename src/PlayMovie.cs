@@ -5,12 +5,14 @@ using UnityEngine;
 
 public class PlayMovie : MonoBehaviour
 {
-    public string filePath = System.IO.Path.Combine(Application.streamingAssetsPath, "triangle_lucy.mp4");
+    public string filePath;
  
     public string result = string.Empty;
  
     private void Start()
     {
+        if (string.IsNullOrEmpty(filePath))
+            filePath = System.IO.Path.Combine(Application.streamingAssetsPath, "triangle_lucy.mp4");
         StartCoroutine(CoroutinePlayMovie());
     }
  
