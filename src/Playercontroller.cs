@@ -79,7 +79,7 @@ public class PlayerController : MenuScreen
 			Vector3 newLocalPosi = camGo.transform.localPosition;
 			newLocalPosi.x = -((MCP.userInfo.currentZingDay * World.tilesPerZingDayX) + 3);
 			camGo.transform.localPosition = newLocalPosi;
-			scrollPosition.x = ((MCP.userInfo.currentZingDay * World.tilesPerZingDayX) + 3) / 0.0075f;
+			scrollPosition.x = ((MCP.userInfo.currentZingDay * World.tilesPerZingDayX) + 3) / 0.005f;
 		}
 		// Home snaps the scroll back to the start of the map.
 		if(mainScreen.homeClicked)
