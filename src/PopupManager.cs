@@ -148,7 +148,7 @@ public class PopupManager : MonoBehaviour
             if (movingIndex >= 0 && movingIndex < popups.Count)
             {
                 Vector2 mp = Input.mousePosition + (Vector3)clickOffset;
-                mp.y = Screen.height - mp.y;
+                mp.y = Screen.height - Input.mousePosition.y + clickOffset.y;
                 popups[movingIndex].area.x = mp.x;
                 popups[movingIndex].area.y = mp.y;
 
