@@ -381,7 +381,7 @@ public class Profile_Screen : MenuScreen
             // filled, so DrawAvatarList skips drawing.
             for (int i = 0; i < avatarList.Count; i++)
             {
-                if (avatarList[i].indexX == MCP.userInfo.myAvatar.indexX && avatarList[i].indexY == MCP.userInfo.myAvatar.indexY)
+                if (MCP.userInfo.myAvatar != null && avatarList[i].indexX == MCP.userInfo.myAvatar.indexX && avatarList[i].indexY == MCP.userInfo.myAvatar.indexY)
                 {
                     avatarIndex = i;
                     UpdateAvatar(avatarIndex, avatarList, colorIndex, ref tempSpriteTex);
@@ -402,6 +402,7 @@ public class Profile_Screen : MenuScreen
     {
         bool update = false;
         MCP.MapDay thisDay = new MCP.MapDay();
+        if (MCP.userInfo.memberProfile.newMapAchievements != null)
         foreach (MCP.MapDay md in MCP.userInfo.memberProfile.newMapAchievements.mapDays)
         {
             if (md.dayIndex == dayToAward.ToString())
@@ -849,7 +850,7 @@ public class Profile_Screen : MenuScreen
             {
                 StarSigns.SetUserStarSign(birthdayDay, birthdayMonth);
 
-                Debug.Log("Day= " + birthdayDay + "Month= " + birthdayMonth + "StarSign= " + StarSigns.currentStartSign.latin);
+                Debug.Log("Day= " + birthdayDay + "Month= " + birthdayMonth + "StarSign= " + (StarSigns.currentStartSign != null ? StarSigns.currentStartSign.latin : string.Empty));
 
                 GUI.Label(new Rect(leftPanel.width * 0.35f, offsetY, singlePanel.width, leftPanel.height * 0.1f), "Horoscope: ", MCP.isJunior ? "MainLabelLeftWhite" : "MainLabelLeft");
 
