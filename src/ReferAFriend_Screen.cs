@@ -87,7 +87,7 @@ public class ReferAFriend_Screen : MenuScreen
 		if( MCP.isTutorial ) GUI.color = new Color( 1f, 1f, 1f, 0.5f );
 		if( DoButton( new Rect( bottomPanel.width * 0.75f, bottomPanel.height * 0.85f, bottomPanel.width * 0.2f, bottomPanel.height * 0.1f ), "Send Message", "MainButton", true ) )
 		{
-			if( !MCP.isTutorial )
+			if( !MCP.isTutorial && !sendingPopup )
 			{
 				// The address is lower-cased both for matching and for sending, since the pattern
 				// only lists lower-case letters.
