@@ -59,6 +59,9 @@ public class Reminders_Screen : MenuScreen {
 		timer1Dates = new DateTime?[7];
 		timer2Dates = new DateTime?[7];
 		reminderMessage = new string[18];
+		for(int i = 0; i < reminderMessage.Length; i++) {
+			reminderMessage[i] = MCP.Text(1832);
+		}
 		reminderNotification1 = new ELANNotification[7];
 		reminderNotification2 = new ELANNotification[7];
 
