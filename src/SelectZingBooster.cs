@@ -7,9 +7,9 @@ public class SelectZingBooster : MenuScreen {
 	void Start () {
 
 		if (MCP.userInfo != null) { // If user has zing info load the next ZING game.
-			// For example, day 3 gives 6 % 8 = 6 and loads CorrectCatch, and the choice repeats
-			// every four days.
-			gameNumber = ((MCP.userInfo.currentZingDay*2) % numberOfGames);
+			// For example, day 6 gives 6 % 8 = 6 and loads CorrectCatch, and the choice repeats
+			// every eight days.
+			gameNumber = (MCP.userInfo.currentZingDay % numberOfGames);
 		} else { // Otherwise just load a random game.
 			// The integer overload excludes the upper bound, so this picks 0 to 7.
 			gameNumber = Random.Range(0,numberOfGames);
