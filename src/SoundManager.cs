@@ -387,7 +387,7 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This value is not saved here, even though Awake reads it back from "SoundVolume".
+	/// This value is saved here, and Awake reads it back from "SoundVolume".
 	/// </summary>
 	public void SetSFXVolume(float volume)
 	{
@@ -395,6 +395,7 @@ public class SoundManager : MonoBehaviour
 		{
 			sfxSource[i].volume = volume;
 		}
+		PlayerPrefs.SetFloat("SoundVolume", volume);
 	}
 	
 	public void StartBackgroundMusic()
@@ -552,14 +553,14 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the first source whose clip matches is stopped, whether or not it is actually playing.
+	/// Only the first looping, playing source whose clip matches is stopped.
 	/// Other looping copies of the same clip keep running.
 	/// </summary>
 	public void StopLoopedSound(AudioClip clip)
 	{
 		for(int i = 0; i < sfxSource.Length; ++i)
 		{
-			if(sfxSource[i].clip == clip)
+			if(sfxSource[i].clip == clip && sfxSource[i].loop && sfxSource[i].isPlaying)
 			{
 				Debug.Log("Found looping sound and stopping");
 				sfxSource[i].loop = false;
@@ -648,7 +649,7 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The sound effect flag is kept in memory only and is not written to PlayerPrefs here.
+	/// The sound effect flag is kept in memory and is written to PlayerPrefs here.
 	/// </summary>
 	public void SetSoundEnabled(bool enabled)
 	{
@@ -666,6 +667,7 @@ public class SoundManager : MonoBehaviour
 				soundEnabled = 0;
 			}
 		}
+		PlayerPrefs.SetInt("SoundEnabled", soundEnabled);
 	}
 
 	public bool GetSoundEnabled()
