@@ -122,7 +122,8 @@ public class StaticSpriteSheet : MonoBehaviour
        
 
       // Index 5 is Blue, the default background.
-      backgroundQuad.GetComponent<Renderer>().material.mainTexture = monsterColors[5].backgroundTex;
+      if (MCP.userInfo == null || MCP.userInfo.myAvatar == null)
+          backgroundQuad.GetComponent<Renderer>().material.mainTexture = monsterColors[5].backgroundTex;
   }
 
     /// <summary>
