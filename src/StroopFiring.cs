@@ -448,7 +448,7 @@ public class StroopFiring : MenuScreen
             // The speed offset is lowered once here, then lowered again by a branch below whenever
             // that keeps it at zero or above. In the 60 second mode (step 0.2), an offset of 1.0
             // becomes 0.8 here and 0.6 after the branch, so one wrong tap undoes two speed-ups.
-            wordSpeedOffset = wordSpeedOffset - wordSpeedMultiplier;
+            wordSpeedOffset = Mathf.Max(0, wordSpeedOffset - wordSpeedMultiplier);
             // Word-count modes keep release timing fixed, so only the first reduction above
             // applies.
             if (maxWordsToShow > 0)
@@ -725,7 +725,7 @@ public class StroopFiring : MenuScreen
             consecutiveFastCorrect = 0;
             Debug.Log("Streak Broken");
 
-            wordSpeedOffset = wordSpeedOffset - wordSpeedMultiplier;
+            wordSpeedOffset = Mathf.Max(0, wordSpeedOffset - wordSpeedMultiplier);
             if (maxWordsToShow > 0)
             {
                 //Do Nothing
@@ -809,6 +809,7 @@ public class StroopFiring : MenuScreen
         }
         if (buttonT.GetIsPressed())
         {
+            buttonT.SetIsPressed(false);
             gameCamera.transform.position = settingsMenuCameraPos;
         }
 
