@@ -201,9 +201,12 @@ public class TeamSheet_Screen : MyZingTeam_Screen
 				Debug.Log("Game Saves: " + memberProfile.gameSavesJSON);
 			}
 			
-			memberProfile.profileImage = JsonMapper.ToObject<MCP.MyAvatar>(memberProfile.avatarJSON);
+			if(memberProfile.avatarJSON != null)
+			{
+				memberProfile.profileImage = JsonMapper.ToObject<MCP.MyAvatar>(memberProfile.avatarJSON);
+			}
 			
-			myAvatar = JsonMapper.ToObject<MCP.MyAvatar>(memberProfile.avatarJSON);
+			myAvatar = memberProfile.avatarJSON != null ? JsonMapper.ToObject<MCP.MyAvatar>(memberProfile.avatarJSON) : null;
 			avatarUpdated = false;
 
 			if(memberProfile.myInventoryJSON == null)
