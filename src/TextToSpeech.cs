@@ -13,8 +13,8 @@ public class TextToSpeech : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Plays at most once per component. hasPlayed is set here and never cleared, so clips
-        // loaded by later GetSpeech calls are not started by this loop.
+        // Plays each loaded clip once. hasPlayed is set here and cleared when a new clip
+        // is loaded by a later GetSpeech call, so that clip is started by this loop.
         if(!GetComponent<AudioSource>().isPlaying && !hasPlayed && hasLoaded)
         {
             GetComponent<AudioSource>().Play();
@@ -46,6 +46,7 @@ public class TextToSpeech : MonoBehaviour {
             // On error hasLoaded stays false, so Update plays nothing.
             GetComponent<AudioSource>().clip = hs_get.GetAudioClip(false, false, AudioType.MPEG);
             hasLoaded = true;
+            hasPlayed = false;
             Debug.Log("Got speech.....");
         }
     }
