@@ -1440,7 +1440,8 @@ public class TodayActivity_Screen : MenuScreen
 							else
 							{
 								//We recognise the increment, but we don't actually count to the ActivtyMaster.
-								MCP.userInfo.memberProfile.todaysExerciseCount = (int.Parse(MCP.userInfo.memberProfile.todaysExerciseCount) + 1).ToString();
+								if(MCP.userInfo != null)
+									MCP.userInfo.memberProfile.todaysExerciseCount = (int.Parse(MCP.userInfo.memberProfile.todaysExerciseCount) + 1).ToString();
 								
 								//Save the data to go
 								if(MCP.userInfo != null)
@@ -1448,7 +1449,7 @@ public class TodayActivity_Screen : MenuScreen
 							}
 							
 							//First activity, do not process new data.
-							if(int.Parse(MCP.userInfo.memberProfile.todaysExerciseCount) >= 2){
+							if(MCP.userInfo != null && int.Parse(MCP.userInfo.memberProfile.todaysExerciseCount) >= 2){
 								// Once two or more ratings exist, an even count ends the pair on
 								// the commitment view, and an odd count moves on to activity B.
 								if(int.Parse(MCP.userInfo.memberProfile.todaysExerciseCount) % 2 == 0){
