@@ -625,6 +625,8 @@ public class TutorialController : MenuScreen {
 			GUI.skin.GetStyle("MainLabelLeftWhite").fontSize = (int)(demoRect.width*0.1f*dynamicScore[i].timer);
 			dynamicScore[i].alpha = dynamicScore[i].timer;
 			GUI.color = new Color(dynamicScore[i].color.r, dynamicScore[i].color.g, dynamicScore[i].color.b, dynamicScore[i].alpha);
+			Vector2 popupSize = GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(dynamicScore[i].score));
+			GUI.Label(new Rect(dynamicScore[i].rect.x, dynamicScore[i].rect.y, popupSize.x, popupSize.y), dynamicScore[i].score, "MainLabelLeftWhite");
 			
 			GUI.color = Color.white;
 			
@@ -681,8 +683,14 @@ public class TutorialController : MenuScreen {
 			
 		}
 		
-		if(GameObject.Find ("House") != null)
-			Destroy(GameObject.Find ("House"));
+		if(GameObject.Find ("House Left") != null)
+			Destroy(GameObject.Find ("House Left"));
+		
+		if(GameObject.Find ("House Right") != null)
+			Destroy(GameObject.Find ("House Right"));
+		
+		if(GameObject.Find ("Background") != null)
+			Destroy(GameObject.Find ("Background"));
 		
 		if(GameObject.Find("House Background") != null)
 			Destroy(GameObject.Find("House Background"));
