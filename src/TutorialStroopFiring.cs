@@ -432,10 +432,10 @@ public class TutorialStroopFiring : MenuScreen
                 timer = 0.0f;
                 aiPicked = false;
             }
-            // Demo auto-play: 2 seconds after a spawn it presses the tube for the correct answer
-            // once. It indexes activePaintTubes by position, so it needs all five tubes in
-            // paintBox order.
-            if (timer > 2 && aiPicked == false)
+            // Demo auto-play: 2 seconds after a spawn, or halfway to the next spawn if that is
+            // sooner, it presses the tube for the correct answer once. It indexes
+            // activePaintTubes by position, so it needs all five tubes in paintBox order.
+            if (timer > Mathf.Min(2f, timeToNextWord / 2f) && aiPicked == false)
             {
                 //===================
                 // Ai Grab Code
@@ -516,10 +516,9 @@ public class TutorialStroopFiring : MenuScreen
             IsPaused(false);
             gameCamera.transform.position = gameCameraPos;
         }
-        // The tutorial button's pressed flag is never cleared here, so the camera is held at the
-        // settings view every frame until something else clears it.
         if (buttonT.GetIsPressed())
         {
+            buttonT.SetIsPressed(false);
             gameCamera.transform.position = settingsMenuCameraPos;
         }
         if (buttonRe.GetIsPressed())
