@@ -51,6 +51,12 @@ public class WebVideoPlayer : MenuScreen {
     {
         string playVideoFile = videoFile;
 
+        if(videoFile == null)
+        {
+            StartCoroutine(PlayStreamingVideo(url));
+            yield break;
+        }
+
         // A previously saved file is reused without downloading. The file is written only after a
         // successful download. On error the same path is still handed to the player.
         if(!System.IO.File.Exists(videoFile))
