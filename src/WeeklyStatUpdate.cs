@@ -106,14 +106,30 @@ public static class WeeklyStatUpdate{
 		}
 		if ((DateTime.Now - MCP.userInfo.lastLoginApp).Days < 30) {
 			if((DateTime.Now - MCP.userInfo.lastLoginWeb).Days < 30){
-				lowest ++;
+				if (healthPoints == lowest) {
+					healthPoints ++;
+				} else if (charismaPoints == lowest) {
+					charismaPoints ++;
+				} else if (loyaltyPoints == lowest) {
+					loyaltyPoints ++;
+				} else {
+					fellowshipPoints ++;
+				}
 			}
 		}
 
-		healthPoints = int.Parse (MCP.userInfo.memberProfile.health);
-		charismaPoints = int.Parse (MCP.userInfo.memberProfile.charisma); 
-		loyaltyPoints = int.Parse (MCP.userInfo.memberProfile.loyalty);
-		fellowshipPoints = int.Parse (MCP.userInfo.memberProfile.fellowship);
+		if (MCP.userInfo.isMentor) {
+			MCP.userInfo.mentorProfile.health = healthPoints.ToString ();
+			MCP.userInfo.mentorProfile.charisma = charismaPoints.ToString ();
+			MCP.userInfo.mentorProfile.loyalty = loyaltyPoints.ToString ();
+			MCP.userInfo.mentorProfile.fellowship = fellowshipPoints.ToString ();
+			MCP.userInfo.mentorProfile.drive = drivePoints.ToString ();
+		} else {
+			MCP.userInfo.memberProfile.health = healthPoints.ToString ();
+			MCP.userInfo.memberProfile.charisma = charismaPoints.ToString ();
+			MCP.userInfo.memberProfile.loyalty = loyaltyPoints.ToString ();
+			MCP.userInfo.memberProfile.fellowship = fellowshipPoints.ToString ();
+		}
 		
 	}
 }
