@@ -24,7 +24,7 @@ public class WindowController : MonoBehaviour {
 	public bool DoAnimation() {
 		if(transform.localRotation.y < 1.0f) {
 			degrees += Time.deltaTime * 0.35f;	
-			transform.localRotation = new Quaternion(transform.localRotation.x, degrees, transform.localRotation.z, 0);
+			transform.localRotation = new Quaternion(transform.localRotation.x, degrees, transform.localRotation.z, Mathf.Sqrt(Mathf.Max(0f, 1f - degrees * degrees)));
 		}
 		else {
 			degrees = 90;
