@@ -1057,9 +1057,9 @@ public class ZingMap : MenuScreen
                 avatarImage = day.GetComponentInChildren<StaticSpriteSheet>().selectedAvatar;
 
 
-                // The && binds before the ||, so this reads index 0, or else counter at least 30
-                // with counter % 30 greater than 2. A counter of exactly 30 does not match here.
-                if (index == 0 || insightDayCounter >= 30 && insightDayCounter % 30 > 2)
+                // The current day is an insight day at index 0 or when the counter reaches 30,
+                // matching the rule used for the other days.
+                if (index == 0 || insightDayCounter == 30)
                 {
                     day.GetComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.currentInsightDay;
                     insightDayCounter = 0;
@@ -1219,7 +1219,7 @@ public class ZingMap : MenuScreen
                 }
                 else
                 {
-                    day.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.pastDay;
+                    day.AddComponent<MapNode>().nodeType = index > currentZingDay ? MapNode.ZingMapNodeType.futureDay : MapNode.ZingMapNodeType.pastDay;
                 }
                 day.transform.parent = nodeParent.transform;
                 day.GetComponent<MapNode>().dayIndex = index;
