@@ -380,6 +380,7 @@ public class ZingMapEditor : MenuScreen
 			case InternalState.fullscreen:
 				GUI.Box(navBarRectFS, string.Empty, "PopOutGizmo_Header");
 				GUI.BeginGroup(navBarRectFS);
+				GUI.EndGroup();
 				DoPopUp();
 				
 				break;
@@ -510,7 +511,7 @@ public class ZingMapEditor : MenuScreen
 				avatarImage = day.GetComponentInChildren<StaticSpriteSheet>().selectedAvatar;
 				
 				//Here we do insight day stuff
-				if(index == 0 || (insightDayCounter >= 30 && insightDayCounter % 30 > 2))
+				if(index == 0 || insightDayCounter == 30)
 				{	
 					day.GetComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.currentInsightDay;
 					insightDayCounter = 0;
@@ -562,7 +563,7 @@ public class ZingMapEditor : MenuScreen
 				}
 				else
 				{
-					day.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.pastDay;
+					day.AddComponent<MapNode>().nodeType = index > currentZingDay ? MapNode.ZingMapNodeType.futureDay : MapNode.ZingMapNodeType.pastDay;
 				}
 				
 				
@@ -580,6 +581,9 @@ public class ZingMapEditor : MenuScreen
 			}
 			
 			zingDays.Add(currentZingDayObject);
+			
+			startScrollPos = Mathf.Max(startScrollPos, -m.x * 0.00125f);
+			endScrollPos = Mathf.Min(endScrollPos, -m.x * 0.00125f);
 			
 			index ++;
 			insightDayCounter++;
