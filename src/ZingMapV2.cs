@@ -777,10 +777,9 @@ public class ZingMapV2 : MenuScreen
 				avatarBackground = stageOb.GetComponentInChildren<StaticSpriteSheet>().selectedBackground;
 				avatarImage = stageOb.GetComponentInChildren<StaticSpriteSheet>().selectedAvatar;
 
-				// Today is marked as an insight day on day 0, or once 30 or more days have passed
-				// since the last insight with the remainder above 2. For example, counters 33 to
-				// 59 qualify, while 30 to 32 do not.
-				if (index == 0 || insightDayCounter >= 30 && insightDayCounter % 30 > 2)
+				// Today is marked as an insight day on day 0, or when exactly 30 days have passed
+				// since the last insight, matching the spacing used for the other nodes.
+				if (index == 0 || insightDayCounter == 30)
 				{
 					stageOb.GetComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.currentInsightDay;
 					insightDayCounter = 0;
@@ -833,7 +832,7 @@ public class ZingMapV2 : MenuScreen
 				}
 				else
 				{
-					stageOb.AddComponent<MapNode>().nodeType = MapNode.ZingMapNodeType.pastDay;
+					stageOb.AddComponent<MapNode>().nodeType = index > currentZingDay ? MapNode.ZingMapNodeType.futureDay : MapNode.ZingMapNodeType.pastDay;
 				}
 				
 				stageOb.transform.parent = obj.transform;
@@ -1105,7 +1104,7 @@ public class ZingMapV2 : MenuScreen
 			}
 			else
 			{
-				if (int.Parse(MCP.userInfo.memberProfile.currentInsightNumber) <= currentZingDay / 30)
+				if (tempVar / 30 <= currentZingDay / 30)
 				{
 					if (DoButton(new Rect(popUpBackgroundScale * 0.125f, popUpBackgroundScale - popUpBackgroundScale * 0.335f, popUpBackgroundScale - popUpBackgroundScale * 0.250f, popUpBackgroundScale * 0.1f), "Do Insight3", "RedButton", true))
 					{
