@@ -732,9 +732,8 @@ public class ZingStore_Screen : MenuScreen
             }
             GUI.Label(new Rect(rightPanelRect.width * 0.025f, button.y + nameSize * 0.03f, scroll2PosRect.width * 0.95f, nameSize), entry.name, textStyle_Head);
 
-            // Each label's vertical position is set by the running scale value, not by
-            // currentScrollHeight2, so it moves away from its item as the list goes on.
-            DrawZingCurrency(new Rect(rightPanelRect.width * 0.0125f, 20 * scale, scrollPosRect.width ,heightForItem), entry.cost);
+            // Each cost label is placed just below its item's name, within the item's row.
+            DrawZingCurrency(new Rect(rightPanelRect.width * 0.0125f, button.y + nameSize, scrollPosRect.width ,heightForItem), entry.cost);
             Rect picArea = new Rect((scroll2PosRect.width * 0.65f), currentScrollHeight2 + scroll2PosRect.height * 0.03f, (scroll2PosRect.width * 0.2f), scroll2PosRect.height * 0.2f);
 
             GUI.BeginGroup(picArea);
