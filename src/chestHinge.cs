@@ -9,6 +9,7 @@ public class ChestHinge : MonoBehaviour {
 	public bool startedAnim;	//begins animation sequence if the anim has started
 	public bool finishedAnim;	//begins ending animation sequence if the anim has been over
 	private bool hasPlayedSound; //checks if the sound has already played
+	private bool hasPlayedCloseSound; //checks if the closing sound has already played
 	private AudioSource source;
 	private AudioClip clip;
 	private AudioClip clip1;
@@ -43,9 +44,9 @@ public class ChestHinge : MonoBehaviour {
 				// This reads the quaternion's x component, not an angle in degrees, so both
 				// thresholds are in quaternion units.
 				if (transform.localRotation.x <= 0.0f) { //checks if the chest is at the default pos (0,0,0)
-				if (!hasPlayedSound) {
+				if (!hasPlayedCloseSound) {
 					source.PlayOneShot (clip1);
-					hasPlayedSound = !hasPlayedSound;
+					hasPlayedCloseSound = true;
 				}
 					StartCoroutine (Wait (100)); //100 seconds then reset the chest closed animation
 				} else if (transform.localRotation.x >= 0.833333) { // 0.8333333 is the maximum animation for x rotation, when both values are met, the chest is open
@@ -73,6 +74,7 @@ public class ChestHinge : MonoBehaviour {
 		waiting = false;
 
 		hasPlayedSound = false;
+		hasPlayedCloseSound = false;
 		finishedAnim = true;
 
 		if (particle != null)
