@@ -174,6 +174,8 @@ public class Settings_Screen : MenuScreen
 		reminderTimerBG= Resources.Load("timer_bg") as Texture;
 		reminderInSecs=new int[2];
 		reminderMessage=new string[18];
+		for(int i=0;i<reminderMessage.Length;i++)
+			reminderMessage[i]=MCP.Text(TextId.Reminder);
 		minus = Resources.Load("timer_minus") as Texture;
 		plus = Resources.Load("timer_plus") as Texture;
 		reminderNotList=new List<ELANNotification>();
