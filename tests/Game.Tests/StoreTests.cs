@@ -299,5 +299,16 @@ namespace Game.Tests
 				Assert.True(play.Shows("RalraNexJr #1743") && play.Shows("jrplayer") && play.Shows("100"), play.Screen);
 			}
 		}
+
+		[Fact]
+		public void AScheduledReminderHasATitle()
+		{
+			using (var play = MainMenu())
+			{
+				play.Do("click REMINDERS").Until(() => StandIn.CurrentScene == "Reminders_Screen");
+				play.Do("frames 2", "tap 85 266", "tap 365 192", "click Save Reminders");
+				Assert.False(string.IsNullOrEmpty(ELANNotification.Scheduled.Last().title));
+			}
+		}
 	}
 }
