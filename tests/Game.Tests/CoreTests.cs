@@ -274,5 +274,16 @@ namespace Game.Tests
 				play.Until(() => StandIn.CurrentScene == "VideoLibrary_Screen"); // back where the video was chosen
 			}
 		}
+
+		[Fact]
+		public void SettingsRemindersHaveATitle()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "Settings_Screen"))
+			{
+				play.Do("frames 3", "tap 512 163", "frames 2", "tap 218 339", "tap 92 428", "frames 1");
+				play.Do("click " + MCP.Text(TextId.SaveReminders), "frames 2");
+				Assert.False(string.IsNullOrEmpty(ELANNotification.Scheduled.Last().title));
+			}
+		}
 	}
 }
