@@ -356,5 +356,21 @@ namespace Game.Tests
 				AssertSaved(play, "#1728 100", "demo", "PuzzleSlider", "Puzzle Slider", "Easy", 1, 100);
 			}
 		}
+
+		[Fact]
+		public void PuzzleSliderTilesShowTheirOwnStripOfThePicture()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "PuzzleSlider"))
+			{
+				play.Do("frames 2", "click #1722 1");
+				var manager = Object.FindObjectOfType<Games.PuzzleSlider.GameManager>();
+				play.Until(() => manager.internalState == Games.PuzzleSlider.GameManager.GameStates.playing);
+				foreach (var t in GameObject.FindGameObjectsWithTag("PT").Select(g => g.GetComponent<Games.PuzzleSlider.PuzzleTile>()))
+				{
+					Vector2 offset = t.GetComponent<Renderer>().material.mainTextureOffset;
+					Assert.True(Vector2.Distance(new Vector2(t.indexX / 3f, (2 - t.indexY) / 3f), offset) < 0.001f, t.indexX + "," + t.indexY + ": " + offset);
+				}
+			}
+		}
 	}
 }
