@@ -279,5 +279,41 @@ namespace Game.Tests
 				Assert.DoesNotContain("Travel Talk", ServerStandIn.Dump("demo"));
 			}
 		}
+
+		/// <summary>Taps the coach's bubble that shows the given text.</summary>
+		static void TapCoach(Play play, string start)
+		{
+			play.Until(() => StandInGUI.Drawn.Any(c => c.Text.StartsWith(start)), 10f);
+			Rect r = StandInGUI.Drawn.First(c => c.Text.StartsWith(start)).Rect;
+			play.Do("tap " + (int)r.center.x + " " + (int)r.center.y, "frames 1");
+		}
+
+		[Fact]
+		public void CheekyTotemsPracticeStaysOnItsRefresherPromptPastAMinute()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "CheekyTotemsDrop"))
+			{
+				play.Do("click Play Tutorial");
+				var game = Camera.main.GetComponent<CheekyTotemsDrop>();
+				TapCoach(play, "Cheeky Totems uses touch");
+				TapCoach(play, "First, look at the bottom totem.");
+				play.Until(() => UiButtonReady("YesButton"), 10f).Do("click YesButton", "frames 1");
+				TapCoach(play, "The totems are about to shift again.");
+				play.Until(() => UiButtonReady("NoButton"), 10f).Do("click NoButton", "frames 1");
+				TapCoach(play, "Now you try!");
+				// Four wrong answers in the practice bring up the refresher prompt.
+				while (game.internalState == CheekyTotemsDrop.InternalState.Tutorial6)
+				{
+					play.Until(() => UiButtonReady("YesButton"), 10f);
+					var t = game.totemList;
+					play.Do("click " + (t[t.Count - 1].border == t[t.Count - 4].border ? "NoButton" : "YesButton"), "frames 1");
+				}
+				Assert.Equal(CheekyTotemsDrop.InternalState.TutorialPost6, game.internalState);
+				play.Do("wait 65");
+				Assert.Equal(CheekyTotemsDrop.InternalState.TutorialPost6, game.internalState);
+				Assert.DoesNotContain(StandInGUI.Drawn, c => c.Text.StartsWith("Final Score: "));
+			}
+		}
+
 	}
 }
