@@ -315,5 +315,14 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void CheekyTotemsUnansweredStoresANoughtAccuracy()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "CheekyTotemsDrop"))
+			{
+				play.Do("click Play");
+				Assert.Contains("\"accuracy\":\"0%\"", ScoreSent(play, "demo", "Cheeky Totems", "Cheeky Totems"));
+			}
+		}
 	}
 }
