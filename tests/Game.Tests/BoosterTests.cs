@@ -324,5 +324,18 @@ namespace Game.Tests
 				Assert.Contains("\"accuracy\":\"0%\"", ScoreSent(play, "demo", "Cheeky Totems", "Cheeky Totems"));
 			}
 		}
+
+		[Fact]
+		public void DanceFeverStoresItsMissesInSeconds()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "DanceFever"))
+			{
+				play.Do("click Play", "frames 1");
+				// Every arrow let pass is a miss of the screen's height: 10 / speed seconds, the speed 1.5 at the least.
+				LitJson.JsonData missed = LitJson.JsonMapper.ToObject(ScoreSent(play, "demo", "Dance Fever", "Dance Fever"))["timeMissed"];
+				Assert.True(missed.Count > 0);
+				foreach (LitJson.JsonData t in missed) Assert.InRange(float.Parse(t.ToString()), 0f, 10f / 1.5f);
+			}
+		}
 	}
 }
