@@ -407,6 +407,8 @@ public class DemoController : MenuScreen
 			GUI.skin.GetStyle("MainLabelLeftWhite").fontSize = (int)( demoRect.width * 0.1f * dynamicScore[k].timer);
 			dynamicScore[k].alpha = dynamicScore[k].timer;
 			GUI.color = new Color(dynamicScore[k].color.r, dynamicScore[k].color.g, dynamicScore[k].color.b, dynamicScore[k].alpha);
+			Vector2 popupSize = GUI.skin.GetStyle("MainLabelLeftWhite").CalcSize(new GUIContent(dynamicScore[k].score));
+			GUI.Label(new Rect(dynamicScore[k].rect.x, dynamicScore[k].rect.y, popupSize.x, popupSize.y), dynamicScore[k].score, "MainLabelLeftWhite");
 			GUI.color = Color.white;
 			GUI.skin.GetStyle("MainLabelLeftWhite").fontSize = size;
 			
