@@ -86,6 +86,7 @@ namespace Game.Tests
 				{
 					play.Do("wait 7.5", "tap 512 384", "frames 1");
 					if (stage < 3) play.Do("click #3102", "frames 1");
+					if (stage == 0) play.Do("frames 2", "tap 512 384");
 				}
 				HandsOver(play);
 				JsonElement log = Stored("demo", "React2").GetProperty("insightData");
@@ -106,6 +107,7 @@ namespace Game.Tests
 					play.Until(() => { if (!play.Shows("#3003")) play.Do("click shape_circle_filled"); return play.Shows("#3003"); });
 					play.Do("frames 10", "click #3003", "frames 1");
 					if (stage < 3) play.Do("click #3002", "frames 1");
+					if (stage == 0) play.Do("frames 2", "tap 512 461");
 				}
 				HandsOver(play);
 				JsonElement log = Stored("demo", "React1").GetProperty("insightData");
