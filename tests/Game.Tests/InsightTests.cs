@@ -528,5 +528,18 @@ namespace Game.Tests
 				Assert.InRange(score, 30, 30 * 60);
 			}
 		}
+
+		[Fact]
+		public void QuestionnaireStoresNoOccupationWhenNoneIsTicked()
+		{
+			using (Play play = Play.LoggedIn("demo", "demo123", "Insight_Launcher"))
+			{
+				play.Until(() => play.Shows(" Continue "));
+				play.Do("click Continue", "frames 1", "type 42", "click Continue", "frames 1", "click Male", "click Continue", "frames 1",
+					"click Continue", "frames 1", "type chess", "click Continue", "frames 1");
+				play.Until(() => play.Shows(" Begin tests ") && !Insight_Launcher.Insight_Launcher.isTransmitting);
+				Assert.Equal("", Stored("demo", "BetaQuestions").GetProperty("occupation").GetString());
+			}
+		}
 	}
 }
