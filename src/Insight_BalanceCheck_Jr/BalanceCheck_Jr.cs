@@ -589,7 +589,7 @@ namespace Insight_BalanceCheck_Jr {
         private void SetAvatarVisibility(int state){
 
             
-            mainCamera.cullingMask &= LayerMask.NameToLayer("Character");
+            mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("Character"));
             mainCamera.cullingMask &= 1;
             
             
