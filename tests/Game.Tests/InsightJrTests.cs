@@ -286,5 +286,22 @@ namespace Game.Tests
 				Assert.Equal(2, Launcher.currentAssessment);
 			}
 		}
+
+		[Fact]
+		public void AuditoryProcessingJrStoresEachStagesOwnAnswersAndDistractionHits()
+		{
+			using (Play play = Start("Insight_AudioSweeper_Jr", "AuditoryProcessingJr"))
+			{
+				PlayThrough(play, "AuditoryProcessingJr", 900f, "wait 2", "tap 300 400", "tap 512 180", "tap 700 400");
+				JsonElement stages = Stored("AuditoryProcessingJr").GetProperty("stageData");
+				Assert.All(stages.EnumerateArray(), s => Assert.Equal(s.GetProperty("correctAnswers").GetInt32() + s.GetProperty("incorrectAnswers").GetInt32(),
+					s.GetProperty("clickInfo").GetArrayLength()));
+				int hits = stages[1].GetProperty("visualDistractionsClicked").GetInt32();
+				Assert.InRange(hits, 2, stages[1].GetProperty("numVisualDistractions").GetInt32());
+				Assert.Equal(stages[1].GetProperty("distractionClickTimes").GetArrayLength(), hits);
+				Assert.Equal("0", stages[2].GetProperty("percentageTargetClicks").GetString());
+			}
+		}
+
 	}
 }
