@@ -303,5 +303,26 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void JuggleFactor2JrTimesTheTapsFromWhenTheAnswersOpen()
+		{
+			using (Play play = Start("Insight_JuggleFactor2_Jr", "JuggleFactor2Jr"))
+			{
+				for (int stage = 0; stage < 2; stage++)
+				{
+					if (stage == 1) play.Until(() => play.Shows("#2121: 1 of 1")).Do("tap 256 614");
+					for (int eggs = 2; eggs <= (stage == 0 ? 7 : 3); eggs++)
+					{
+						int n = stage == 0 ? eggs : 2;
+						Func<bool> lastShown = () => { GameObject last = GameObject.Find("Target" + (n - 1)); return last != null && last.transform.Find("Num").GetComponent<Renderer>().enabled; };
+						play.Until(lastShown, 60).Until(() => !lastShown(), 10);
+						for (int i = 0; i < n; i++) play.Do("touch Target" + (stage == 0 ? i : n - 1 - i));
+					}
+				}
+				play.Until(NextLoaded, 60);
+				JsonElement first = Stored("JuggleFactor2Jr").GetProperty("levelData")[0];
+				Assert.InRange(float.Parse(first.GetProperty("totalCorrectAnswerTime").GetString()), 0f, first.GetProperty("correctAnswers").GetInt32() * 0.5f);
+			}
+		}
 	}
 }
