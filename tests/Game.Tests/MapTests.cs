@@ -227,5 +227,17 @@ namespace Game.Tests
 			Play play = Play.LoggedIn("mentor", "mentor123", scene).Do("frames 1");
 			return play.Until(() => !MCP.isTransmitting && (play.Shows("2nd Insight") || play.Shows("#703"))).Do(commands).Do("frames 2");
 		}
+
+		/// <summary>A user whose current day is the 30th stands on an insight day.</summary>
+		[Fact]
+		public void ACurrentDayThirtyDaysOnIsAnInsightDay()
+		{
+			using (Play play = Map("coach", "coach123"))
+			{
+				MapNode today = GameObject.Find("CurrentDay").GetComponentInChildren<MapNode>();
+				Assert.Equal(30, today.dayIndex);
+				Assert.Equal(MapNode.ZingMapNodeType.currentInsightDay, today.nodeType);
+			}
+		}
 	}
 }
