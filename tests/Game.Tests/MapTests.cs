@@ -239,5 +239,19 @@ namespace Game.Tests
 				Assert.Equal(MapNode.ZingMapNodeType.currentInsightDay, today.nodeType);
 			}
 		}
+
+		/// <summary>In the map editor each drag redraws the lines between the days once, so none pile up.</summary>
+		[Fact]
+		public void MapEditorKeepsOneLineBetweenDaysAfterTwoDrags()
+		{
+			using (Play play = new Play("ZingMapEditor"))
+			{
+				play.Do("frames 2", "click File", "click Open", "frames 1", "click CourseMap.json", "frames 1");
+				GameObject day = GameObject.FindGameObjectsWithTag("Node").First(n => n.GetComponentInChildren<MapNode>().dayIndex == 1);
+				GameObject.Find("MapCamera").transform.position = day.transform.position - new Vector3(0, 0, 10);
+				play.Do("drag 512 384 562 384", "frames 1", "drag 562 384 612 384", "frames 1");
+				Assert.Equal(LevelEditor.LevelEditor.map.Count - 1, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "midLine" && t.parent != null && t.parent.tag == "Node"));
+			}
+		}
 	}
 }
