@@ -385,11 +385,8 @@ namespace Insight_React2_Jr
                             d.clickedEarly = earlyClick;
 							
 							mainLog.Add( d );
-
-                            // Early taps during the practice round are not cleared, so they add to
-                            // round 1's count.
-                            earlyClick = 0;
 						}
+						earlyClick = 0;
 						
 						// This uses the literal 3 rather than totalStages. Round 3 leads to
 						// feedback instead of nextStage.
