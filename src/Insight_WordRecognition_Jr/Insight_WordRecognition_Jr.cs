@@ -1044,7 +1044,7 @@ namespace Insight_WordRecognition_Jr
 				
 					// A full-screen invisible button catches taps above the progress bar. The tap
 					// is then mapped to a rect, with GUI y flipped from Input's bottom-up y.
-					if(GUI.Button(new Rect(0, 0, Screen.width, Screen.height * 0.85f), string.Empty) || Input.GetKeyDown(KeyCode.Space))
+					if(GUI.Button(new Rect(0, 0, Screen.width, Screen.height * 0.85f), string.Empty) || (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Space))
 					{
 						mousePosition.x = Input.mousePosition.x;
 						mousePosition.y = Screen.height - Input.mousePosition.y;
