@@ -270,8 +270,7 @@ namespace Insight_StackMatch_Jr
 		{
 			int result = 0;
 			
-			// Scans from the bottom, so this gives the lowest occupied slot, not the top one.
-			for(int i = 0; i < Depth; ++i)
+			for(int i = Depth-1; i >= 0; --i)
 			{
 				if(elements[i] > -1)
 				{
