@@ -670,10 +670,9 @@ namespace Insight_DividedAttention
                                     shortestCorrectAnswerTime = symbolSearchTime;
                                 }
 
-                                // This adds the running shortest correct time, not this answer's
-                                // time, so averageCorrectAnswerDisplayTime is the mean of the
-                                // shortest-so-far values.
-                                averageCorrectAnswerDisplayTime += shortestCorrectAnswerTime;
+                                // This adds this answer's time; WriteResults divides the sum by
+                                // correctAnswers.
+                                averageCorrectAnswerDisplayTime += symbolSearchTime;
 
                                 // if more than 1 wrong has been submitted, we're also taking a look at when we got it right, therefore we add it to the list
                                 if (consecutiveWrongAnswers > 1)
