@@ -395,5 +395,19 @@ namespace Game.Tests
 				Assert.DoesNotContain(StandIn.LogLines.Skip(from), l => l.Contains("[exception]"));
 			}
 		}
+
+		[Fact]
+		public void AmbassadorCentralTakesAnAddressWithCapitals()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "AddClient_Screen"))
+			{
+				play.Do("frames 2");
+				Fill(play, 0, "Sam");
+				Fill(play, 1, "Sam.Lee@Example.invalid");
+				play.Do("click #1107");
+				play.Until(() => play.Shows("Message Sent"));
+				Assert.Contains("Sam.Lee@Example.invalid", Dump("mentor"));
+			}
+		}
 	}
 }
