@@ -64,8 +64,9 @@ public class GameInformation : MonoBehaviour {
 		gmbm.level = int.Parse(levelNumber) - 1;
 		
 		Debug.Log("TargetTime: " + time);
-		// The time must be four colon-separated parts, d:h:m:s; fewer than four parts throws
-		// IndexOutOfRangeException. For example, "0:0:1:30" gives 90 seconds.
+		// The time must be four colon-separated parts, h:m:s:ms, as GameBaseMenu's niceTime writes
+		// it; fewer than four parts throws IndexOutOfRangeException. For example, "00:01:30:000"
+		// gives 90 seconds.
 		string[] tt = time.Split(':');
 		gmbm.targetTime = new TimeSpan(0, int.Parse(tt[0]), int.Parse(tt[1]), int.Parse(tt[2]), int.Parse(tt[3]));
 	}
