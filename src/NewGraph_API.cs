@@ -532,7 +532,7 @@ public partial class NewGraph_API : MonoBehaviour {
         // The score is clamped to 10–100 before the potential is worked out, so out-of-range
         // scores still give a bounded target bar. The unclamped score is still used for the
         // current bar.
-        float potScore = CalculatePotentialScore((float)Mathf.Clamp ((float)groupData [selectedIndex].WorkingMemoryScore,10, 100));
+        float potScore = CalculatePotentialScore(Mathf.Clamp ((float)groupData [selectedIndex].WorkingMemoryScore,10, 100));
 
         // Scale score for display
         float scorePercentage = ((float)groupData [selectedIndex].WorkingMemoryScore * 8.765f);

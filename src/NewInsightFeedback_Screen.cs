@@ -1217,7 +1217,7 @@ public class NewInsightFeedback_Screen : MenuScreen
                         if (insightData.insightData.Length <= Int32.Parse(MCP.userInfo.memberProfile.currentInsightNumber) - 1)
                         {
                             Debug.Log("Recalculate the last insight");
-                            MCP.recalcInsightNumber = (int)insightData.insightData.Length;
+                            MCP.recalcInsightNumber = insightData.insightData.Length;
                             internalState = InternalState.NoData;
                             return;
                         }

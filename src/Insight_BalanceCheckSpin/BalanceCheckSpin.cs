@@ -512,7 +512,7 @@ namespace Insight_BalanceCheckSpin
 
 				case InternalState.Blank:
 				{
-					FillColor(new Rect(0f, (float)0f, (float)Screen.width, (float)Screen.height), Color.black);
+					FillColor(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), Color.black);
 
 					break;
 				}
@@ -525,7 +525,7 @@ namespace Insight_BalanceCheckSpin
 					GUI.skin.label.fontSize = (int)(Screen.width * 0.15f);
 					GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 					
-					GUI.Label(new Rect(0f, (float)0f, (float)Screen.width, (float)Screen.height), (goCounter == 0) ? MCP.Text(3702) : goCounter.ToString());
+					GUI.Label(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), (goCounter == 0) ? MCP.Text(3702) : goCounter.ToString());
 					
 					break;
 				}
