@@ -80,7 +80,7 @@ namespace Insight_DividedAttention
 
             debugEnabled = Debug.isDebugBuild;
 
-            symbolTextures = new Texture[6];
+            symbolTextures = new Texture[Constants.NUM_SHAPES];
             buttonTextures = new Texture[2];
 
             symbolTextures[0] = Resources.Load("Insight_Assets/Textures/shape_circle") as Texture;
@@ -142,7 +142,7 @@ namespace Insight_DividedAttention
             PickSymbols(50, 50);
 
             incorrectAnswers = correctAnswers = 0;
-            levelTimer = Time.time + 30;
+            levelTimer = Time.time + Constants.LEVEL_DURATION;
             showingSymbol = false;
             consecutiveWrongAnswers = 0;
 
@@ -365,7 +365,7 @@ namespace Insight_DividedAttention
                     missedAnswers++;
                     NextSymbols();
                 }
-                else if (Time.time > levelTimer || (incorrectAnswers + correctAnswers) >= 30)
+                else if (Time.time > levelTimer || (incorrectAnswers + correctAnswers) >= Constants.MAX_ANS_PER_STAGE)
                 {
                     goingToNextStage = true;
                     dingPitch = 1;
@@ -424,7 +424,7 @@ namespace Insight_DividedAttention
                     PickSymbols(50, 50);
                     // The 30-second stage clock starts here, when play begins, so time spent on
                     // instructions and countdown does not count.
-                    levelTimer = Time.time + 30;
+                    levelTimer = Time.time + Constants.LEVEL_DURATION;
                     showingSymbol = false;
                 }
 
@@ -546,7 +546,7 @@ namespace Insight_DividedAttention
 
                     // Kept reset every frame during the countdown so the stage clock cannot run
                     // out before play starts.
-                    levelTimer = Time.time + 30;
+                    levelTimer = Time.time + Constants.LEVEL_DURATION;
 
                     DrawLevelTimer();
 
@@ -1017,7 +1017,7 @@ namespace Insight_DividedAttention
                 ColorValue = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
                 // Upper bound 6 is exclusive, giving shape indices 0..5 to match the six textures
                 // loaded in Start.
-                ShapeValue = Random.Range(0, 6);
+                ShapeValue = Random.Range(0, Constants.NUM_SHAPES);
             }
 
             /// <summary>

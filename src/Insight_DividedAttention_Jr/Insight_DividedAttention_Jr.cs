@@ -124,7 +124,7 @@ namespace Insight_DividedAttention_Jr
 			public void SetRandom()
 			{
 				ColorValue = new Color(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f));
-				ShapeValue = Random.Range(0, 6);
+				ShapeValue = Random.Range(0, Constants.NUM_SHAPES);
 			}
 
 			public static bool operator ==(Symbol sym1, Symbol sym2)
@@ -207,8 +207,8 @@ namespace Insight_DividedAttention_Jr
 			Init();
 			debugEnabled = Debug.isDebugBuild;
 
-			symbolTextures = new Texture[6];
-			symbolFaces = new Texture[6];
+			symbolTextures = new Texture[Constants.NUM_SHAPES];
+			symbolFaces = new Texture[Constants.NUM_SHAPES];
 			buttonTextures = new Texture[2];
 
 			symbolTextures[0] = Resources.Load("JR Insight Monsters/monster_shapes_circle") as Texture;
@@ -274,7 +274,7 @@ namespace Insight_DividedAttention_Jr
 			PickSymbols(50, 50);
 			incorrectAnswers = correctAnswers = 0;
 
-			levelTimer = Time.time + 30.0f;
+			levelTimer = Time.time + Constants.LEVEL_DURATION;
 			showingSymbol = false;
 			consecutiveWrongAnswers = 0;
 			consecutiveWrongAnswerList.Clear();
@@ -342,7 +342,7 @@ namespace Insight_DividedAttention_Jr
 				{
 					do
 					{
-						levelSymbols[i].ShapeValue = Random.Range(0, 6);
+						levelSymbols[i].ShapeValue = Random.Range(0, Constants.NUM_SHAPES);
 					} while (levelSymbols[i].ShapeValue == firstSymbol.ShapeValue ||
 					         usedShapes.Contains(levelSymbols[i].ShapeValue));
 					usedShapes.Add(levelSymbols[i].ShapeValue);
@@ -577,7 +577,7 @@ namespace Insight_DividedAttention_Jr
 				// Checked only while waiting for input, so a stage ends after the next symbol pair
 				// appears once 30 seconds pass or 30 answers (correct plus incorrect) are given;
 				// missed answers do not count towards the 30.
-				if ((Time.time > levelTimer) || (incorrectAnswers + correctAnswers >= 30))
+				if ((Time.time > levelTimer) || (incorrectAnswers + correctAnswers >= Constants.MAX_ANS_PER_STAGE))
 				{
 					goingToNextStage = true;
 					PlaySound(win);
@@ -647,7 +647,7 @@ namespace Insight_DividedAttention_Jr
 				{
 					internalState = InternalState.ShowSymbols;
 					PickSymbols(50, 50);
-					levelTimer = Time.time + 30.0f;
+					levelTimer = Time.time + Constants.LEVEL_DURATION;
 					showingSymbol = false;
 				}
 			}
@@ -702,7 +702,7 @@ namespace Insight_DividedAttention_Jr
 					DrawButtons();
 					// Pushed forward every frame during the countdown so the 30-second stage clock
 					// starts only when play begins.
-					levelTimer = Time.time + 30.0f;
+					levelTimer = Time.time + Constants.LEVEL_DURATION;
 					DrawLevelTimer();
 					FillColor(new Rect(0.0f, 0.0f, visibleDisplayRect.width, visibleDisplayRect.height),
 						new Color(0, 0, 0, 0.5f));
