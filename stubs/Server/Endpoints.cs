@@ -157,7 +157,7 @@ static class Endpoints
 	#endregion
 
 	#region Helpers
-	static string D(DateTime date) { return date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+	static string DateText(DateTime date) { return date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
 	static string Set(Dictionary<string, string> target, Request r, params string[] names)
 	{
@@ -169,7 +169,7 @@ static class Endpoints
 
 	static string Add(List<Dictionary<string, string>> list, Request r, params string[] names)
 	{
-		Dictionary<string, string> entry = new Dictionary<string, string> { ["date"] = D(DateTime.Now) };
+		Dictionary<string, string> entry = new Dictionary<string, string> { ["date"] = DateText(DateTime.Now) };
 		foreach (string name in names)
 			entry[name] = r[name] ?? string.Empty;
 		list.Add(entry);
@@ -195,9 +195,9 @@ static class Endpoints
 			["firstLaunch"] = u.firstLaunch, ["isTrial"] = u.isTrial, ["isVerified"] = u.isVerified,
 			["suggestionsSent"] = u.suggestionsSent, ["courseCompletion"] = u.courseCompletion, ["isMentor"] = u.isMentor,
 			["isAmbassador"] = u.isAmbassador, ["eulaAgreed"] = u.eulaAgreed, ["disclaimerAgreed"] = u.disclaimerAgreed,
-			["currentZingDay"] = day, ["created"] = D(u.created), ["lastLogin"] = D(u.lastLogin), ["lastZingDay"] = D(u.lastZingDay),
-			["lastPurchaseSent"] = D(u.lastPurchaseSent), ["lastMessageSent"] = D(u.lastMessageSent),
-			["lastLoginApp"] = D(u.lastLogin), ["lastLoginWeb"] = D(u.lastLogin),
+			["currentZingDay"] = day, ["created"] = DateText(u.created), ["lastLogin"] = DateText(u.lastLogin), ["lastZingDay"] = DateText(u.lastZingDay),
+			["lastPurchaseSent"] = DateText(u.lastPurchaseSent), ["lastMessageSent"] = DateText(u.lastMessageSent),
+			["lastLoginApp"] = DateText(u.lastLogin), ["lastLoginWeb"] = DateText(u.lastLogin),
 		};
 	}
 
@@ -223,7 +223,7 @@ static class Endpoints
 		return new Dictionary<string, string>
 		{
 			["id"] = m.id.ToString(), ["from"] = m.from, ["username"] = m.to, ["subject"] = m.subject, ["message"] = m.message,
-			["type"] = m.type, ["hasTripped"] = m.hasTripped, ["viewed"] = m.viewed, ["date"] = D(m.date),
+			["type"] = m.type, ["hasTripped"] = m.hasTripped, ["viewed"] = m.viewed, ["date"] = DateText(m.date),
 		};
 	}
 
@@ -350,7 +350,7 @@ static class Endpoints
 		if (search.Length > 0)
 			foreach (User u in s.users.FindAll(x => x != me && x.username.Contains(search, StringComparison.OrdinalIgnoreCase)))
 				found.Add(new Dictionary<string, string> { ["userName"] = u.username, ["firstName"] = u.firstName, ["lastName"] = u.lastName,
-					["created"] = D(u.created), ["courseName"] = u.courseName, ["goals"] = u.memberProfile.GetValueOrDefault("goals"),
+					["created"] = DateText(u.created), ["courseName"] = u.courseName, ["goals"] = u.memberProfile.GetValueOrDefault("goals"),
 					["aboutMe"] = u.memberProfile.GetValueOrDefault("aboutMe"), ["currentZingDay"] = u.memberProfile.GetValueOrDefault("currentZingDay") });
 		return Json.Write(new { user = found });
 	}
@@ -512,7 +512,7 @@ static class Endpoints
 			if (post == null)
 				return Json.Write(new { status = "error", error = "no such post" });
 			post.comments.Add(new Dictionary<string, object> { ["id"] = s.nextId++, ["name"] = r["name"], ["content"] = r["content"],
-				["parent"] = int.Parse(r["parent"] ?? "0"), ["date"] = D(DateTime.Now) });
+				["parent"] = int.Parse(r["parent"] ?? "0"), ["date"] = DateText(DateTime.Now) });
 		}
 		else if (call == "posts/delete_post")
 		{
@@ -527,7 +527,7 @@ static class Endpoints
 	static object PostOf(ForumPost p)
 	{
 		return new Dictionary<string, object> { ["id"] = p.id, ["type"] = "post", ["status"] = "publish", ["title"] = p.title,
-			["title_plain"] = p.title, ["content"] = p.content, ["date"] = D(p.date), ["modified"] = D(p.date),
+			["title_plain"] = p.title, ["content"] = p.content, ["date"] = DateText(p.date), ["modified"] = DateText(p.date),
 			["author"] = new { id = 0, name = p.author, nickname = p.author }, ["comments"] = p.comments, ["comment_count"] = p.comments.Count };
 	}
 	#endregion
@@ -540,7 +540,7 @@ static class Endpoints
 		DateTime.TryParse(u.dob, CultureInfo.InvariantCulture, DateTimeStyles.None, out dob);
 		return new Dictionary<string, object> { ["firstname"] = u.firstName, ["lastname"] = u.lastName, ["username"] = u.username,
 			["courseName"] = u.courseName, ["mentorName"] = mentor == null ? string.Empty : mentor.firstName + " " + mentor.lastName,
-			["email"] = u.email, ["guid"] = u.guid, ["sguid"] = u.sguid, ["dob"] = D(dob) };
+			["email"] = u.email, ["guid"] = u.guid, ["sguid"] = u.sguid, ["dob"] = DateText(dob) };
 	}
 
 	static Dictionary<string, object> Completion(State s, User u)
@@ -548,8 +548,8 @@ static class Endpoints
 		Dictionary<string, object> c = ClientUser(s, u);
 		Dictionary<string, string> last = u.insightResults.LastOrDefault();
 		DateTime done = last == null ? DateTime.MinValue : DateTime.Parse(last["date"], CultureInfo.InvariantCulture);
-		c["purchaseDate"] = D(u.created);
-		c["insightCompletedDate"] = D(done);
+		c["purchaseDate"] = DateText(u.created);
+		c["insightCompletedDate"] = DateText(done);
 		c["daysInsightOverDue"] = Math.Max(0, (int)(DateTime.Today - (last == null ? u.created : done)).TotalDays - 30);
 		return c;
 	}
@@ -584,7 +584,7 @@ static class Endpoints
 			["isJunior"] = u.isJunior, ["isVerified"] = u.isVerified, ["isEnabled"] = u.isEnabled,
 			["mentorName"] = mentor == null ? string.Empty : mentor.firstName + " " + mentor.lastName,
 			["isDisclaimerAgreed"] = u.disclaimerAgreed ? "1" : "0", ["firstNameParent"] = u.firstNameParent ?? string.Empty,
-			["lastNameParent"] = u.lastNameParent ?? string.Empty, ["disclaimerDate"] = D(u.disclaimerDate), ["userInfo"] = info };
+			["lastNameParent"] = u.lastNameParent ?? string.Empty, ["disclaimerDate"] = DateText(u.disclaimerDate), ["userInfo"] = info };
 	}
 
 	/// <summary>An admin's edit of an account: stored, and logged under the admin's id.</summary>
@@ -608,7 +608,7 @@ static class Endpoints
 		Set(u.memberProfile, r, "currentZingDay", "currentZingStreak", "todaysExerciseCount", "currentInsightNumber", "charisma",
 			"loyalty", "fellowship", "health", "experience", "themeIndex");
 		u.memberProfile["isHelpEnabled"] = flag("isHelpEnabled") ? "1" : "0";
-		u.log.Add(new Dictionary<string, string> { ["date"] = D(DateTime.Now), ["adminName"] = r["adminid"], ["logData"] = "account edited", ["sguid"] = r["adminid"] });
+		u.log.Add(new Dictionary<string, string> { ["date"] = DateText(DateTime.Now), ["adminName"] = r["adminid"], ["logData"] = "account edited", ["sguid"] = r["adminid"] });
 		return "ok";
 	}
 
