@@ -143,6 +143,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CorrectCatchRoundAfterARedCatchInTheTutorialStartsItsCombosAfresh()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "CorrectCatch"))
+			{
+				Camera demoCam = GameObject.Find("DemoCamera").GetComponent<Camera>();
+				var white = GameObject.Find("WhiteBall").GetComponent<Games.CorrectCatch.Ball>();
+				var red = GameObject.Find("RedBall").GetComponent<Games.CorrectCatch.Ball>();
+				play.Do("click Play Tutorial");
+				TapCoach(play, "Correct Catch uses touch");
+				System.Action<Games.CorrectCatch.Ball> catchBall = ball =>
+				{
+					play.Until(() => ball.isLive && !ball.hasBeenClicked && Apart(white, red), 10f);
+					TapAt(play, demoCam, ball.transform.position);
+					play.Do("frames 1");
+				};
+				// Three whites, then in the red stage a red and three whites; then the round: three whites are 100, 100, 200.
+				foreach (bool w in new[] { true, true, true, false, true, true, true }) catchBall(w ? white : red);
+				play.Until(() => play.Shows("Practice"), 10f).Do("click Play", "wait 4.1");
+				for (int i = 0; i < 3; i++) catchBall(white);
+				Assert.Equal(400, ScoreLabel());
+			}
+		}
+
+		[Fact]
 		public void WetNeighbourScoresFiguresHitAndAGrandmaHitCostsAThousand()
 		{
 			using (var play = DaysBooster("demo", "demo123", "Wet Neighbour")) // day 10

@@ -545,7 +545,7 @@ namespace Games.CorrectCatch
                                 isInPractice = false;
                                 currentScore = 0;
                                 whiteBall.updateScoreWhite = false;
-                                whiteBall.updateScoreRed = false;
+                                redBall.updateScoreRed = false;
                                 timesToMultiplyScore = 1;
                                 timesToMultiplySpeed = 1;
                                 ongoingCombo = 0;
@@ -614,7 +614,7 @@ namespace Games.CorrectCatch
                                 isInInteractiveTut = false;
                                 currentScore = 0;
                                 whiteBall.updateScoreWhite = false;
-                                whiteBall.updateScoreRed = false;
+                                redBall.updateScoreRed = false;
                                 timesToMultiplyScore = 1;
                                 timesToMultiplySpeed = 1;
                                 ongoingCombo = 0;
