@@ -167,6 +167,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CorrectCatchWithNoCatchPostsItsScore()
+		{
+			using (var play = Play.LoggedIn("demo", "demo123", "CorrectCatch"))
+			{
+				play.Do("click Play");
+				Assert.Contains("\"clickTimesList\":[]", ScoreSent(play, "demo", "Correct Catch", "Correct Catch"));
+			}
+		}
+
+		[Fact]
 		public void WetNeighbourScoresFiguresHitAndAGrandmaHitCostsAThousand()
 		{
 			using (var play = DaysBooster("demo", "demo123", "Wet Neighbour")) // day 10

@@ -875,9 +875,8 @@ namespace Games.CorrectCatch
 
         float CalcFastestClick()
         {
-            // Seeds the minimum with the first entry, so this needs at least one recorded click;
-            // an empty list throws when the index is read.
-            dataPointsInstance.fastestClickTime = dataPointsInstance.clickTimesList[0];
+            // Seeds the minimum with the first entry; a round with no recorded click reports 0.
+            dataPointsInstance.fastestClickTime = dataPointsInstance.clickTimesList.Count > 0 ? dataPointsInstance.clickTimesList[0] : 0;
             for (int i = 0; i < dataPointsInstance.clickTimesList.Count; i++)
             {
                 if (dataPointsInstance.fastestClickTime > dataPointsInstance.clickTimesList[i])
