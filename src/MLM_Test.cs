@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 
 public class MLM_Test : MenuScreen
@@ -54,6 +55,15 @@ public class MLM_Test : MenuScreen
 		downstream = JsonMapper.ToObject<RootObject>(downstreamJSON.text);
 
 		Debug.Log(downstreamJSON.text);
+		// Each tier's total, counted as the walk below counts its nodes, so that a tier's nodes are
+		// spaced 360/total degrees apart.
+		List<Client> tier1Clients = downstream.downstream.SelectMany(d => d.client).ToList();
+		List<Client> tier2Clients = tier1Clients.Where(c => c.downstream != null).SelectMany(c => c.downstream).ToList();
+		List<Client> tier3Clients = tier2Clients.Where(c => c.downstream != null).SelectMany(c => c.downstream).ToList();
+		int tier1Total = tier1Clients.Count(c => c.tier != null && c.firstname != null);
+		int tier2Total = tier2Clients.Count(c => c.tier != null && c.firstname != null);
+		int tier3Total = tier3Clients.Count(c => c.tier != null && int.Parse(c.tier) != 0);
+		int tier4Total = tier3Clients.Where(c => c.downstream != null).SelectMany(c => c.downstream).Count(c => c.tier != null && int.Parse(c.tier) != 0);
 		// The tree is walked to four levels: client, then its downstream, then two more nested
 		// downstream levels. Each level uses a larger radius.
 		for(int i = 0; i < downstream.downstream.Count; i++)
@@ -70,7 +80,7 @@ public class MLM_Test : MenuScreen
 					Debug.Log("Found tier " + downstream.downstream[i].client[k].tier + " Name = " + downstream.downstream[i].client[k].firstname);
 					// Radii 4.712389, 7.853982, 10.995575 and 14.137167 are 1.5π, 2.5π, 3.5π and
 					// 4.5π, so rings sit π apart.
-					downstreamNode.transform.position = CreateNode(4.712389f, 0, downstreamNode, tier1Count).position;
+					downstreamNode.transform.position = CreateNode(4.712389f, 0, downstreamNode, tier1Total).position;
 					}
 					if(downstream.downstream[i].client[k].downstream != null)
 					{
@@ -83,7 +93,7 @@ public class MLM_Test : MenuScreen
 							Debug.Log("Found tier " + downstream.downstream[i].client[k].downstream[j].tier + " Name = " + downstream.downstream[i].client[k].downstream[j].firstname);
 							// tier2, tier3 and tier4 are new empty objects at the origin, so every
 							// line starts at the world origin, not at the drawn parent.
-							tier3.transform.position = CreateNode(7.853982f, 0, tier2, tier2Count).position;
+							tier3.transform.position = CreateNode(7.853982f, 0, tier2, tier2Total).position;
 						}
 
 						if(downstream.downstream[i].client[k].downstream[j].downstream != null)
@@ -96,7 +106,7 @@ public class MLM_Test : MenuScreen
 								if(downstream.downstream[i].client[k].downstream[j].downstream[l].tier != null && int.Parse(downstream.downstream[i].client[k].downstream[j].downstream[l].tier) != 0)
 								{
 									tier3Count++;
-									tier4.transform.position = CreateNode(10.995575f, 0, tier3, tier3Count).position;
+									tier4.transform.position = CreateNode(10.995575f, 0, tier3, tier3Total).position;
 								}
 									if(downstream.downstream[i].client[k].downstream[j].downstream[l].downstream != null)
 									{
@@ -106,7 +116,7 @@ public class MLM_Test : MenuScreen
 										   int.Parse(downstream.downstream[i].client[k].downstream[j].downstream[l].downstream[m].tier) != 0)
 										{
 											tier4Count++;
-											tier5.transform.position = CreateNode(14.137167f, 0, tier4, tier4Count).position;
+											tier5.transform.position = CreateNode(14.137167f, 0, tier4, tier4Total).position;
 										}
 										}
 
