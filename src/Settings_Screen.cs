@@ -348,7 +348,8 @@ public class Settings_Screen : MenuScreen
 			}
 		}
 		
-		selectedTheme = 0;
+		// No theme is picked until the Theme tab is opened, so a save keeps the profile's theme.
+		selectedTheme = -1;
 		coachParentObject = GameObject.FindWithTag("AvatarCamera");
 		if (coachParentObject == null)
 		{
@@ -1729,7 +1730,7 @@ public class Settings_Screen : MenuScreen
 				oldActivityMusicVolume=activityMusicVolume;
 				
 				// selectedTheme indexes themes and themeList together. Both need at least
-				// selectedTheme + 1 entries.
+				// selectedTheme + 1 entries. It is -1 until the Theme tab is opened.
 				if(selectedTheme>=0){
 					MCP.userInfo.background=themes[selectedTheme].backgroundTexture;
 							

@@ -149,6 +149,9 @@ namespace Game.Tests
 				play.Do("click " + MCP.Text(TextId.Theme), "frames 2", "click arrow2_right", "frames 2");
 				play.Until(() => !MCP.isTransmitting && ServerStandIn.Profile("mentor")["themeIndex"] == "7");
 				Assert.Contains("Clouds", ServerStandIn.Dump("mentor"));
+				// A sound change on a new visit, the Theme tab left shut, keeps that theme.
+				play.Do("scene Settings_Screen", "frames 3", "click " + MCP.Text(TextId.Sound), "frames 2", "tap 85 258", "frames 3").Until(() => !MCP.isTransmitting);
+				Assert.Equal("7", ServerStandIn.Profile("mentor")["themeIndex"]);
 			}
 		}
 
