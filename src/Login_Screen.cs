@@ -429,6 +429,9 @@ public class Login_Screen : MonoBehaviour
 
 	private void Update()
 	{	
+		if (loginClicked && !MCP.loginCompleted)
+			timeout += Time.deltaTime;
+
 		if (MCP.loginSuccess)
 		{
 			if (!PlayerPrefs.HasKey(ppStrStartFullScreen) && startFullscreen)
