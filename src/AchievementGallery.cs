@@ -86,6 +86,7 @@ public class AchievementGallery : MenuScreen
 		
 		GUI.Box(new Rect(screenSize.width * 0.1f, screenSize.height * 0.1f, screenSize.width * 0.8f, screenSize.height * 0.8f), string.Empty, "GlassBox");
 		
+		bool scrollViewBegun = !achPopup;
 		if (achPopup)
 		{
 			// The style's size is saved before the change and restored afterwards, because skin
@@ -245,8 +246,8 @@ public class AchievementGallery : MenuScreen
 				offset += elementWidth;
 			}
 		}
-		// This closes the scroll view begun on the non-popup branch.
-		GUI.EndScrollView();
+		// This closes the scroll view begun on the non-popup branch, and only when it was begun.
+		if (scrollViewBegun) GUI.EndScrollView();
 	}
 	
 	private void DrawStars(Rect popupRect, int currentRank, int numberOfRanks)
