@@ -54,9 +54,9 @@ public class AchievementGallery : MenuScreen
 	
 	private Rect GetScrollArea()
 	{
-		// The content rect has to be at least 80% of the screen wide. With a 1000 px screen the
-		// width goes from 150 up to 800.
-		Rect result = new Rect(screenSize.width * 0.11f, screenSize.height * 0.11f, elementWidth * 1.5f, screenSize.height * 0.7f);
+		// The content rect holds a slot for each shown achievement and one and a half slots more,
+		// and is at least 80% of the screen wide. With a 1000 px screen and 10 shown that is 1150.
+		Rect result = new Rect(screenSize.width * 0.11f, screenSize.height * 0.11f, elementWidth * (achievements.FindAll(a => a.showing || a.achieved).Count + 1.5f), screenSize.height * 0.7f);
 		if (result.width < screenSize.width * 0.8f) result.width = screenSize.width * 0.8f;
 		return result;
 	}
