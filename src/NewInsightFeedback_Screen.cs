@@ -1661,7 +1661,7 @@ public class NewInsightFeedback_Screen : MenuScreen
                     if (!NewGraph_API.popUpLaunched && !NewGraph_API.targetPopUpLaunched && !NewGraph_API.isBestsPopUpLaunched && !NewGraph_API.exceededPopUpLaunched && !isSideGizmoVisible)
                     {
                         StopSounds();
-                        string url = MCP.serverURL + "Cortex/InsightFeedback/InsightFeedback2015.php?id=";
+                        string url = MCP.serverURL + "Cortex/InsightFeedback/InsightFeedback2015.php?id=" + MCP.userInfo.guid;
                         Debug.Log(url);
                         Application.OpenURL(url);
                         internalState = InternalState.Graph;
@@ -2219,7 +2219,7 @@ public class NewInsightFeedback_Screen : MenuScreen
                 GUI.skin.GetStyle("SmallLabelLeftWhite").alignment = prevAlignment;
                 if (DoButton(new Rect(runningTabLength, 0.0f, tabButtonWidth, tabButtonHeight), "Printer Friendly", "TabRightMain", true) && !isSideGizmoVisible && !NewGraph_API.popUpLaunched && !NewGraph_API.targetPopUpLaunched && !NewGraph_API.isBestsPopUpLaunched && !NewGraph_API.exceededPopUpLaunched && !MCP.isTutorial)
                 {
-                    string url = MCP.serverURL + "Cortex/InsightFeedback/InsightFeedback2015.php?id=";
+                    string url = MCP.serverURL + "Cortex/InsightFeedback/InsightFeedback2015.php?id=" + MCP.userInfo.guid;
                     Debug.Log(url);
                     Application.OpenURL(url);
                 }

@@ -110,7 +110,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The report of the mentor's two stored insights: the history lists them, the newer opens on its journey
-		/// (a line a component), then its results, then the personal-best dials of its stored scores.</summary>
+		/// (a line a component), then its results, then the personal-best dials of its stored scores; its printable page is the member's.</summary>
 		[Fact]
 		public void ReportShowsTheStoredInsightsInItsTabs()
 		{
@@ -122,6 +122,8 @@ namespace Game.Tests
 				Assert.True(play.Shows("Working Memory"), play.Screen);
 				play.Do("click Personal Bests", "wait 4");
 				Assert.True(play.Shows("280ms") && play.Shows("65%"), play.Screen);
+				play.Do("click Printer Friendly");
+				Assert.Contains("[OpenURL] " + MCP.serverURL + "Cortex/InsightFeedback/InsightFeedback2015.php?id=" + MCP.userInfo.guid, StandIn.LogLines);
 			}
 		}
 
