@@ -583,14 +583,17 @@ namespace Insight_BalanceCheck_Jr {
         }
 
         /// <summary>
-        /// The state argument is not read; both lines only narrow the main camera's existing
-        /// culling mask.
+        /// On the Continue steps (2, 5, 8, 11 and 14) the "Character" layer bit is added to the
+        /// main camera's culling mask; on all other steps it is taken out. Bit 0 is always kept.
         /// </summary>
         private void SetAvatarVisibility(int state){
 
             
-            mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("Character"));
-            mainCamera.cullingMask &= 1;
+            if(state == 2 || state == 5 || state == 8 || state == 11 || state == 14)
+                mainCamera.cullingMask |= (1 << LayerMask.NameToLayer("Character"));
+            else
+                mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("Character"));
+            mainCamera.cullingMask |= 1;
             
             
             

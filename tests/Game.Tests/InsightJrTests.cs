@@ -94,6 +94,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BalanceCheckJrShowsTheAvatarLayerOnTheContinueStepAndHidesItAfter()
+		{
+			using (Play play = Start("Insight_BalanceCheck_Jr", "BalanceCheckJr"))
+			{
+				Func<bool> avatarShown = () => (Camera.main.cullingMask & 1 << LayerMask.NameToLayer("Character")) != 0;
+				play.Until(() => play.Shows("#5005"));
+				Assert.True(avatarShown());
+				play.Do("click #5005");
+				Assert.False(avatarShown());
+			}
+		}
+
+		[Fact]
 		public void ClickTheDotJrTapsTheMonstersAndSendsTheClicks()
 		{
 			using (Play play = Start("Insight_ClickTheDots_Jr", "ClickTheDotJr"))
