@@ -286,9 +286,10 @@ namespace Insight_PatternTest_Jr
                         // show symbol pair fading in/out
                         if(demoSelecting)
                         {
-                            // The demo cycles through this stage's five slots, 5*stage to
-                            // 5*stage+4, showing each for 1 s and then hiding it for 1 s.
-                            symIndex = 5*currentStage + currentPattern;
+                            // The demo cycles through this stage's five demo slots, 10+5*stage
+                            // to 10+5*stage+4, which the test never asks, showing each for 1 s
+                            // and then hiding it for 1 s.
+                            symIndex = 10 + 5*currentStage + currentPattern;
                             float symSize = visibleDisplayRect.width / 3;
                             Rect symRect = new Rect(visibleDisplayRect.x + (visibleDisplayRect.width - symSize)*0.5f,
                                                      visibleDisplayRect.y + (visibleDisplayRect.height - symSize)*0.5f, symSize, symSize);
@@ -327,7 +328,7 @@ namespace Insight_PatternTest_Jr
                         if (Time.time > demoTimer)
                         { // demo the start of test
  
-                                symIndex = 5*currentStage + currentPattern;
+                                symIndex = 10 + 5*currentStage + currentPattern;
                                 DrawSymbolPair(symbolOrder[symIndex]);
                                 if(!demoSelecting && demoCursorState == CursorState.Finished)
                                 {
