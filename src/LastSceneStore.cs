@@ -26,9 +26,10 @@ public class LastSceneStore : MonoBehaviour
             if (lastSceneName == "Insight_Launcher" || lastSceneName == "Insight_Launcher_Jr")
             {
                 GameObject.FindGameObjectWithTag("MainCamera").GetComponent<ActivePopUpMessage>().enabled = true;
-                // Reads the first component of the first insight entry; this throws if those lists
-                // are empty.
-                highestSkillName = data.currentInsightData[0].ComponentList[0].ComponentNames;
+                // Reads the first component of the first insight entry, once the report has filled
+                // them; while the data is still missing or empty no skill is set.
+                if (data != null && data.currentInsightData != null && data.currentInsightData.Length > 0 && data.currentInsightData[0].ComponentList.Count > 0)
+                    highestSkillName = data.currentInsightData[0].ComponentList[0].ComponentNames;
                 if (highestSkillName != string.Empty)
                 {
                     GameObject.FindGameObjectWithTag("MainCamera").GetComponent<ActivePopUpMessage>().SetHighestSkill(highestSkillName);
