@@ -22,7 +22,7 @@ public class AddClient_Screen : MyZingTeam_Screen {
 
 	/// <summary>
 	/// Flow is main (form), then sending (wait popup) while the request runs, then sent
-	/// (confirmation), then back to main with the fields reset.
+	/// (confirmation or failure), then back to main with the fields reset after a success.
 	/// </summary>
 	enum InternalState {
 		main,
@@ -32,6 +32,7 @@ public class AddClient_Screen : MyZingTeam_Screen {
 
 	InternalState internalState;
 	bool isSending;
+	bool sendFailed;
 	/// <summary>
 	/// Checked only when the send button is pressed; the name field and message body are not
 	/// validated at all.
@@ -146,21 +147,23 @@ public class AddClient_Screen : MyZingTeam_Screen {
 				DoPopUpBox(string.Empty, "Sending Referral Email.", PopUpType.notification);
 				GUI.skin.label.alignment = alignmentCache;
 			
-				// The sent confirmation appears whether the request succeeded or failed; errors
-				// are only logged.
+				// The sent popup tells whether the request succeeded or failed.
 				if(!isSending) {
 					internalState = InternalState.sent;
 				}
 				break;
 
 			case InternalState.sent:
-				if(DoPopUpBox("Message Sent", "Your referral has been sent.", PopUpType.notification)) {
+				if(DoPopUpBox(sendFailed ? "Message Not Sent" : "Message Sent", sendFailed ? "Your referral could not be sent.\n Please try again." : "Your referral has been sent.", sendFailed ? PopUpType.warning : PopUpType.notification)) {
 					internalState = InternalState.main;
 					// Clearing happens only when the confirmation is dismissed, so the request
-					// already sent the values it read.
-					messageBody = messageBodyDefault;
-					contactName = contactEmail = string.Empty;
-					sendToSelf = false;
+					// already sent the values it read; a failed send keeps them for another try.
+					if(!sendFailed) {
+						messageBody = messageBodyDefault;
+						contactName = contactEmail = string.Empty;
+						sendToSelf = false;
+					}
+					sendFailed = false;
 				}
 				break;
 
@@ -199,6 +202,7 @@ public class AddClient_Screen : MyZingTeam_Screen {
 		yield return hs_get;
 		if (hs_get.error != null) {
 			Debug.Log("SendClientReferralEmail(): ERROR: " + hs_get.error);
+			sendFailed = true;
 		} else {
 			Debug.Log("SendClientReferralEmail(): Success: " + hs_get.text);
 		}	
@@ -221,6 +225,7 @@ public class AddClient_Screen : MyZingTeam_Screen {
 		yield return hs_get;
 		if (hs_get.error != null) {
 			Debug.Log("SendAmbassadorClientReferralEmail(): ERROR: " + hs_get.error);
+			sendFailed = true;
 		} else {
 			Debug.Log("SendAmbassadorClientReferralEmail(): Success: " + hs_get.text);
 		}	

@@ -409,5 +409,21 @@ namespace Game.Tests
 				Assert.Contains("Sam.Lee@Example.invalid", Dump("mentor"));
 			}
 		}
+
+		[Fact]
+		public void AmbassadorCentralTellsWhenTheReferralIsNotSent()
+		{
+			using (var play = Play.LoggedIn("mentor", "mentor123", "AddClient_Screen"))
+			{
+				play.Do("frames 2");
+				Fill(play, 0, "Sam");
+				Fill(play, 1, "sam@example.invalid");
+				ServerStandIn.Stop(); // the connection is lost
+				play.Do("click #1107");
+				play.Until(() => play.Shows("Message Not Sent"));
+				play.Do("click Accept", "frames 1");
+				Assert.True(play.Shows("sam@example.invalid"), play.Screen); // kept for another try
+			}
+		}
 	}
 }
