@@ -158,15 +158,15 @@ public class AmbForum_Screen : MyZingTeam_Screen
 					
 					GUI.color = new Color(0.2f, 0.66f, 1.0f, 1.0f);
 					
-					// The content height is a fixed 2000 units, so rows beyond that height are
-					// drawn but cannot be scrolled to.
+					// The content height is at least 2000 units and grows with the rows, so every
+					// row can be scrolled to.
 					scrollPosition1 = GUI.BeginScrollView(new Rect(
 							rightPanelRect.width * 0.21f,
 							rightPanelRect.height * 0.11f,
 							rightPanelRect.width*0.75f,
 							rightPanelRect.height*0.89f), 
 							scrollPosition1,
-							new Rect(0,0,rightPanelRect.width*0.8f,2000), "VerticalScrollbarWhite", "VerticalScrollbarWhite");
+							new Rect(0,0,rightPanelRect.width*0.8f,Mathf.Max(2000, MCP.forumPosts == null ? 0 : MCP.forumPosts.Length * rightPanelRect.width * 0.0325f)), "VerticalScrollbarWhite", "VerticalScrollbarWhite");
 					
 					GUI.color = Color.white;
 					
