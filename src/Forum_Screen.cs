@@ -112,9 +112,9 @@ public class Forum_Screen : MenuScreen
 				this.hasTripped = true;
 				base.StartCoroutine(MCP.AcceptFriend());
 			}
-			// The scroll content height is fixed at 2000, so rows past that height cannot be
-			// scrolled into view. Each row is 0.0325 of the panel width tall.
-			this.scrollPosition1 = GUI.BeginScrollView(new Rect(this.rightPanelRect.width * 0.01f, this.rightPanelRect.height * 0.1f, this.rightPanelRect.width * 0.905f, this.rightPanelRect.height * 0.875f), this.scrollPosition1, new Rect(0f, 0f, this.rightPanelRect.width * 0.8f, 2000f), false, true);
+			// The scroll content height is at least 2000 and grows with the rows, so every row can
+			// be scrolled into view. Each row is 0.0325 of the panel width tall.
+			this.scrollPosition1 = GUI.BeginScrollView(new Rect(this.rightPanelRect.width * 0.01f, this.rightPanelRect.height * 0.1f, this.rightPanelRect.width * 0.905f, this.rightPanelRect.height * 0.875f), this.scrollPosition1, new Rect(0f, 0f, this.rightPanelRect.width * 0.8f, Mathf.Max(2000f, MCP.forumPosts == null ? 0f : MCP.forumPosts.Length * this.rightPanelRect.width * 0.0325f)), false, true);
 			rowY = 0f;
 			if (MCP.forumPosts != null)
 			{
