@@ -397,7 +397,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AmbassadorCentralTakesAnAddressWithCapitals()
+		public void AmbassadorCentralTakesAnAddressWithCapitalsAndTellsWhenAReferralIsNotSent()
 		{
 			using (var play = Play.LoggedIn("mentor", "mentor123", "AddClient_Screen"))
 			{
@@ -407,15 +407,7 @@ namespace Game.Tests
 				play.Do("click #1107");
 				play.Until(() => play.Shows("Message Sent"));
 				Assert.Contains("Sam.Lee@Example.invalid", Dump("mentor"));
-			}
-		}
-
-		[Fact]
-		public void AmbassadorCentralTellsWhenTheReferralIsNotSent()
-		{
-			using (var play = Play.LoggedIn("mentor", "mentor123", "AddClient_Screen"))
-			{
-				play.Do("frames 2");
+				play.Do("click Dismiss", "frames 1");
 				Fill(play, 0, "Sam");
 				Fill(play, 1, "sam@example.invalid");
 				ServerStandIn.Stop(); // the connection is lost
