@@ -694,9 +694,9 @@ public class Settings_Screen : MenuScreen
 				
 				soundVolume = GUI.HorizontalSlider(new Rect(leftPanelRect.width * 0.15f, pos + leftPanelRect.height * 0.04f, leftPanelRect.width - (leftPanelRect.width*0.3125f), leftPanelRect.height * 0.06f), soundVolume, 0f, 1f, "HorizontalSliderCyan", "HorizontalSliderWhiteThumb");
 				
-				// A slider change is flagged only on touch release, so dragging does not trigger a
-				// save and profile update every frame.
-				if (Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended  && soundVolume != oldSoundVolume)
+				// A slider change is flagged only when the touch or mouse is released, so dragging
+				// does not trigger a save and profile update every frame.
+				if ((Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended || Input.GetMouseButtonUp(0))  && soundVolume != oldSoundVolume)
 				{
 					hasSettingChanged = true;
 				}
@@ -754,7 +754,7 @@ public class Settings_Screen : MenuScreen
 				
 				backgroundMusicVolume = GUI.HorizontalSlider(new Rect(leftPanelRect.width * 0.15f, pos + leftPanelRect.height * 0.04f, leftPanelRect.width - (leftPanelRect.width*0.3125f), leftPanelRect.height * 0.06f), backgroundMusicVolume, 0f, 1f, "HorizontalSliderCyan", "HorizontalSliderWhiteThumb");
 				
-				if (Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended  && backgroundMusicVolume != oldBackgroundMusicVolume)
+				if ((Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended || Input.GetMouseButtonUp(0))  && backgroundMusicVolume != oldBackgroundMusicVolume)
 				{
 					hasSettingChanged = true;
 				}
@@ -833,7 +833,7 @@ public class Settings_Screen : MenuScreen
 				
 				activityMusicVolume = GUI.HorizontalSlider(new Rect(leftPanelRect.width * 0.15f, pos + leftPanelRect.height * 0.04f, leftPanelRect.width - (leftPanelRect.width*0.3125f), leftPanelRect.height * 0.06f), activityMusicVolume, 0f, 1f, "HorizontalSliderCyan", "HorizontalSliderWhiteThumb");
 				
-				if (Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended && activityMusicVolume != oldActivityMusicVolume)
+				if ((Input.touches.Length > 0 && Input.touches[0].phase == TouchPhase.Ended || Input.GetMouseButtonUp(0)) && activityMusicVolume != oldActivityMusicVolume)
 				{
 					hasSettingChanged = true;
 				}
